@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 [System.Serializable]
@@ -21,6 +22,9 @@ public class TrajectoryController : MonoBehaviour {
 
 	public Transform startTransformRight;
 	public Transform startTransformLeft;
+
+	[HideInInspector]
+	public bool isFading;
 
 	bool isMovingToTarget;
 	bool isReachedTarget;
@@ -74,5 +78,14 @@ public class TrajectoryController : MonoBehaviour {
 	public virtual void Hide () {
 		trajectoryCurve = new List<Vector3>();
 		(GetComponent<LineRenderer>() as LineRenderer).SetVertexCount(0);
+	}
+
+	// Hides the arc and stops updating it.
+	public virtual IEnumerator TurnOff () {
+		isFading = true;
+		Hide();
+		enabled = false;
+		yield return null;
+		isFading = false;
 	}
 }

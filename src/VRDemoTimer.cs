@@ -48,7 +48,7 @@ public class VRDemoTimer : MonoBehaviour{
 	public VRPaws leftVRPaw;
 	public VRPaws rightVRPaw;
 
-	public TrajectoryControllerCS trajCtrl;
+	public TrajectoryController trajCtrl;
 
 
 	private bool appButtonPressed;

@@ -18,7 +18,7 @@ public class VRPaws : MonoBehaviour{
 
 	public SteamVR_TrackedObject trackedObj;
 
-	public TrajectoryControllerCS trajectoryScript;
+	public TrajectoryController trajectoryScript;
 
 	public VRPaws otherPaw;
 

@@ -1,0 +1,2 @@
+// States of a level in play.
+public enum GameStates { MAIN, INTERMISSION, PAUSED, PREEND, END }

@@ -1,0 +1,63 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+// The desktop cat's paw (a trigger tagged "Paw"): a swat action thrusts it out, and each body it
+// touches during the swat is knocked in the swat direction with a force set by LevelManager.modSPower.
+[System.Serializable]
+public class SwatPaw : MonoBehaviour {
+	public float minForce = 3f;
+	public float maxForce = 10f;
+	public float swatTime = 0.15f;
+	public float swatReach = 0.8f;
+
+	[HideInInspector]
+	public bool pawsSwatted;
+
+	private Vector3 restPos;
+	private Vector3 swatDir;
+	private float swatTimer;
+	private List<Rigidbody> swatted = new List<Rigidbody>();
+
+	public virtual void Start() {
+		restPos = transform.localPosition;
+	}
+
+	public virtual void Update() {
+		if(ControlManager.currActions == null || (LevelManager.roomManager != null && LevelManager.roomManager.paused))
+			return;
+		var a = ControlManager.currActions;
+		float angle = float.NaN;
+		if(a.SwatForward.WasPressed) angle = 0;
+		else if(a.SwatForwardL.WasPressed) angle = -20;
+		else if(a.SwatForwardR.WasPressed) angle = 20;
+		else if(a.SwatLeft.WasPressed) angle = -60;
+		else if(a.SwatRight.WasPressed) angle = 60;
+		if(!float.IsNaN(angle) && swatTimer <= 0) {
+			pawsSwatted = true;
+			swatTimer = swatTime;
+			swatted.Clear();
+			Transform eye = transform.parent != null ? transform.parent : transform;
+			swatDir = Quaternion.AngleAxis(angle, eye.up) * eye.forward;
+		}
+		if(swatTimer > 0) {
+			swatTimer -= Time.deltaTime;
+			// Out and back over swatTime, along the swat direction in the parent's space.
+			float t = Mathf.Max(swatTimer, 0) / swatTime;
+			Vector3 local = transform.parent != null ? transform.parent.InverseTransformDirection(swatDir) : swatDir;
+			transform.localPosition = restPos + local * swatReach * Mathf.Sin(t * Mathf.PI);
+		}
+	}
+
+	public virtual void OnTriggerEnter(Collider col) { Swat(col); }
+	public virtual void OnTriggerStay(Collider col) { Swat(col); }
+
+	void Swat(Collider col) {
+		Rigidbody rb = col.attachedRigidbody;
+		if(swatTimer <= 0 || rb == null || col.CompareTag("Player") || swatted.Contains(rb))
+			return;
+		swatted.Add(rb);
+		rb.isKinematic = false;
+		float force = minForce + LevelManager.modSPower * ((maxForce - minForce) / LevelManager.modIncr);
+		rb.AddForce((swatDir + 0.3f * Vector3.up).normalized * force, ForceMode.Impulse);
+	}
+}

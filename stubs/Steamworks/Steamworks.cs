@@ -1,0 +1,92 @@
+// Stand-in for Steamworks.NET (Steam): off unless a test starts it; every call sent to Steam is recorded.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SteamManager : MonoBehaviour
+{
+	internal static readonly List<Action> resets = new List<Action>();
+	internal static string persona = "";
+
+	public static bool Initialized { get; private set; }
+
+	// HOST: calls sent to Steam while started, e.g. "SetAchievement A_X", "StoreStats".
+	public static readonly List<string> Calls = new List<string>();
+
+	// HOST: starts the stand-in as a signed-in user.
+	public static void StartForTest(string personaName) { Initialized = true; persona = personaName; }
+
+	// HOST: back to off, records and callbacks cleared.
+	public static void Reset()
+	{
+		Initialized = false; persona = ""; Calls.Clear();
+		foreach (Action a in resets) a();
+	}
+
+	internal static bool Record(string call)
+	{
+		if (Initialized) Calls.Add(call);
+		return Initialized;
+	}
+}
+
+namespace Steamworks
+{
+	public struct SteamLeaderboard_t { public ulong m_SteamLeaderboard; }
+	public struct SteamAPICall_t { public ulong m_SteamAPICall; }
+	public struct GameOverlayActivated_t { public byte m_bActive; }
+
+	public enum ELeaderboardUploadScoreMethod
+	{
+		k_ELeaderboardUploadScoreMethodNone = 0,
+		k_ELeaderboardUploadScoreMethodKeepBest = 1,
+		k_ELeaderboardUploadScoreMethodForceUpdate = 2,
+	}
+
+	public static class SteamFriends
+	{
+		public static string GetPersonaName() { return SteamManager.Initialized ? SteamManager.persona : ""; }
+		public static void ActivateGameOverlayToWebPage(string url) { SteamManager.Record("ActivateGameOverlayToWebPage " + url); }
+	}
+
+	public static class SteamUserStats
+	{
+		static ulong calls;
+
+		public static bool SetAchievement(string name) { return SteamManager.Record("SetAchievement " + name); }
+		public static bool SetStat(string name, int data) { return SteamManager.Record("SetStat " + name + " " + data); }
+		public static bool StoreStats() { return SteamManager.Record("StoreStats"); }
+
+		public static bool IndicateAchievementProgress(string name, uint cur, uint max)
+		{
+			return SteamManager.Record("IndicateAchievementProgress " + name + " " + cur + " " + max);
+		}
+
+		public static SteamAPICall_t UploadLeaderboardScore(SteamLeaderboard_t board, ELeaderboardUploadScoreMethod method, int score, int[] details, int detailsCount)
+		{
+			bool sent = SteamManager.Record("UploadLeaderboardScore " + board.m_SteamLeaderboard + " " + method + " " + score);
+			return new SteamAPICall_t { m_SteamAPICall = sent ? ++calls : 0 };
+		}
+	}
+
+	// Handlers kept per callback type; a test raises one with Callback<T>.Raise.
+	public class Callback<T>
+	{
+		public delegate void DispatchDelegate(T param);
+		static readonly List<Callback<T>> live = new List<Callback<T>>();
+		readonly DispatchDelegate func;
+
+		static Callback() { SteamManager.resets.Add(() => live.Clear()); }
+		Callback(DispatchDelegate f) { func = f; }
+
+		public static Callback<T> Create(DispatchDelegate func)
+		{
+			var c = new Callback<T>(func);
+			live.Add(c);
+			return c;
+		}
+
+		// HOST: delivers a callback to every handler created for T.
+		public static void Raise(T param) { foreach (Callback<T> c in live.ToArray()) c.func(param); }
+	}
+}

@@ -1,0 +1,192 @@
+// Stand-in for the Unity engine (UnityEngine): GameObject, Component, Behaviour, MonoBehaviour, coroutines and Invoke.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> comps = new();
+		internal bool self = true, keep, asset;
+		public Transform transform { get; }
+		public string tag { get; set; } = "Untagged";
+		public int layer { get; set; }
+		public GameObject gameObject => this;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name, params Type[] components)
+		{
+			this.name = name;
+			transform = new Transform { go = this };
+			comps.Add(transform);
+			asset = EngineHost.PrefabMode;
+			if (!asset) EngineHost.all.Add(this);
+			foreach (var t in components) AddComponent(t);
+		}
+
+		public bool activeSelf => self;
+		public bool activeInHierarchy => self && !asset && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		public void SetActive(bool value)
+		{
+			if (self == value) return;
+			bool was = activeInHierarchy;
+			self = value;
+			if (was != activeInHierarchy) Changed(!was);
+		}
+		internal void Changed(bool on)
+		{
+			foreach (var c in comps.ToArray()) if (c is Behaviour b) { if (on) b.Wake(); else b.Sleep(); }
+			foreach (var ch in transform.children.ToArray()) if (ch.gameObject.self) ch.gameObject.Changed(on);
+		}
+
+		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+		public Component AddComponent(Type type) => Add(type, true);
+		internal Component Add(Type type, bool wake)
+		{
+			var c = (Component)Activator.CreateInstance(type, true);
+			c.go = this;
+			comps.Add(c);
+			if (c is MonoBehaviour m && !asset) EngineHost.behaviours.Add(m);
+			c.Attached();
+			if (wake && c is Behaviour b && activeInHierarchy) b.Wake();
+			return c;
+		}
+
+		public Component GetComponent(Type type) { foreach (var c in comps) if (type.IsInstanceOfType(c)) return c; return null; }
+		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+		public T[] GetComponents<T>() => comps.FindAll(c => c is T).ConvertAll(c => (T)(object)c).ToArray();
+		public Component GetComponentInChildren(Type type, bool includeInactive = false)
+		{
+			if (!includeInactive && !activeInHierarchy) return null;
+			var c = GetComponent(type);
+			if (c != null) return c;
+			foreach (var ch in transform.children) if ((c = ch.gameObject.GetComponentInChildren(type, includeInactive)) != null) return c;
+			return null;
+		}
+		public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { var l = new List<T>(); Collect(l, includeInactive); return l.ToArray(); }
+		void Collect<T>(List<T> l, bool inactive)
+		{
+			if (!inactive && !activeInHierarchy) return;
+			foreach (var c in comps) if (c is T t) l.Add(t);
+			foreach (var ch in transform.children) ch.gameObject.Collect(l, inactive);
+		}
+		public T GetComponentInParent<T>()
+		{
+			for (var t = transform; t != null; t = t.parent) if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent(typeof(T)) is T c) return c;
+			return default;
+		}
+		public bool CompareTag(string t) => tag == t;
+
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			bool any = false;
+			foreach (var c in comps.ToArray()) if (c is MonoBehaviour && !c.destroyed) any |= EngineHost.Message(c, methodName, value);
+			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
+		public static GameObject Find(string name)
+		{
+			var path = name.Split('/', StringSplitOptions.RemoveEmptyEntries);
+			foreach (var g in EngineHost.all.ToArray())
+			{
+				if (!g.activeInHierarchy || g.name != path[0] || (name.StartsWith("/") && g.transform.parent != null)) continue;
+				if (path.Length == 1) return g;
+				var t = g.transform.Find(string.Join("/", path, 1, path.Length - 1));
+				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+			}
+			return null;
+		}
+		public static GameObject FindWithTag(string tag) => Array.Find(EngineHost.all.ToArray(), g => g.activeInHierarchy && g.tag == tag);
+		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
+		public static GameObject[] FindGameObjectsWithTag(string tag) => EngineHost.all.FindAll(g => g.activeInHierarchy && g.tag == tag).ToArray();
+	}
+
+	public class Component : Object
+	{
+		internal GameObject go;
+		public GameObject gameObject => go;
+		public Transform transform => go?.transform;
+		public override string name { get => go?.name; set { if (go != null) go.name = value; } }
+		public string tag { get => go.tag; set => go.tag = value; }
+		internal virtual void Attached() { }
+		internal virtual void Detached() { }
+		public Component GetComponent(Type type) => go.GetComponent(type);
+		public T GetComponent<T>() => go.GetComponent<T>();
+		public T[] GetComponents<T>() => go.GetComponents<T>();
+		public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
+		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
+		public bool CompareTag(string t) => go.tag == t;
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
+	}
+
+	public class Behaviour : Component
+	{
+		bool _enabled = true;
+		internal bool awoken, on, started;
+		public bool enabled
+		{
+			get => _enabled;
+			set
+			{
+				if (_enabled == value) return;
+				_enabled = value;
+				if (value) Wake(); else if (on) { on = false; Msg("OnDisable"); }
+			}
+		}
+		public bool isActiveAndEnabled => on;
+		void Msg(string m) { if (this is MonoBehaviour) EngineHost.Message(this, m, null); }
+		internal void Wake()
+		{
+			if (destroyed || EngineHost.deferWake > 0 || !go.activeInHierarchy) return;
+			if (!awoken) { awoken = true; Msg("Awake"); }
+			if (_enabled && !on && !destroyed && go.activeInHierarchy) { on = true; Msg("OnEnable"); }
+		}
+		internal void Sleep()
+		{
+			if (on) { on = false; Msg("OnDisable"); }
+			EngineHost.coroutines.RemoveAll(c => c.owner == this);
+		}
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			var c = new Coroutine { owner = this };
+			if (!go.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!"); return c; }
+			c.stack.Push(routine);
+			EngineHost.coroutines.Add(c);
+			EngineHost.Resume(c);
+			return c;
+		}
+		public void StopCoroutine(Coroutine c) => EngineHost.coroutines.Remove(c);
+		public void StopAllCoroutines() => EngineHost.coroutines.RemoveAll(c => c.owner == this);
+		public void Invoke(string methodName, float time) => EngineHost.invokes.Add(new EngineHost.Call { owner = this, method = methodName, at = Time.time + time, every = -1 });
+		public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.invokes.Add(new EngineHost.Call { owner = this, method = methodName, at = Time.time + time, every = repeatRate });
+		public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.owner == this);
+		public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
+		public bool IsInvoking(string methodName) => EngineHost.invokes.Exists(i => i.owner == this && i.method == methodName);
+		public static void print(object message) => Debug.Log(message);
+	}
+
+	public class YieldInstruction { }
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour owner;
+		internal readonly Stack<IEnumerator> stack = new();
+		internal object wait;
+		internal int frame;
+		internal float until;
+		internal bool done;
+	}
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float seconds;
+		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+}
