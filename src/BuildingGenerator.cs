@@ -191,6 +191,7 @@ public class BuildingGenerator : MonoBehaviour {
 			}
 		}
 
+		Debug.Log("Generated " + bld.buildingName + " (seed " + LevelManager.actualSeed + "): rooms " + string.Join(", ", LevelManager.roomTransforms.ConvertAll(r => r.name)) + "; " + objs.Count + " objects; mode " + LevelManager.currGameMode.mode + ", target " + (LevelManager.currGameMode.mode == 1 ? LevelManager.currGameMode.targetScore : LevelManager.currGameMode.targetNum) + ", timer " + LevelManager.currGameMode.gameTimer + " s");
 		rm.PreInitialize();
 	}
 

@@ -9,8 +9,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, depth;
-		public int cullingMask = -1;
+		public float fieldOfView = 60f;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture;
 		public static Camera main
@@ -33,7 +32,7 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public LightType type = LightType.Point;
-		public float intensity = 1f, range = 10f;
+		public float intensity = 1f;
 		public Color color = Color.white;
 		public Texture cookie;
 	}
@@ -42,7 +41,7 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material sharedMaterial;
-		bool instanced;
+		[NonSerialized] bool instanced;
 		public Material material
 		{
 			get
@@ -55,12 +54,8 @@ namespace UnityEngine
 		public Bounds bounds => GetComponent(typeof(Collider)) is Collider c ? c.bounds : new Bounds(transform.position, transform.lossyScale);
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
-	public class MeshFilter : Component
-	{
-		public Mesh sharedMesh;
-		public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
-	}
+	public class SkinnedMeshRenderer : Renderer { }
+	public class MeshFilter : Component { public Mesh mesh; }
 
 	public class LineRenderer : Renderer
 	{
@@ -85,8 +80,8 @@ namespace UnityEngine
 		public float GetFloat(string propertyName) => floats.TryGetValue(propertyName, out var v) ? v : 0f;
 	}
 	public class Mesh : Object { }
-	public class Texture : Object { public int width, height; }
-	public class Texture2D : Texture { public Texture2D() { } public Texture2D(int width, int height) { this.width = width; this.height = height; } }
+	public class Texture : Object { }
+	public class Texture2D : Texture { }
 	public class RenderTexture : Texture { }
 	public class Sprite : Object { }
 	public class RuntimeAnimatorController : Object { }
@@ -101,12 +96,11 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop, mute;
 		/// <summary>HOST: every clip started, in order.</summary>
 		[NonSerialized] public List<AudioClip> played = new();
 		float playEnd = -1, shotEnd = -1;
 		bool playing;
-		public bool isPlaying => enabled && ((playing && (loop || Time.time < playEnd)) || Time.time < shotEnd);
+		public bool isPlaying => enabled && ((playing && Time.time < playEnd) || Time.time < shotEnd);
 		public void Play()
 		{
 			if (clip == null) return;
@@ -114,7 +108,6 @@ namespace UnityEngine
 			playEnd = Time.time + clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f);
 			played.Add(clip);
 		}
-		public void Stop() { playing = false; shotEnd = -1; }
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
 		{
 			if (clip == null) return;

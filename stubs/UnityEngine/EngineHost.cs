@@ -17,7 +17,7 @@ namespace UnityEngine
 		internal static int deferWake, frame;
 		internal static string pendingLevel;
 		static float fixedAcc;
-		internal class Call { public MonoBehaviour owner; public string method; public float at, every; }
+		internal class Call { public MonoBehaviour owner; public string method; public float at; }
 
 		/// <summary>Builds the scene of this name (the host's scene code).</summary>
 		public static Action<string> SceneLoader;
@@ -68,7 +68,7 @@ namespace UnityEngine
 			{
 				if (!invokes.Contains(c) || Time.time < c.at) continue;
 				if (c.owner.destroyed) { invokes.Remove(c); continue; }
-				if (c.every > 0) c.at += c.every; else invokes.Remove(c);
+				invokes.Remove(c);
 				Message(c.owner, c.method, null);
 			}
 			foreach (var c in coroutines.ToArray())
@@ -188,7 +188,7 @@ namespace UnityEngine
 			if (mi == null) return false;
 			try
 			{
-				var r = mi.Invoke(target, mi.GetParameters().Length == 1 ? new[] { arg } : null);
+				var r = mi.Invoke(target, mi == ms[1] ? new[] { arg } : null);
 				if (r is IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
 			}
 			catch (TargetInvocationException x) { Report(x.InnerException); }

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public Transform transform { get; }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public GameObject gameObject => this;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
@@ -55,7 +54,7 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { foreach (var c in comps) if (type.IsInstanceOfType(c)) return c; return null; }
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-		public T[] GetComponents<T>() => comps.FindAll(c => c is T).ConvertAll(c => (T)(object)c).ToArray();
+		public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in comps) if (c is T t) l.Add(t); return l.ToArray(); }
 		public Component GetComponentInChildren(Type type, bool includeInactive = false)
 		{
 			if (!includeInactive && !activeInHierarchy) return null;
@@ -71,11 +70,6 @@ namespace UnityEngine
 			if (!inactive && !activeInHierarchy) return;
 			foreach (var c in comps) if (c is T t) l.Add(t);
 			foreach (var ch in transform.children) ch.gameObject.Collect(l, inactive);
-		}
-		public T GetComponentInParent<T>()
-		{
-			for (var t = transform; t != null; t = t.parent) if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent(typeof(T)) is T c) return c;
-			return default;
 		}
 		public bool CompareTag(string t) => tag == t;
 
@@ -98,9 +92,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) => Array.Find(EngineHost.all.ToArray(), g => g.activeInHierarchy && g.tag == tag);
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => EngineHost.all.FindAll(g => g.activeInHierarchy && g.tag == tag).ToArray();
 	}
 
 	public class Component : Object
@@ -114,11 +105,9 @@ namespace UnityEngine
 		internal virtual void Detached() { }
 		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 		public bool CompareTag(string t) => go.tag == t;
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
 	}
@@ -137,7 +126,6 @@ namespace UnityEngine
 				if (value) Wake(); else if (on) { on = false; Msg("OnDisable"); }
 			}
 		}
-		public bool isActiveAndEnabled => on;
 		void Msg(string m) { if (this is MonoBehaviour) EngineHost.Message(this, m, null); }
 		internal void Wake()
 		{
@@ -163,14 +151,7 @@ namespace UnityEngine
 			EngineHost.Resume(c);
 			return c;
 		}
-		public void StopCoroutine(Coroutine c) => EngineHost.coroutines.Remove(c);
-		public void StopAllCoroutines() => EngineHost.coroutines.RemoveAll(c => c.owner == this);
-		public void Invoke(string methodName, float time) => EngineHost.invokes.Add(new EngineHost.Call { owner = this, method = methodName, at = Time.time + time, every = -1 });
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.invokes.Add(new EngineHost.Call { owner = this, method = methodName, at = Time.time + time, every = repeatRate });
-		public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.owner == this);
-		public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-		public bool IsInvoking(string methodName) => EngineHost.invokes.Exists(i => i.owner == this && i.method == methodName);
-		public static void print(object message) => Debug.Log(message);
+		public void Invoke(string methodName, float time) => EngineHost.invokes.Add(new EngineHost.Call { owner = this, method = methodName, at = Time.time + time });
 	}
 
 	public class YieldInstruction { }

@@ -29,7 +29,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation);
 		public static void Destroy(Object obj, float t = 0f) { if (!Dead(obj)) EngineHost.destroyQueue.Add((obj, Time.time + t)); }
-		public static void DestroyImmediate(Object obj) => EngineHost.Kill(obj, true);
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			var go = obj as GameObject ?? (obj as Component)?.gameObject;

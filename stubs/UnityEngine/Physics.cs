@@ -78,13 +78,13 @@ namespace UnityEngine
 				Rigidbody ri = rbs[i], rj = rbs[j];
 				Vector3 si = S(ri), sj = S(rj), lo = Vector3.Max(mn[i] + si, mn[j] + sj), hi = Vector3.Min(mx[i] + si, mx[j] + sj);
 				int ax = 0; for (int k = 1; k < 3; k++) if (hi[k] - lo[k] < hi[ax] - lo[ax]) ax = k;
-				float pen = hi[ax] - lo[ax];
-				if (pen <= 0) continue;
-				var nrm = Vector3.zero; nrm[ax] = mn[i][ax] + mx[i][ax] + 2 * si[ax] < mn[j][ax] + mx[j][ax] + 2 * sj[ax] ? -1 : 1;
+				if (hi[ax] - lo[ax] <= 0) continue;
+				Vector3 vi = Vel(ri), vj = Vel(rj), nrm = Vector3.zero;
+				nrm[ax] = mn[i][ax] + mx[i][ax] + 2 * (si[ax] - vi[ax] * dt) < mn[j][ax] + mx[j][ax] + 2 * (sj[ax] - vj[ax] * dt) ? -1 : 1;
+				float pen = nrm[ax] > 0 ? mx[j][ax] + sj[ax] - mn[i][ax] - si[ax] : mx[i][ax] + si[ax] - mn[j][ax] - sj[ax];
 				float wi = Dyn(ri) ? 1 / ri.mass : 0, wj = Dyn(rj) ? 1 / rj.mass : 0, w = wi + wj;
 				if (wi > 0) shift[ri] = si + nrm * (pen * wi / w);
 				if (wj > 0) shift[rj] = sj - nrm * (pen * wj / w);
-				Vector3 vi = Vel(ri), vj = Vel(rj);
 				float rel = Vector3.Dot(vi - vj, nrm);
 				if (rel >= 0) continue;
 				float imp = -rel / w;

@@ -34,8 +34,6 @@ namespace UnityEngine
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 		public void SetAsLastSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Add(this); } }
-		public void SetAsFirstSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Insert(0, this); } }
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 		public Transform Find(string n)
 		{
 			var t = this;
@@ -60,10 +58,9 @@ namespace UnityEngine
 		}
 		public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 		public Vector3 right { get => rotation * Vector3.right; set => rotation = FromTo(Vector3.right, value); }
-		public Vector3 up { get => rotation * Vector3.up; set => rotation = FromTo(Vector3.up, value); }
+		public Vector3 up => rotation * Vector3.up;
 
 		static float Div(float a, float b) => b == 0 ? 0 : a / b;
 		static Quaternion FromTo(Vector3 a, Vector3 b)
@@ -97,26 +94,22 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
-		public void Translate(Vector3 v, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? TransformDirection(v) : v;
-		public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
+		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self)
 		{
-			var q = Quaternion.Euler(euler);
+			var q = Quaternion.Euler(x, y, z);
 			if (relativeTo == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
 		}
-		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			var q = Quaternion.AngleAxis(angle, axis);
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
-		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-		public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		public void LookAt(Transform target) => LookAt(target.position);
+		public void LookAt(Vector3 worldPosition)
 		{
 			var d = worldPosition - position;
-			if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
+			if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, Vector3.up);
 		}
 	}
 }

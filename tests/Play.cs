@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts a scene through the example's scene code (as the program does) with a fresh save folder,
+// and runs its frames.
+public static class Play {
+	public static RoomManager Start(string scene, bool vr = false) {
+		SteamManager.Reset();
+		SteamVR_Controller.Reset();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "cat-tests", Guid.NewGuid().ToString("N"));
+		GameManager.saveData = null;
+		Scenes.Start(scene, vr);
+		foreach(GameObject go in EngineHost.Objects)
+			if(go.GetComponent<RoomManager>() != null)
+				return go.GetComponent<RoomManager>();
+		return null;
+	}
+
+	public static void Frames(int n) {
+		for(int i = 0; i < n; i++)
+			EngineHost.Step(0.02f);
+	}
+
+	public static void Seconds(float s) { Frames((int)Math.Round(s * 50)); }
+
+	// Runs until the level has initialized (the intro, where there is one, ends by itself).
+	public static RoomManager Level(string scene = "ProceduralGeneration", bool vr = false) {
+		Start(scene, vr);
+		for(int i = 0; i < 2000 && (LevelManager.roomManager == null || !LevelManager.roomManager.initialized); i++)
+			EngineHost.Step(0.02f);
+		Assert.True(LevelManager.roomManager.initialized);
+		return LevelManager.roomManager;
+	}
+
+	public static void Key(KeyCode k) {
+		Input.SetKey(k, true); Frames(1);
+		Input.SetKey(k, false); Frames(1);
+	}
+
+	public static void Click(GameObject button) {
+		UIEventListener.Get(button).onClick(button);
+	}
+
+	public static void NoErrors() {
+		Assert.Empty(EngineHost.Errors);
+	}
+}
