@@ -14,34 +14,43 @@ public static class Program {
 			return 0;
 		}
 		float seconds = pos.Count > 1 ? float.Parse(pos[1], CultureInfo.InvariantCulture) : 60;
-		// Key lines: <second> <KeyCode> <down|up>
+		// Key lines: <second> <KeyCode> <down|up>; VR controller lines: <second> controller<index> <vx> <vy> <vz> (velocity)
 		List<(float t, KeyCode key, bool down)> keys = new List<(float, KeyCode, bool)>();
+		List<(float t, int dev, Vector3 v)> swings = new List<(float, int, Vector3)>();
 		if(Console.IsInputRedirected) {
 			string line;
 			while((line = Console.In.ReadLine()) != null) {
 				string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 				if(w.Length == 3) keys.Add((float.Parse(w[0], CultureInfo.InvariantCulture), Enum.Parse<KeyCode>(w[1], true), w[2] == "down"));
+				if(w.Length == 5) swings.Add((F(w[0]), int.Parse(w[1].Substring(10)), new Vector3(F(w[2]), F(w[3]), F(w[4]))));
 			}
 			keys.Sort((a, b) => a.t.CompareTo(b.t));
+			swings.Sort((a, b) => a.t.CompareTo(b.t));
 		}
 		Scenes.Start(pos[0], Array.IndexOf(args, "--vr") >= 0);
-		int k = 0, frames = (int)Math.Round(seconds * 50);
+		int k = 0, s = 0, frames = (int)Math.Round(seconds * 50);
 		float nextHud = 1;
 		bool started = false;
 		for(int f = 0; f < frames && !Application.quitRequested; f++) {
 			for(; k < keys.Count && keys[k].t <= f * 0.02f + 1e-4f; k++) Input.SetKey(keys[k].key, keys[k].down);
+			for(; s < swings.Count && swings[s].t <= f * 0.02f + 1e-4f; s++) SteamVR_Controller.Input(swings[s].dev).velocity = swings[s].v;
 			EngineHost.Step(0.02f);
 			RoomManager rm = LevelManager.roomManager;
 			if(rm != null && rm.initialized && !started) {
 				started = true;
-				Console.WriteLine("[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s] level started");
+				Console.WriteLine("[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s] level started, player " + rm.playerObj.name + ", mode " + LevelManager.currGameMode.mode);
 			}
 			if(Time.time >= nextHud - 1e-3f) {
 				nextHud = MathF.Round(Time.time) + 1;
 				if(rm != null && rm.playerUI != null && rm.playerUI.timerLabel != null)
-					Console.WriteLine("[" + MathF.Round(Time.time) + " s] HUD " + rm.playerUI.timerLabel.text.Replace("\n", " ") + " | score " + (rm.playerUI.scoreLabel != null ? rm.playerUI.scoreLabel.text.Replace("\n", " ") : ""));
+					Console.WriteLine("[" + MathF.Round(Time.time) + " s] HUD " + Line(rm.playerUI.timerLabel) + " | score " + Line(rm.playerUI.scoreLabel));
 			}
 		}
+		if(Application.quitRequested) Console.WriteLine("[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s] quit requested");
 		return 0;
 	}
+
+	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	static string Line(UILabel l) { return l == null || l.text == null ? "" : l.text.Replace("\n", " "); }
 }

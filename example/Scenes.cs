@@ -6,8 +6,9 @@ using UnityEngine.UI;
 
 // Builds from code what the game's Unity scenes and prefabs hold: objects, components and inspector
 // values, with blank placeholder art. The host and the tests start scenes through it.
-public static class Scenes {
-	public static readonly string[] Names = { "VRMainMenu", "Tutorial", "ProceduralGeneration" };
+public static partial class Scenes {
+	// Build order: index 0 is the desktop main menu (LoadLevel(0)); menus are empty scenes here
+	public static readonly string[] Names = { "MainMenuNewTest", "VRMainMenu", "Tutorial", "ProceduralGeneration" };
 	// Scene loads start the VR player when set
 	public static bool VR;
 
@@ -15,6 +16,10 @@ public static class Scenes {
 	static readonly (string name, string type, int pts, int num, int dol, float size)[] Toys = {
 		("Mug", "Kitchen", 10, 1, 5, 0.2f), ("Plate", "Kitchen", 15, 1, 10, 0.25f),
 		("Vase", "Decor", 25, 2, 40, 0.3f), ("Book", "Office", 5, 1, 2, 0.25f), ("Lamp", "Decor", 20, 1, 25, 0.3f) };
+	// Collectibles: name (localization key), type (0 upgrade, 1 power-up), move, jump, swat, time scale
+	static readonly (string name, int type, int move, int jump, int swat, float scale)[] Collectibles = {
+		("UpgradeMove", 0, 1, 0, 0, 1), ("UpgradeJump", 0, 0, 1, 0, 1), ("UpgradeSwat", 0, 0, 0, 1, 1),
+		("PowerUpSpeed", 1, 3, 2, 0, 1), ("PowerUpSlowMo", 1, 2, 0, 0, 0.5f) };
 	// Furniture: name, size, against a wall
 	static readonly (string name, Vector3 size, bool wall)[] Furniture = {
 		("Table", new Vector3(1.2f, 0.8f, 0.8f), false), ("Counter", new Vector3(1.6f, 0.9f, 0.6f), true),
@@ -25,7 +30,15 @@ public static class Scenes {
 		("LivingRoom", new[] { "Shelf", "Table" }, new[] { "Vase", "Lamp", "Book" }, 40),
 		("Bedroom", new[] { "Dresser", "Nightstand" }, new[] { "Book", "Lamp", "Mug" }, 25) };
 
+	const int GroundCheckLayer = 8;
+	// Special events: event object prefab, name key, duration, spawned in the current room at height y, flashy
+	public static readonly (string obj, string key, float dur, bool inRoom, float y, bool flashy)[] Events = {
+		("DimLights", "EventDimLights", 20, false, 0, false), ("DiscoLights", "EventDiscoLights", 20, false, 0, true),
+		("Gravity", "EventGravity", 20, false, 0, false), ("LaserPointer", "EventLaserPointer", 25, true, 2.5f, false),
+		("RandHiVal", "EventRandHiVal", 20, false, 0, false), ("SpawnMouse", "EventSpawnMouse", 25, true, 0.1f, false) };
+
 	static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+	static CatList cats;
 
 	// A fresh run in the named scene: engine and run state reset, then the scene built.
 	public static void Start(string name, bool vr = false) {
@@ -44,12 +57,14 @@ public static class Scenes {
 
 	// The SceneLoader: builds one scene by name (Application.LoadLevel comes here too)
 	public static void Build(string name) {
-		if(name != "Tutorial" && name != "ProceduralGeneration") {
-			Debug.Log("Scene " + name + " has nothing built for it here");
-			return;
-		}
 		EngineHost.PrefabMode = true;
 		try { MakePrefabs(); } finally { EngineHost.PrefabMode = false; }
+		// Layer matrix: the cat's ground check meets no room trigger (Ignore Raycast)
+		Physics.IgnoreLayerCollision(GroundCheckLayer, 2);
+		if(name == "VRMainMenu") {
+			MakeVRMenu();
+			return;
+		}
 		RoomManager rm = MakeRoomManager(name == "Tutorial");
 		GameObject floor = Box("Floor", null, new Vector3(0, -0.1f, 0), new Vector3(40, 0.1f, 40), "Level");
 		floor.tag = "Floor";
@@ -109,12 +124,12 @@ public static class Scenes {
 		prefabs["FallParticles"] = Obj("FallParticles", null, typeof(MeshRenderer), typeof(ParticleManager));
 		prefabs["AudioObj"] = Obj("AudioObj", null, typeof(AudioSource), typeof(ParticleManager));
 		prefabs["EventUI"] = Obj("EventUI", null, typeof(UILabel), typeof(EventPopup));
+		MakeEventObjects();
 		prefabs["AchNotif"] = Obj("AchNotif", null, typeof(UILabel));
-		prefabs["Upgrade"] = Trigger("Upgrade", null, Vector3.one * 0.4f, typeof(MeshRenderer), typeof(Collectible));
-		prefabs["PowerUp"] = Trigger("PowerUp", null, Vector3.one * 0.4f, typeof(MeshRenderer), typeof(Collectible));
-		prefabs["Upgrade"].GetComponent<Collectible>().collName = "Upgrade";
-		Collectible pu = prefabs["PowerUp"].GetComponent<Collectible>();
-		pu.collName = "PowerUp"; pu.collType = 1;
+		foreach(var c in Collectibles) {
+			Collectible co = (prefabs[c.name] = Trigger(c.name, null, Vector3.one * 0.4f, typeof(MeshRenderer), typeof(Collectible))).GetComponent<Collectible>();
+			co.collName = c.name; co.collType = c.type; co.addMove = c.move; co.addJump = c.jump; co.addSPower = c.swat; co.powerUpTimeScale = c.scale;
+		}
 
 		GameObject cat = Obj("Cat", null, typeof(CapsuleCollider), typeof(CatAnimationManager));
 		cat.GetComponent<CapsuleCollider>().height = 0.05f;
@@ -132,6 +147,29 @@ public static class Scenes {
 
 		prefabs["Player"] = MakePlayer();
 		prefabs["VRPlayer"] = MakeVRPlayer();
+		cats = MakeCats();
+	}
+
+	// The event objects, a laser target (a paw catches it) and a mouse that runs about the room
+	static void MakeEventObjects() {
+		int walls = (1 << LayerMask.NameToLayer("Level")) | (1 << LayerMask.NameToLayer("Wall"));
+		prefabs["DimLights"] = Obj("DimLights", null, typeof(DimLightsEvent));
+		prefabs["DiscoLights"] = Obj("DiscoLights", null, typeof(DiscoLightsEvent));
+		prefabs["DiscoLights"].GetComponent<DiscoLightsEvent>().lightCookie = Tex("DiscoCookie");
+		prefabs["Gravity"] = Obj("Gravity", null, typeof(GravityEvent));
+		prefabs["RandHiVal"] = Obj("RandHiVal", null, typeof(RandHiValEvent));
+		LaserPointerEvent lp = Obj("LaserPointer", null, typeof(LaserPointerEvent)).GetComponent<LaserPointerEvent>();
+		lp.numTargets = 3; lp.rayLayers = walls; lp.treasureBox = prefabs["TreasureBox"]; lp.doneSound = Clip("LaserDone");
+		lp.targetPrefab = Trigger("LaserTarget", null, new Vector3(0.3f, 0.1f, 0.3f), typeof(MeshRenderer), typeof(SwitchLaserTarget));
+		prefabs["LaserPointer"] = lp.gameObject;
+		GameObject mouse = Trigger("Mouse", null, new Vector3(0.3f, 0.15f, 0.15f), typeof(MeshRenderer), typeof(Rigidbody), typeof(AI2DController), typeof(MouseScript));
+		AI2DController ai = mouse.GetComponent<AI2DController>();
+		ai.thisRB = mouse.GetComponent<Rigidbody>(); ai.thisRB.isKinematic = true; ai.speed = 2; ai.hitLayers = walls;
+		mouse.GetComponent<MouseScript>().treasureBox = prefabs["TreasureBox"];
+		mouse.GetComponent<MouseScript>().catchSound = Clip("MouseCaught");
+		SpawnObjEvent so = Obj("SpawnMouse", null, typeof(SpawnObjEvent)).GetComponent<SpawnObjEvent>();
+		so.objectPrefab = mouse; so.spawnIndicator = true; so.indicatorText = "!";
+		prefabs["SpawnMouse"] = so.gameObject;
 	}
 
 	// Each PlayerUI field gets a child named after it holding a component of its type (or itself for
@@ -139,6 +177,7 @@ public static class Scenes {
 	static readonly (string at, string name, Type type)[] UIExtras = {
 		("optionsPanelDesktop", null, typeof(OptionsPanel)), ("optionsPanelDesktop", "OptionsBackButton", null),
 		("optionsButton", "OptionsLabel", typeof(UILabel)), ("saveLevelButton", "Label", typeof(UILabel)),
+		("saveLevelButton", null, typeof(UIButton)), ("saveLevelButton", null, typeof(UIKeyNavigation)),
 		("saveLevelPreview", null, typeof(SavedLevelButton)), ("shopListItem", "Icon", typeof(UISprite)),
 		("shopListItem", "Count", typeof(UILabel)), ("HUDPanel", "MainHUD", null), ("timerObj", "TimerUI", null),
 		("scorePanel", "ScoreBG", null) };
@@ -172,14 +211,17 @@ public static class Scenes {
 		cam.GetComponent<MeowthButton>().meowSource = p.GetComponent<AudioSource>();
 		cam.GetComponent<MeowthButton>().grabLayers = 1 << LayerMask.NameToLayer("PlayObj");
 		Transform paws = Obj("Paws", cam.transform).transform;
-		GameObject paw = Trigger("Paw", paws, Vector3.one * 0.2f, typeof(MeshRenderer), typeof(SwatPaw));
+		// The paw reaches from the cat's feet to a little above its eyes, so it swats what stands on the
+		// furniture under the cat or on a low table beside it
+		GameObject paw = Trigger("Paw", paws, new Vector3(0.4f, 0.9f, 0.4f), typeof(MeshRenderer), typeof(SwatPaw));
 		// EnterRoom reads the player's head at child 0/0/0/2
 		Obj("Mouth", paws);
 		Obj("Head", paws);
 		paw.tag = "Paw";
-		paw.transform.localPosition = new Vector3(0, -0.2f, 0.4f);
+		paw.transform.localPosition = new Vector3(0, -0.35f, 0.4f);
 		GameObject ground = Trigger("GroundCheck", p.transform, new Vector3(0.4f, 0.2f, 0.4f), typeof(SetGrounded));
 		ground.transform.localPosition = new Vector3(0, -0.5f, 0);
+		ground.layer = GroundCheckLayer;
 		RigidbodyFPS fps = p.GetComponent<RigidbodyFPS>();
 		ground.GetComponent<SetGrounded>().playerScript = fps;
 		fps.startSpeed = 5; fps.FPSCamera = cam.GetComponent<Camera>(); fps.thisCollider = col; fps.thisRB = p.GetComponent<Rigidbody>();
@@ -213,6 +255,7 @@ public static class Scenes {
 			vp.fadeObject = Obj("Fade", head, typeof(MeshRenderer));
 		}
 		paws[0].otherPaw = paws[1]; paws[1].otherPaw = paws[0];
+		AddVRParts(p, paws);
 		AddPlayerUI(p);
 		return p;
 	}
@@ -233,22 +276,18 @@ public static class Scenes {
 		rm.menuRenderTexture = new RenderTexture { name = "MenuRT" };
 		rm.debugAnimStates = new List<string> { "Idle", "Sit", "Groom" };
 
-		Cat cat = ScriptableObject.CreateInstance<Cat>();
-		cat.name = cat.catName = "Tabby";
-		cat.catPrefab = prefabs["CatModel"];
-		cat.furMat = new Material { name = "Fur" }; cat.furTex = Tex("TabbyFur"); cat.pawTex = Tex("TabbyPaw");
-		cat.meowAudios.Add(Clip("Meow1")); cat.meowAudios.Add(Clip("Meow2"));
-		rm.defaultCat = cat;
-		CatList cats = ScriptableObject.CreateInstance<CatList>();
-		Cat locked = UnityEngine.Object.Instantiate(cat);
-		locked.catName = "Magoo"; locked.locked = true;
-		cats.catList = new[] { cat, locked };
-		Resources.Register("CatList", cats);
+		rm.defaultCat = cats.catList[0];
 
 		rm.upgradeList = ScriptableObject.CreateInstance<UpgradeList>();
-		rm.upgradeList.upgradesCommon.Add(prefabs["Upgrade"]);
-		rm.upgradeList.powerUps.Add(prefabs["PowerUp"]);
+		foreach(var c in Collectibles) (c.type == 0 ? rm.upgradeList.upgradesCommon : rm.upgradeList.powerUps).Add(prefabs[c.name]);
 		rm.specialEvents = new List<SpecialEvent>();
+		foreach(var e in Events) {
+			SpecialEvent ev = ScriptableObject.CreateInstance<SpecialEvent>();
+			ev.name = e.obj;
+			ev.init(e.key, e.key, e.dur, prefabs[e.obj], e.inRoom, 0, e.y, 0, e.flashy);
+			rm.specialEvents.Add(ev);
+		}
+		rm.forceEvent = rm.specialEvents[3];
 		rm.introMotives = ScriptableObject.CreateInstance<MotiveTextList>();
 		for(int i = 0; i < 3; i++) { rm.introMotives.motives.Add("Motive" + i); rm.introMotives.directives.Add("Directive" + i); }
 		rm.photosCats = Photos("Cat"); rm.photosDogs = Photos("Dog");
@@ -276,12 +315,27 @@ public static class Scenes {
 				EngineHost.PrefabMode = true;
 				GameObject w = Obj(f.Name, null, f.FieldType);
 				if(f.Name == "tickerSprite") w.AddComponent<PhysObjSprite>();
-				if(f.Name == "upgradeIndicator") w.AddComponent<UIIndicator>();
+				if(f.Name == "upgradeIndicator") { w.AddComponent<UIIndicator>(); w.AddComponent<UILocalize>(); }
 				EngineHost.PrefabMode = false;
 				f.SetValue(rm, w.GetComponent(f.FieldType));
 			}
 		}
 		return rm;
+	}
+
+	// The cats: the default one and a locked one (registered as the CatList resource)
+	static CatList MakeCats() {
+		Cat cat = ScriptableObject.CreateInstance<Cat>();
+		cat.name = cat.catName = "Tabby";
+		cat.catPrefab = prefabs["CatModel"];
+		cat.furMat = new Material { name = "Fur" }; cat.furTex = Tex("TabbyFur"); cat.pawTex = Tex("TabbyPaw");
+		cat.meowAudios.Add(Clip("Meow1")); cat.meowAudios.Add(Clip("Meow2"));
+		CatList cats = ScriptableObject.CreateInstance<CatList>();
+		Cat locked = UnityEngine.Object.Instantiate(cat);
+		locked.catName = "Magoo"; locked.locked = true;
+		cats.catList = new[] { cat, locked };
+		Resources.Register("CatList", cats);
+		return cats;
 	}
 
 	static FramePhotoList Photos(string kind) {

@@ -5,6 +5,10 @@ using UnityEngine;
 public class EventPopup : MonoBehaviour {
 	public float delay = 3;
 
+	public virtual void Start() {
+		Debug.Log("Event popup: " + LevelManager.currEvents[0].eventName + " in " + delay + " s");
+	}
+
 	public virtual void Update() {
 		delay -= Time.deltaTime;
 		if(delay > 0)

@@ -3414,7 +3414,7 @@ public virtual string GetTimeString(float t) {
 	
 	string timeString = string.Empty;
 	// Within the last 30 seconds, hundredths are shown.
-	if(t > 30) timeString = minutes.ToString("00") + ":" + seconds.ToString("00");
+	if(t > 30) timeString = minutes.ToString("00") + ":" + Mathf.FloorToInt(seconds).ToString("00");
 	else timeString = minutes.ToString("00") + ":" + seconds.ToString("00.00");
 	
 	return timeString;

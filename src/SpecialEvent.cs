@@ -19,6 +19,7 @@ public class SpecialEvent : ScriptableObject {
 
 	// Spawns the event object in the current room (at the room's floor centre + spawn offset) or at the spawn point.
 	public virtual void StartEvent() {
+		Debug.Log("Event " + eventName + " started for " + eventDur + " s");
 		if (spawnObj == null) return;
 		Transform room = LevelManager.currRoomTransform;
 		Bounds bounds = LevelManager.currBuildingBounds;
@@ -39,6 +40,7 @@ public class SpecialEvent : ScriptableObject {
 	}
 
 	public virtual void StopEvent() {
+		Debug.Log("Event " + eventName + " ended");
 		if (eventObj != null) eventObj.StopEvent();
 		eventObj = null;
 	}

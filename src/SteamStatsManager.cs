@@ -18,7 +18,8 @@ public static class SteamStatsManager {
 	};
 
 	public static List<Achievement> AchievementList = CreateList();
-	public static bool statsValid;
+	// The user's stats arrive from Steam once it is running.
+	public static bool statsValid { get { return SteamManager.Initialized; } }
 	public static SteamLeaderboard_t objectiveLeaderboard;
 
 	static List<Achievement> CreateList() {

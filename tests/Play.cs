@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -43,6 +44,15 @@ public static class Play {
 
 	public static void Click(GameObject button) {
 		UIEventListener.Get(button).onClick(button);
+	}
+
+	// Every active component of this type in the scene.
+	public static List<T> All<T>() where T : Component {
+		List<T> l = new List<T>();
+		foreach(GameObject go in EngineHost.Objects)
+			if(go.activeInHierarchy && go.GetComponent<T>() != null)
+				l.Add(go.GetComponent<T>());
+		return l;
 	}
 
 	public static void NoErrors() {

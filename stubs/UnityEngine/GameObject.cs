@@ -83,6 +83,7 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			var path = name.Split('/', StringSplitOptions.RemoveEmptyEntries);
+			if (path.Length == 0) return null;
 			foreach (var g in EngineHost.all.ToArray())
 			{
 				if (!g.activeInHierarchy || g.name != path[0] || (name.StartsWith("/") && g.transform.parent != null)) continue;

@@ -12,8 +12,16 @@ namespace UnityEngine
 		public static bool queriesHitTriggers = true;
 		class Pair { public Collider a, b; public bool trig; public Vector3 point, normal, va, vb; }
 		static Dictionary<long, Pair> pairs = new();
+		static readonly int[] ignored = new int[32];
 
-		internal static void Reset() { gravity = new Vector3(0, -9.81f, 0); queriesHitTriggers = true; pairs.Clear(); }
+		internal static void Reset() { gravity = new Vector3(0, -9.81f, 0); queriesHitTriggers = true; pairs.Clear(); Array.Clear(ignored); }
+
+		// The project's layer collision matrix: colliders on these two layers never meet.
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			if (ignore) { ignored[layer1] |= 1 << layer2; ignored[layer2] |= 1 << layer1; }
+			else { ignored[layer1] &= ~(1 << layer2); ignored[layer2] &= ~(1 << layer1); }
+		}
 
 		static bool Dyn(Rigidbody r) => r != null && !r.isKinematic;
 		static Vector3 Vel(Rigidbody r) => r != null ? r.velocity : Vector3.zero;
@@ -61,7 +69,7 @@ namespace UnityEngine
 				{
 					int i = idx[a], j = idx[b];
 					Rigidbody ri = rbs[i], rj = rbs[j];
-					if (ReferenceEquals(ri, rj) || mn[i].y > mx[j].y + Eps || mn[j].y > mx[i].y + Eps || mn[i].z > mx[j].z + Eps || mn[j].z > mx[i].z + Eps) continue;
+					if (ReferenceEquals(ri, rj) || (ignored[cols[i].gameObject.layer] & (1 << cols[j].gameObject.layer)) != 0 || mn[i].y > mx[j].y + Eps || mn[j].y > mx[i].y + Eps || mn[i].z > mx[j].z + Eps || mn[j].z > mx[i].z + Eps) continue;
 					bool trig = cols[i].isTrigger || cols[j].isTrigger;
 					if (!trig && (!Dyn(ri) && !Dyn(rj) || linked.Contains((ri, rj)))) continue;
 					Vector3 lo = Vector3.Max(mn[i], mn[j]), hi = Vector3.Min(mx[i], mx[j]);

@@ -1,0 +1,173 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 6: special events, scheduled (popup) or started by the debug keys, each changing the level and
+// putting it back when it ends.
+public class EventTests {
+	static IEnumerable<T> All<T>() where T : Component {
+		return EngineHost.Objects.Select(g => g.GetComponent<T>()).Where(c => c != null).ToList();
+	}
+
+	// A level with the named event next in the queue, started by debug key 4 as in an editor build.
+	static RoomManager Started(string key, RoomManager rm = null) {
+		rm = rm ?? Play.Level();
+		SpecialEvent ev = LevelManager.currEvents.First(e => e.eventName == key);
+		LevelManager.currEvents.Remove(ev);
+		LevelManager.currEvents.Insert(0, ev);
+		Application.isEditor = true;
+		Play.Key(KeyCode.Alpha4);
+		Assert.True(rm.inEvent);
+		Assert.True(rm.playerUI.eventPanel.activeSelf);
+		Assert.Contains(Localization.Get(key), rm.playerUI.eventLabel.text);
+		return rm;
+	}
+
+	// Runs past the event's duration: the schedule ends it by itself.
+	static void RunOut(RoomManager rm, float dur) {
+		Play.Seconds(dur + 0.5f);
+		Assert.False(rm.inEvent);
+		Assert.False(rm.playerUI.eventPanel.activeSelf);
+		Play.NoErrors();
+	}
+
+	static Vector3 Paw() { return EngineHost.Objects.First(g => g.CompareTag("Paw")).transform.position; }
+
+	[Theory]
+	[InlineData(59, false)]
+	[InlineData(61, true)]
+	public void ScheduleShowsThePopupOnlyWhenTheEventCanFinishWithAMinuteLeft(float spare, bool starts) {
+		RoomManager rm = Play.Level();
+		bool popup = false;
+		for(int i = 0; i < 950 && !rm.inEvent; i++) {
+			if(LevelManager.currEvents.Count > 0) rm.gameTimer = LevelManager.currEvents[0].eventDur + spare;
+			EngineHost.Step(0.1f);
+			popup |= All<EventPopup>().Any();
+		}
+		Assert.Equal(starts, popup);
+		Assert.Equal(starts, rm.inEvent);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void DimLightsDarkensAndMutesThenRestores() {
+		RoomManager rm = Play.Level();
+		PlayerPrefs.SetInt("MusicVolume", 7);
+		float light = rm.roomLight.intensity;
+		Started("EventDimLights", rm);
+		Assert.Equal(0.1f, rm.roomLight.intensity);
+		Assert.Equal(0, rm.audioSourceMusic.volume);
+		RunOut(rm, 20);
+		Assert.Equal(light, rm.roomLight.intensity);
+		Assert.Equal(0.7f, rm.audioSourceMusic.volume, 3);
+		Assert.True(rm.audioSourceMusic.isPlaying);
+	}
+
+	[Fact]
+	public void DiscoLightsColoursTheLightUntilTheFlashyOptionStopsIt() {
+		RoomManager rm = Play.Level();
+		Color colour = rm.roomLight.color;
+		Light room = rm.roomLight;
+		Started("EventDiscoLights", rm);
+		Light helper = All<Light>().Single(l => l.name == "TempLight");
+		Assert.Equal(0.3f, helper.intensity);
+		Assert.Equal(colour, helper.color);
+		Assert.NotNull(room.cookie);
+		Assert.Equal(1.5f, room.intensity);
+		Play.Seconds(1.5f);
+		Assert.NotEqual(colour, room.color);
+		PlayerPrefs.SetInt("FlashyEffects", 1);
+		Play.Seconds(1.1f);
+		Assert.False(rm.inEvent);
+		Assert.Null(room.cookie);
+		Assert.Equal(colour.r, room.color.r, 3); Assert.Equal(colour.g, room.color.g, 3); Assert.Equal(colour.b, room.color.b, 3);
+		Assert.DoesNotContain(All<Light>(), l => l.name == "TempLight");
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void GravityEventLowersGravityThenRestores() {
+		RoomManager rm = Started("EventGravity");
+		Assert.Equal(new Vector3(0, -1.622f, 0), Physics.gravity);
+		RunOut(rm, 20);
+		Assert.Equal(new Vector3(0, -9.81f, 0), Physics.gravity);
+	}
+
+	[Fact]
+	public void LaserPointerTargetsCaughtInOrderGiveATreasureBoxAndEndTheEvent() {
+		RoomManager rm = Play.Level();
+		Application.isEditor = true;
+		Play.Key(KeyCode.U);
+		Assert.True(rm.inEvent);
+		LaserPointerEvent lp = All<LaserPointerEvent>().Single();
+		List<SwitchLaserTarget> targets = All<SwitchLaserTarget>().ToList();
+		Assert.Equal(3, targets.Count);
+		Assert.All(targets, t => Assert.True(LevelManager.currBuildingBounds.Contains(t.transform.position)));
+		// A paw on a target that is not the current one changes nothing
+		GameObject other = targets.First(t => t.gameObject != lp.currTarget).gameObject;
+		Vector3 away = other.transform.position;
+		other.transform.position = Paw();
+		Play.Frames(2);
+		Assert.NotEqual(other, lp.currTarget);
+		other.transform.position = away;
+		Play.Frames(2);
+		List<GameObject> caught = new List<GameObject>();
+		while(rm.inEvent && caught.Count < 3) {
+			GameObject cur = lp.currTarget;
+			Assert.Contains(All<UIIndicator>(), i => i.target == cur.transform);
+			caught.Add(cur);
+			cur.transform.position = Paw();
+			Play.Frames(2);
+		}
+		Assert.Equal(3, caught.Distinct().Count());
+		Assert.False(rm.inEvent);
+		Assert.Equal(1, GameManager.saveData.statInts["LaserPointersCaught"]);
+		Assert.Single(EngineHost.Objects, g => g.name == "TreasureBox(Clone)");
+		Assert.Empty(All<SwitchLaserTarget>());
+		Assert.DoesNotContain(All<UIIndicator>(), i => caught.Any(c => i.target == c.transform));
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void RandomHighValueObjectDoublesTheMultiplierOnTheHUDThenRestores() {
+		RoomManager rm = Play.Level();
+		GameMode gm = LevelManager.currGameMode;
+		string obj = gm.highValObj;
+		int mult = gm.valMultiplier;
+		List<string> pool = new List<string>(gm.valObjs);
+		Started("EventRandHiVal", rm);
+		Assert.Contains(gm.highValObj, pool);
+		Assert.Equal(2 * mult, gm.valMultiplier);
+		Assert.Equal(gm.highValObj, rm.playerUI.highValObjSpr.spriteName);
+		Assert.Equal("= " + (2 * mult).ToString("n0"), rm.playerUI.highValObjPts.text);
+		RunOut(rm, 20);
+		Assert.Equal(obj, gm.highValObj);
+		Assert.Equal(mult, gm.valMultiplier);
+		Assert.Equal(obj, rm.playerUI.highValObjSpr.spriteName);
+		Assert.Equal("= " + mult.ToString("n0"), rm.playerUI.highValObjPts.text);
+	}
+
+	[Fact]
+	public void SpawnedMouseRunsWithAnIndicatorAndCatchingItEndsTheEvent() {
+		RoomManager rm = Started("EventSpawnMouse");
+		MouseScript mouse = All<MouseScript>().Single();
+		Bounds room = LevelManager.currRoomTransform.Find("Trigger").GetComponent<Collider>().bounds;
+		Assert.True(room.Contains(mouse.transform.position));
+		UIIndicator ind = All<UIIndicator>().Single(i => i.target == mouse.transform);
+		Assert.Equal("!", ind.GetComponent<UILabel>().text);
+		Vector3 start = mouse.transform.position;
+		Play.Seconds(1);
+		Assert.NotEqual(start, mouse.transform.position);
+		Assert.True(rm.inEvent);
+		mouse.transform.position = Paw();
+		Play.Frames(3);
+		Assert.False(rm.inEvent);
+		Assert.Equal(1, GameManager.saveData.statInts["MiceCaught"]);
+		Assert.Single(EngineHost.Objects, g => g.name == "TreasureBox(Clone)");
+		Assert.Empty(All<MouseScript>());
+		Assert.Empty(All<SpawnObjEvent>());
+		Assert.DoesNotContain(ind.gameObject, EngineHost.Objects);
+		Play.NoErrors();
+	}
+}

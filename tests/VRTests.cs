@@ -1,0 +1,277 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Valve.VR;
+using Xunit;
+
+// The VR paws, menu, HUD and teleport arc, driven through the SteamVR stand-in's devices.
+public class VRTests {
+	static SteamVR_Controller.Device Dev(int i) { return SteamVR_Controller.Input(i); }
+	static T[] All<T>() where T : Component { return EngineHost.Objects.Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray(); }
+	static VRPaws Paw(int i) { return All<VRPaws>().First(p => (int)p.trackedObj.index == i); }
+	static void Press(int dev, EVRButtonId b) {
+		Dev(dev).SetButton(b, true); Play.Frames(1);
+		Dev(dev).SetButton(b, false); Play.Frames(1);
+	}
+	static void Menu() { Play.Start("VRMainMenu"); Play.Seconds(0.6f); }
+	static void Swing(VRPaws paw, Vector3 from, Vector3 v, float s) {
+		paw.transform.position = from;
+		Dev((int)paw.trackedObj.index).velocity = v;
+		Play.Seconds(s);
+		Dev((int)paw.trackedObj.index).velocity = Vector3.zero;
+	}
+
+	[Fact]
+	public void PawVelocityComesThroughPlayAreaOriginAndMovesThePaw() {
+		Menu();
+		GameObject.Find("VRPlayer").transform.rotation = Quaternion.Euler(0, 90, 0);
+		VRPaws paw = Paw(1);
+		Vector3 p0 = paw.transform.position;
+		Dev(1).velocity = new Vector3(0, 0, 1);
+		Play.Seconds(0.5f);
+		Assert.True(Vector3.Distance(paw.thisVel, new Vector3(1, 0, 0)) < 1e-3f);
+		Vector3 moved = paw.transform.position - p0;
+		Assert.InRange(moved.x, 0.4f, 0.6f);
+		Assert.InRange(moved.z, -0.01f, 0.01f);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void HoldingMenuButtonThreeSecondsFadesToMenuAndResetsRun() {
+		Play.Level(vr: true);
+		VRPaws paw = Paw(1);
+		Dev(1).SetButton(EVRButtonId.k_EButton_ApplicationMenu, true);
+		Play.Seconds(2);
+		Dev(1).SetButton(EVRButtonId.k_EButton_ApplicationMenu, false);
+		Play.Seconds(2);
+		Assert.Equal("ProceduralGeneration", Application.loadedLevelName);
+		Assert.False(paw.pawText.gameObject.activeSelf);
+		LevelManager.currScore = 50;
+		Dev(1).SetButton(EVRButtonId.k_EButton_ApplicationMenu, true);
+		Play.Seconds(1.5f);
+		Assert.Equal("Returning to menu in: 2", paw.pawText.text);
+		Play.Seconds(3);
+		Assert.Equal("VRMainMenu", Application.loadedLevelName);
+		Assert.Equal(0, LevelManager.currScore);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void GripMeowsCurrentCatAndCountsMeows() {
+		Menu();
+		Cat cat = LevelManager.currCat;
+		Press(2, EVRButtonId.k_EButton_Grip);
+		Assert.True(Paw(2).aSource.isPlaying);
+		Assert.Contains(Paw(2).aSource.clip, cat.meowAudios);
+		Press(1, EVRButtonId.k_EButton_Grip);
+		Assert.False(Paw(1).aSource.isPlaying);
+		Assert.Equal(1, GameManager.saveData.statInts["TotalMeows"]);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TouchpadCyclesCatsBothWaysWithWrapAround() {
+		Menu();
+		VRPaws paw = Paw(1);
+		Cat[] cats = paw.catSelectControl.catList.catList;
+		Assert.Equal(3, cats.Length);
+		Press(1, EVRButtonId.k_EButton_SteamVR_Touchpad);
+		Assert.True(paw.catThumb.gameObject.activeSelf);
+		Assert.Same(cats[0], LevelManager.currCat);
+		foreach(var (x, ind) in new[] { (-1f, 2), (1f, 0), (1f, 1), (-1f, 0) }) {
+			Dev(1).SetAxis(EVRButtonId.k_EButton_SteamVR_Touchpad, new Vector2(x, 0));
+			Press(1, EVRButtonId.k_EButton_SteamVR_Touchpad);
+			Assert.Same(cats[ind], LevelManager.currCat);
+		}
+		Assert.Same(cats[2].pawTex, Paw(2).thisRend.material.mainTexture);
+		Play.Seconds(3.1f);
+		Assert.False(paw.catThumb.gameObject.activeSelf);
+		Play.NoErrors();
+	}
+
+	[Theory]
+	[InlineData("Untagged", 0.5f)]
+	[InlineData("SpinnerBall", 7.5f)]
+	public void PawTriggerPushesHitObjectAndPulses(string tag, float lift) {
+		Menu();
+		VRPaws paw = Paw(1);
+		GameObject ball = new GameObject("Ball", typeof(Rigidbody), typeof(BoxCollider));
+		ball.tag = tag; ball.layer = 11;
+		ball.GetComponent<BoxCollider>().size = Vector3.one * 0.1f;
+		Rigidbody rb = ball.GetComponent<Rigidbody>();
+		rb.isKinematic = true; rb.useGravity = false; rb.mass = 0.5f;
+		ball.transform.position = paw.transform.position + new Vector3(0, 0, 0.3f);
+		Dev(1).velocity = new Vector3(0, 0, 2);
+		for(int i = 0; i < 50 && rb.velocity == Vector3.zero; i++) Play.Frames(1);
+		Assert.False(rb.isKinematic);
+		Assert.InRange(rb.velocity.y, lift - 0.01f, lift + 0.01f);
+		Assert.InRange(rb.velocity.z, 1.99f, 2.01f);
+		Assert.Contains((ushort)1720, Dev(1).hapticPulses);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void MeowthHoldsLightObjectAndLetsGoWhenJointBreaks() {
+		EngineHost.Reset(); LevelManager.ResetAllVars();
+		GameObject mouth = null;
+		GameObject Item(string n, float mass, float x) {
+			GameObject g = new GameObject(n, typeof(Rigidbody), typeof(BoxCollider));
+			g.layer = 11; g.GetComponent<Rigidbody>().mass = mass;
+			g.GetComponent<BoxCollider>().size = Vector3.one * 0.1f;
+			g.transform.position = new Vector3(x, 1, 0);
+			return g;
+		}
+		EngineHost.Build(() => {
+			mouth = new GameObject("Mouth", typeof(Rigidbody), typeof(BoxCollider), typeof(VRMeowth));
+			mouth.transform.position = new Vector3(0, 1, 0);
+			mouth.GetComponent<Rigidbody>().isKinematic = true;
+			mouth.GetComponent<BoxCollider>().isTrigger = true;
+			mouth.GetComponent<VRMeowth>().thisRB = mouth.GetComponent<Rigidbody>();
+		});
+		GameObject heavy = Item("Heavy", 10, 0.05f);
+		Play.Frames(2);
+		Assert.Null(heavy.GetComponent<SpringJoint>());
+		heavy.transform.position = new Vector3(5, 0, 0);
+		GameObject a = Item("A", 0.2f, 0.05f);
+		Play.Seconds(1);
+		Assert.True(Vector3.Distance(a.transform.position, mouth.transform.position) < 0.05f);
+		mouth.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 5);
+		Play.Frames(2);
+		mouth.GetComponent<Rigidbody>().velocity = Vector3.zero;
+		Play.Seconds(0.5f);
+		Assert.Null(a.GetComponent<SpringJoint>());
+		Assert.True(a.transform.position.y < 0);
+		GameObject b = Item("B", 0.2f, -0.05f);
+		Play.Frames(2);
+		Assert.NotNull(b.GetComponent<SpringJoint>());
+		Play.NoErrors();
+	}
+
+	[Theory]
+	[InlineData("Play")]
+	[InlineData("Litterbox")]
+	[InlineData("Quit")]
+	public void KnockingMenuObjectStartsGameLitterboxOrQuits(string item) {
+		Menu();
+		Transform obj = GameObject.Find(item).transform;
+		Swing(Paw(1), obj.position + new Vector3(0, 0.1f, -0.4f), new Vector3(0, 0, 3), 0.2f);
+		Play.Seconds(2.5f);
+		Assert.Equal(item == "Quit", Application.quitRequested);
+		if(item == "Quit") return;
+		Assert.Equal("ProceduralGeneration", Application.loadedLevelName);
+		Assert.Equal(item == "Litterbox", LevelManager.isLitterbox);
+		for(int i = 0; i < 500 && (LevelManager.roomManager == null || !LevelManager.roomManager.initialized); i++) Play.Frames(1);
+		Assert.Equal(LevelManager.VRModes.VIVE, LevelManager.currVRMode);
+		Assert.Equal("VRPlayer", LevelManager.roomManager.playerObj.name);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void LevelWheelSpinsAndSelectorHighlightsOneLevel() {
+		Menu();
+		Image[] items = Enumerable.Range(1, 5).Select(i => GameObject.Find(i.ToString()).GetComponent<Image>()).ToArray();
+		VRLevelSelect sel = All<VRLevelSelect>()[0];
+		Assert.Equal(1, LevelManager.forceLevel);
+		Transform wheel = GameObject.Find("LevelWheel").transform;
+		Swing(Paw(1), wheel.position + new Vector3(0, -0.7f, 0), new Vector3(0, 3, 0), 0.15f);
+		Play.Seconds(2);
+		Assert.NotEqual(1, LevelManager.forceLevel);
+		Assert.Single(items, im => im.color.Equals(sel.imgActiveColor));
+		Assert.Equal(sel.imgActiveColor, items[LevelManager.forceLevel - 1].color);
+		Play.NoErrors();
+	}
+
+	[Theory]
+	[InlineData(true, "ProceduralGeneration")]
+	[InlineData(false, "VRMainMenu")]
+	public void DemoTimerShowsClockWarnsAndContinues(bool win, string next) {
+		RoomManager rm = Play.Level(vr: true);
+		VRDemoTimer hud = All<VRDemoTimer>()[0];
+		Play.Frames(2);
+		Assert.Equal(rm.timerDisplay, hud.clockText.text);
+		Assert.Equal(LevelManager.currGameMode.currNum + "/" + LevelManager.currGameMode.targetNum, hud.scoreText.text);
+		rm.gameTimer = 31;
+		Play.Seconds(1.5f);
+		Assert.Equal(hud.clock30SColor, hud.clockImg.color);
+		Assert.Equal(1.2f, rm.audioSourceMusic.pitch);
+		if(win) rm.GoalReached(); else rm.gameTimer = 0.1f;
+		Play.Seconds(1.5f);
+		Assert.Equal(win ? "Complete!" : "Time's Up!", hud.clockText.text.Split('\n')[0].Trim());
+		Assert.True(hud.tallyText1.gameObject.activeSelf);
+		Assert.Equal(!win, hud.finalTallyText.gameObject.activeSelf);
+		Press(1, EVRButtonId.k_EButton_ApplicationMenu);
+		Assert.Equal("ProceduralGeneration", Application.loadedLevelName);
+		Play.Seconds(3);
+		Assert.True(hud.continueArrow.activeSelf);
+		Press(1, EVRButtonId.k_EButton_ApplicationMenu);
+		Play.Seconds(5);
+		Assert.Equal(next, Application.loadedLevelName);
+		Assert.Equal(win ? 1 : 0, LevelManager.completedBuildings);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void DemoModeCountsDownAndReturnsToMenu() {
+		Play.Level(vr: true);
+		VRDemoTimer hud = All<VRDemoTimer>()[0];
+		hud.isDemo = true; hud.demoTime = 2;
+		hud.Start();
+		Play.Seconds(0.5f);
+		Assert.StartsWith("Demo Time:", hud.clockText.text);
+		Assert.Equal(hud.clock30SColor, hud.clockImg.color);
+		Play.Seconds(2);
+		Assert.Equal("Demo Over!", hud.clockText.text);
+		Assert.True(Paw(1).isFading && !Paw(2).allowMenuTransition);
+		Play.Seconds(4.5f);
+		Assert.Equal("VRMainMenu", Application.loadedLevelName);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void ArcShowsWhileOnePadIsPressedAndHidesWhenNone() {
+		Menu();
+		TrajectoryController tc = All<TrajectoryController>()[0];
+		TeleportTarget tt = All<TeleportTarget>()[0];
+		LineRenderer line = tc.GetComponent<LineRenderer>();
+		Dev(1).SetButton(EVRButtonId.k_EButton_SteamVR_Touchpad, true);
+		Play.Frames(3);
+		Assert.NotEmpty(line.positions);
+		Assert.Equal("Floor", tc.getTarget().collider.name);
+		Assert.True(tt.validTarget);
+		Assert.True(tt.transform.position.z > 1.5f);
+		Dev(2).SetButton(EVRButtonId.k_EButton_SteamVR_Touchpad, true);
+		Play.Frames(3);
+		Assert.NotEmpty(line.positions);
+		Dev(1).SetButton(EVRButtonId.k_EButton_SteamVR_Touchpad, false);
+		Dev(2).SetButton(EVRButtonId.k_EButton_SteamVR_Touchpad, false);
+		Play.Frames(3);
+		Assert.Empty(line.positions);
+		tt.transform.position += Vector3.up * 2;
+		Play.Frames(2);
+		Assert.False(tt.validTarget);
+		Play.NoErrors();
+	}
+
+	[Theory]
+	[InlineData(0)]
+	[InlineData(2)]
+	public void ArcStopsOrBouncesUpToTheCount(int bounces) {
+		Menu();
+		TrajectoryController tc = All<TrajectoryController>()[0];
+		tc.trajectoryStart = Paw(1).transform;
+		tc.Show(6, bounces, tc.throwThing.GetComponent<Collider>());
+		Assert.Equal(bounces + 1, tc.trajectoryCurve.Count(p => p.y < 0.03f));
+		Assert.True(tc.trajectoryCurve.Last().y < 0.03f);
+	}
+
+	[Fact]
+	public void VRLevelGoesFromGoalReachedStraightToEndGame() {
+		RoomManager rm = Play.Level(vr: true);
+		rm.GoalReached();
+		Play.Frames(1);
+		Assert.True(rm.gameOver && rm.endGameResult);
+		Assert.Equal(GameStates.END, rm.currGameState);
+		Assert.Equal(1, LevelManager.completedBuildings);
+		Play.NoErrors();
+	}
+}
