@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 // The host: builds a scene, runs it at 50 frames a second, feeds keys from standard input and prints
@@ -8,9 +9,10 @@ using UnityEngine;
 public static class Program {
 	public static int Main(string[] args) {
 		List<string> pos = new List<string>();
-		foreach(string a in args) if(a != "--vr") pos.Add(a);
+		int seedAt = Array.IndexOf(args, "--seed");
+		for(int i = 0; i < args.Length; i++) if(args[i] != "--vr" && (seedAt < 0 || i != seedAt && i != seedAt + 1)) pos.Add(args[i]);
 		if(pos.Count == 0) {
-			Console.WriteLine("usage: <scene> [seconds] [--vr]   scenes: " + string.Join(", ", Scenes.Names));
+			Console.WriteLine("usage: <scene> [seconds] [--vr] [--seed <house seed>]   scenes: " + string.Join(", ", Scenes.Names));
 			return 0;
 		}
 		float seconds = pos.Count > 1 ? float.Parse(pos[1], CultureInfo.InvariantCulture) : 60;
@@ -28,9 +30,13 @@ public static class Program {
 			swings.Sort((a, b) => a.t.CompareTo(b.t));
 		}
 		Scenes.Start(pos[0], Array.IndexOf(args, "--vr") >= 0);
+		// A fixed seed builds the same house (as a saved level does)
+		if(seedAt >= 0) { LevelManager.setSeed = true; LevelManager.litterboxSeed = int.Parse(args[seedAt + 1]); }
+		Transform room = null;
 		int k = 0, s = 0, frames = (int)Math.Round(seconds * 50);
 		float nextHud = 1;
 		bool started = false;
+		GameStates shown = GameStates.MAIN;
 		for(int f = 0; f < frames && !Application.quitRequested; f++) {
 			for(; k < keys.Count && keys[k].t <= f * 0.02f + 1e-4f; k++) Input.SetKey(keys[k].key, keys[k].down);
 			for(; s < swings.Count && swings[s].t <= f * 0.02f + 1e-4f; s++) SteamVR_Controller.Input(swings[s].dev).velocity = swings[s].v;
@@ -39,6 +45,14 @@ public static class Program {
 			if(rm != null && rm.initialized && !started) {
 				started = true;
 				Console.WriteLine("[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s] level started, player " + rm.playerObj.name + ", mode " + LevelManager.currGameMode.mode);
+			}
+			if(started && LevelManager.currRoomTransform != room && (room = LevelManager.currRoomTransform) != null)
+				Console.WriteLine("[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s] player in room " + room.name);
+			// The end of a level: the wrap-up message, then the end screen's tally
+			if(rm != null && rm.playerUI != null && rm.currGameState != shown && (shown = rm.currGameState) >= GameStates.PREEND) {
+				PlayerUI u = rm.playerUI;
+				string end = shown == GameStates.PREEND ? Line(u.preEndGameLabel) : string.Join(" | ", new[] { u.endGameLabel, u.newTallyWidget.activeSelf ? u.newTallyScoreLabel : u.tallyLabel, u.newTallyWidget.activeSelf ? u.newTallyTotalLabel : null, u.endGameNextButtonLabel }.Where(l => l != null && !string.IsNullOrEmpty(l.text)).Select(Line));
+				Console.WriteLine("[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s] " + shown + ": " + end);
 			}
 			if(Time.time >= nextHud - 1e-3f) {
 				nextHud = MathF.Round(Time.time) + 1;

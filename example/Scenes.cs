@@ -30,7 +30,7 @@ public static partial class Scenes {
 		("LivingRoom", new[] { "Shelf", "Table" }, new[] { "Vase", "Lamp", "Book" }, 40),
 		("Bedroom", new[] { "Dresser", "Nightstand" }, new[] { "Book", "Lamp", "Mug" }, 25) };
 
-	const int GroundCheckLayer = 8;
+	const int PlayerTriggerLayer = 8;
 	// Special events: event object prefab, name key, duration, spawned in the current room at height y, flashy
 	public static readonly (string obj, string key, float dur, bool inRoom, float y, bool flashy)[] Events = {
 		("DimLights", "EventDimLights", 20, false, 0, false), ("DiscoLights", "EventDiscoLights", 20, false, 0, true),
@@ -47,7 +47,7 @@ public static partial class Scenes {
 		LevelManager.roomManager = null;
 		LevelManager.currCat = null;
 		LevelManager.currVRMode = LevelManager.VRModes.NONE;
-		LevelManager.mainMenuLaunched = false;
+		LevelManager.mainMenuLaunched = LevelManager.isLitterbox = false;
 		GameManager.achievementNotification = GameManager.currUICamera = null;
 		VR = vr;
 		EngineHost.SceneNames = new List<string>(Names);
@@ -59,8 +59,8 @@ public static partial class Scenes {
 	public static void Build(string name) {
 		EngineHost.PrefabMode = true;
 		try { MakePrefabs(); } finally { EngineHost.PrefabMode = false; }
-		// Layer matrix: the cat's ground check meets no room trigger (Ignore Raycast)
-		Physics.IgnoreLayerCollision(GroundCheckLayer, 2);
+		// Layer matrix: the cat's ground check and paw meet no room trigger (Ignore Raycast)
+		Physics.IgnoreLayerCollision(PlayerTriggerLayer, 2);
 		if(name == "VRMainMenu") {
 			MakeVRMenu();
 			return;
@@ -211,17 +211,18 @@ public static partial class Scenes {
 		cam.GetComponent<MeowthButton>().meowSource = p.GetComponent<AudioSource>();
 		cam.GetComponent<MeowthButton>().grabLayers = 1 << LayerMask.NameToLayer("PlayObj");
 		Transform paws = Obj("Paws", cam.transform).transform;
-		// The paw reaches from the cat's feet to a little above its eyes, so it swats what stands on the
-		// furniture under the cat or on a low table beside it
-		GameObject paw = Trigger("Paw", paws, new Vector3(0.4f, 0.9f, 0.4f), typeof(MeshRenderer), typeof(SwatPaw));
+		// The paw reaches from the cat's feet to above its eyes: it swats what stands on the furniture under
+		// the cat or on a table or dresser beside it
+		GameObject paw = Trigger("Paw", paws, new Vector3(0.4f, 1.1f, 0.4f), typeof(MeshRenderer), typeof(SwatPaw));
 		// EnterRoom reads the player's head at child 0/0/0/2
 		Obj("Mouth", paws);
 		Obj("Head", paws);
 		paw.tag = "Paw";
-		paw.transform.localPosition = new Vector3(0, -0.35f, 0.4f);
+		paw.layer = PlayerTriggerLayer;
+		paw.transform.localPosition = new Vector3(0, -0.25f, 0.4f);
 		GameObject ground = Trigger("GroundCheck", p.transform, new Vector3(0.4f, 0.2f, 0.4f), typeof(SetGrounded));
 		ground.transform.localPosition = new Vector3(0, -0.5f, 0);
-		ground.layer = GroundCheckLayer;
+		ground.layer = PlayerTriggerLayer;
 		RigidbodyFPS fps = p.GetComponent<RigidbodyFPS>();
 		ground.GetComponent<SetGrounded>().playerScript = fps;
 		fps.startSpeed = 5; fps.FPSCamera = cam.GetComponent<Camera>(); fps.thisCollider = col; fps.thisRB = p.GetComponent<Rigidbody>();
@@ -271,7 +272,8 @@ public static partial class Scenes {
 		rm.sleepParticles = prefabs["SleepParticles"]; rm.eventUI = prefabs["EventUI"]; rm.loadingScreen = prefabs["LoadingScreen"];
 		rm.fallParticles = prefabs["FallParticles"]; rm.audioObj = prefabs["AudioObj"]; rm.achNotif = prefabs["AchNotif"];
 		rm.particlePoolMax = 10; rm.audioPoolMax = 5;
-		rm.physLayerMask = 1 << LayerMask.NameToLayer("PlayObj");
+		// What blocks a paw from a toy (StarwhalHeart): the house geometry
+		rm.physLayerMask = (1 << LayerMask.NameToLayer("Level")) | (1 << LayerMask.NameToLayer("Wall"));
 		rm.catAnimController = new RuntimeAnimatorController { name = "CatAnimator" };
 		rm.menuRenderTexture = new RenderTexture { name = "MenuRT" };
 		rm.debugAnimStates = new List<string> { "Idle", "Sit", "Groom" };

@@ -11,6 +11,7 @@ public class BuildingGenerator : MonoBehaviour {
 	// Floor spots the transition box may be placed on
 	[HideInInspector]
 	public List<Vector3> spawnTB = new List<Vector3>();
+	private Vector3 lastSpot;
 
 	// Walls and doorways (nothing may overlap them), furniture and the spawn point (kept apart by padding)
 	private List<Bounds> walls = new List<Bounds>();
@@ -167,6 +168,14 @@ public class BuildingGenerator : MonoBehaviour {
 			yield return null;
 		}
 
+		// The player faces the nearest object in its room that a paw reaches from the floor
+		GameObject near = null;
+		foreach(GameObject o in objs)
+			if(o.transform.parent == spawnRoom && o.transform.position.y < 1.05f && (near == null || Vector3.Distance(o.transform.position, spawn.transform.position) < Vector3.Distance(near.transform.position, spawn.transform.position)))
+				near = o;
+		if(near != null)
+			spawn.transform.rotation = Quaternion.Euler(0, Quaternion.LookRotation(near.transform.position - spawn.transform.position).eulerAngles.y, 0);
+
 		Vector2 heights = new Vector2(0, 0);
 		for(int i=0; i<objs.Count; i++) {
 			float y = objs[i].transform.position.y;
@@ -189,6 +198,19 @@ public class BuildingGenerator : MonoBehaviour {
 				key.transform.parent = furn.transform.parent;
 				rm.StartCoroutine(rm.DisplayKeyNotification(key.name, furn.transform.parent.name, furn.name));
 			}
+		}
+
+		// Keep a spot the transition box fits on: outside the spawn room where there is one, else anywhere
+		Room.Furniture tbFurn = new Room.Furniture(rm.transitionBox, 10, false, 100, 1);
+		GameObject probe = PlaceFurniturePiece(tbFurn, spawnTB, null, 1000);
+		if(probe == null) {
+			spots.ForEach(spawnTB.AddRange);
+			probe = PlaceFurniturePiece(tbFurn, spawnTB, null, 1000);
+		}
+		if(probe != null) {
+			spawnTB = new List<Vector3> { lastSpot };
+			occupied.RemoveAt(occupied.Count-1);
+			Destroy(probe);
 		}
 
 		Debug.Log("Generated " + bld.buildingName + " (seed " + LevelManager.actualSeed + "): rooms " + string.Join(", ", LevelManager.roomTransforms.ConvertAll(r => r.name)) + "; " + objs.Count + " objects; mode " + LevelManager.currGameMode.mode + ", target " + (LevelManager.currGameMode.mode == 1 ? LevelManager.currGameMode.targetScore : LevelManager.currGameMode.targetNum) + ", timer " + LevelManager.currGameMode.gameTimer + " s");
@@ -302,6 +324,7 @@ public class BuildingGenerator : MonoBehaviour {
 				continue;
 			go.transform.position = p+shift;
 			go.transform.parent = room;
+			lastSpot = p;
 			occupied.Add(b);
 			return go;
 		}

@@ -20,7 +20,7 @@ public class VRMeowth : MonoBehaviour{
 
 	public virtual void OnTriggerEnter(Collider col){
 		// Only picks up rigidbodies on layer 11 lighter than 8 and only one at a time.
-		if(!holdingObj && col.gameObject.layer == 11 && col.attachedRigidbody && col.attachedRigidbody.mass < 8){		//not heavier than 8kg 
+		if((!holdingObj || objJoint == null) && col.gameObject.layer == 11 && col.attachedRigidbody && col.attachedRigidbody.mass < 8){		//not heavier than 8kg 
 			//set up the joint
 
 			objJoint = (SpringJoint)col.gameObject.AddComponent(typeof(SpringJoint));
@@ -36,8 +36,8 @@ public class VRMeowth : MonoBehaviour{
 			objJoint.connectedBody = thisRB; 
 
 
-			// A low break force lets a small tug drop the object; OnJointBreak then clears
-			// holdingObj.
+			// A low break force lets a small tug drop the object; the broken joint is gone, so the
+			// next object can be taken.
 			objJoint.breakForce = 5;	
 
 
@@ -50,8 +50,8 @@ public class VRMeowth : MonoBehaviour{
 	}
 
 	/// <summary>
-	/// Unity calls this on the object owning the joint, so this script must live on that same
-	/// object.
+	/// Unity sends this only to the held object, which owns the joint, so it does not reach this
+	/// script; the check on objJoint above notices the break.
 	/// </summary>
 	public virtual void OnJointBreak(float bF){
 		//joint is already destroyed on this event

@@ -32,7 +32,22 @@ public class EventTests {
 		Play.NoErrors();
 	}
 
-	static Vector3 Paw() { return EngineHost.Objects.First(g => g.CompareTag("Paw")).transform.position; }
+	// A laser target comes under the cat's paw (anew, if it was there already).
+	static void Reach(Component t) {
+		t.transform.position += Vector3.up * 20;
+		Play.Frames(1);
+		t.transform.position = Paw().position;
+		Play.Frames(2);
+	}
+
+	static Transform Paw() { return EngineHost.Objects.First(g => g.CompareTag("Paw")).transform; }
+	// The cat's paw leaves what it touches and reaches the object.
+	static void Touch(Component c) {
+		Paw().position += Vector3.up * 5;
+		Play.Frames(1);
+		Paw().position = c.transform.position;
+		Play.Frames(2);
+	}
 
 	[Theory]
 	[InlineData(59, false)]
@@ -104,21 +119,19 @@ public class EventTests {
 		List<SwitchLaserTarget> targets = All<SwitchLaserTarget>().ToList();
 		Assert.Equal(3, targets.Count);
 		Assert.All(targets, t => Assert.True(LevelManager.currBuildingBounds.Contains(t.transform.position)));
+		// Out of the cat's reach, apart from each other
+		for(int i = 0; i < 3; i++) targets[i].transform.position = new Vector3(2 * i, 10, 0);
 		// A paw on a target that is not the current one changes nothing
-		GameObject other = targets.First(t => t.gameObject != lp.currTarget).gameObject;
-		Vector3 away = other.transform.position;
-		other.transform.position = Paw();
-		Play.Frames(2);
-		Assert.NotEqual(other, lp.currTarget);
-		other.transform.position = away;
-		Play.Frames(2);
+		SwitchLaserTarget other = targets.First(t => t.gameObject != lp.currTarget);
+		Reach(other);
+		Assert.NotEqual(other.gameObject, lp.currTarget);
 		List<GameObject> caught = new List<GameObject>();
 		while(rm.inEvent && caught.Count < 3) {
 			GameObject cur = lp.currTarget;
 			Assert.Contains(All<UIIndicator>(), i => i.target == cur.transform);
 			caught.Add(cur);
-			cur.transform.position = Paw();
-			Play.Frames(2);
+			Reach(cur.transform);
+			System.Console.WriteLine("DBG " + cur.GetInstanceID() + " " + cur.transform.position + " paw " + Paw().position + " now " + (lp.currTarget == null ? "null" : lp.currTarget.GetInstanceID().ToString()) + " " + rm.inEvent + " errs " + EngineHost.Errors.Count + " time " + Time.timeScale + " paused " + rm.paused + " state " + rm.currGameState);
 		}
 		Assert.Equal(3, caught.Distinct().Count());
 		Assert.False(rm.inEvent);
@@ -150,7 +163,10 @@ public class EventTests {
 
 	[Fact]
 	public void SpawnedMouseRunsWithAnIndicatorAndCatchingItEndsTheEvent() {
-		RoomManager rm = Started("EventSpawnMouse");
+		RoomManager rm = Play.Level();
+		// The idle cat holds its paw up, out of the mouse's way
+		Paw().position += Vector3.up * 5;
+		Started("EventSpawnMouse", rm);
 		MouseScript mouse = All<MouseScript>().Single();
 		Bounds room = LevelManager.currRoomTransform.Find("Trigger").GetComponent<Collider>().bounds;
 		Assert.True(room.Contains(mouse.transform.position));
@@ -160,8 +176,8 @@ public class EventTests {
 		Play.Seconds(1);
 		Assert.NotEqual(start, mouse.transform.position);
 		Assert.True(rm.inEvent);
-		mouse.transform.position = Paw();
-		Play.Frames(3);
+		Touch(mouse);
+		Play.Frames(1);
 		Assert.False(rm.inEvent);
 		Assert.Equal(1, GameManager.saveData.statInts["MiceCaught"]);
 		Assert.Single(EngineHost.Objects, g => g.name == "TreasureBox(Clone)");

@@ -1,17 +1,14 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // Jobs 9 and 10: the desktop cat's movement (RigidbodyFPS, SetGrounded, ControlManager's keys) and
 // room visibility (EnterRoom).
 public class MovementTests {
-	// Seed 4: the spawn room (0) and room 1 share a wall with a doorway straight ahead of the cat.
+	// Seed 4: a fixed house of three rooms, each next to the other two.
 	static RoomManager Level(bool vr = false) {
-		Play.Start("ProceduralGeneration", vr);
-		LevelManager.setSeed = true;
-		LevelManager.litterboxSeed = 4;
-		for(int i = 0; i < 2000 && (LevelManager.roomManager == null || !LevelManager.roomManager.initialized); i++)
-			EngineHost.Step(0.02f);
+		Play.Level(4, vr);
 		Play.Frames(20);
 		return LevelManager.roomManager;
 	}
@@ -23,8 +20,8 @@ public class MovementTests {
 		floor.layer = LayerMask.NameToLayer("Level");
 		floor.tag = "Floor";
 		floor.transform.position = new Vector3(100, -0.1f, 0);
-		floor.GetComponent<BoxCollider>().size = new Vector3(80, 0.2f, 80);
-		fps.transform.position = new Vector3(100, 0.5f, -30);
+		floor.GetComponent<BoxCollider>().size = new Vector3(120, 0.2f, 120);
+		fps.transform.position = new Vector3(100, 0.5f, 0);
 		Play.Frames(20);
 		Assert.Equal(States.STANDING, fps.currState);
 		return fps;
@@ -124,18 +121,42 @@ public class MovementTests {
 		}
 	}
 
+	// A room's trigger box, a little grown so the doorways on its walls lie inside
+	static Bounds Room(int i) {
+		Bounds b = LevelManager.roomTransforms[i].Find("Trigger").GetComponent<Collider>().bounds;
+		return new Bounds(b.center, b.size + Vector3.one * 0.4f);
+	}
+
+	// Steers the cat with the movement keys until it stands at the target, noting room changes.
+	static void WalkTo(Vector3 target, List<Transform> seen) {
+		Transform cat = LevelManager.roomManager.playerObj.transform;
+		for(int i = 0; i < 300; i++) {
+			Vector3 d = cat.InverseTransformDirection(target - cat.position);
+			d.y = 0;
+			if(d.magnitude < 0.3f) break;
+			Input.SetKey(KeyCode.W, d.z > 0.15f); Input.SetKey(KeyCode.S, d.z < -0.15f);
+			Input.SetKey(KeyCode.D, d.x > 0.15f); Input.SetKey(KeyCode.A, d.x < -0.15f);
+			Play.Frames(1);
+			if(LevelManager.currRoomTransform != seen[seen.Count - 1]) seen.Add(LevelManager.currRoomTransform);
+		}
+		foreach(KeyCode k in new[] { KeyCode.W, KeyCode.S, KeyCode.A, KeyCode.D }) Input.SetKey(k, false);
+	}
+
 	// Entering room 1 shows it and its neighbours; the room left behind hides as the cat exits it.
 	[Fact]
 	public void WalkingIntoTheNextRoomShowsItAndItsNeighbours() {
-		RoomManager rm = Level();
+		Level();
 		Assert.Equal(LevelManager.roomTransforms[0], LevelManager.currRoomTransform);
 		AssertShown(0, 1, 2);
-		Input.SetKey(KeyCode.W, true);
-		for(int i = 0; i < 300 && LevelManager.currRoomTransform == LevelManager.roomTransforms[0]; i++) Play.Frames(1);
-		Play.Seconds(0.5f);
-		Input.SetKey(KeyCode.W, false);
+		// Through the doorway the two rooms' triggers share; the room changes once: neither the paw
+		// nor the ground check leaving a room brings it back
+		Bounds b0 = Room(0), b1 = Room(1);
+		Transform door = EngineHost.Objects.First(g => g.name == "Doorway" && b0.Contains(g.transform.position) && b1.Contains(g.transform.position)).transform;
+		List<Transform> seen = new List<Transform> { LevelManager.currRoomTransform };
+		WalkTo(door.position, seen);
+		WalkTo(LevelManager.roomTransforms[1].position, seen);
 		Play.Frames(10);
-		Assert.Equal(LevelManager.roomTransforms[1], LevelManager.currRoomTransform);
+		Assert.Equal(new[] { LevelManager.roomTransforms[0], LevelManager.roomTransforms[1] }, seen);
 		Assert.Equal(new List<int> { 0, 2 }, LevelManager.adjRooms[1]);
 		AssertShown(1, 2);
 		Play.NoErrors();

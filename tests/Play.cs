@@ -31,6 +31,18 @@ public static class Play {
 	// Runs until the level has initialized (the intro, where there is one, ends by itself).
 	public static RoomManager Level(string scene = "ProceduralGeneration", bool vr = false) {
 		Start(scene, vr);
+		return Run();
+	}
+
+	// The game's house built from a fixed seed: the same rooms, spawn and game mode every time.
+	public static RoomManager Level(int seed, bool vr = false) {
+		Start("ProceduralGeneration", vr);
+		LevelManager.setSeed = true;
+		LevelManager.litterboxSeed = seed;
+		return Run();
+	}
+
+	static RoomManager Run() {
 		for(int i = 0; i < 2000 && (LevelManager.roomManager == null || !LevelManager.roomManager.initialized); i++)
 			EngineHost.Step(0.02f);
 		Assert.True(LevelManager.roomManager.initialized);

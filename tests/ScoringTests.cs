@@ -1,47 +1,249 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// Jobs 2-4: knock objects and score, finish through the transition box, run out of time; then the
+// rules CountObj applies per mode.
 public class ScoringTests {
-	readonly ITestOutputHelper o;
-	public ScoringTests(ITestOutputHelper o) { this.o = o; }
-
-	static RoomManager Level(int mode, int seed = 7) {
+	// A level from a fixed seed whose Buildings force the mode (0 is a litterbox run) and, if given, the timer.
+	static RoomManager Level(int mode, float timer = 0) {
 		Play.Start("ProceduralGeneration");
-		foreach(BuildingType bt in Enum.GetValues(typeof(BuildingType))) ((Building)Resources.Load("Buildings/" + bt)).forceMode = mode;
-		LevelManager.setSeed = true; LevelManager.litterboxSeed = seed;
-		for(int i = 0; i < 2000 && (LevelManager.roomManager == null || !LevelManager.roomManager.initialized); i++) Play.Frames(1);
+		foreach(BuildingType bt in Enum.GetValues(typeof(BuildingType))) {
+			Building b = (Building)Resources.Load("Buildings/" + bt);
+			b.forceMode = mode;
+			if(timer > 0) b.gameTimer = timer;
+		}
+		LevelManager.isLitterbox = mode == 0;
+		LevelManager.setSeed = true; LevelManager.litterboxSeed = 7;
+		return Run();
+	}
+
+	static RoomManager Run() {
+		for(int i = 0; i < 500 && (LevelManager.roomManager == null || !LevelManager.roomManager.initialized); i++) Play.Frames(1);
+		Assert.True(LevelManager.roomManager.initialized);
 		return LevelManager.roomManager;
 	}
 
-	[Fact]
-	public void Explore() {
-		RoomManager rm = Level(2);
-		o.WriteLine("mode " + LevelManager.currGameMode.mode + " target " + LevelManager.currGameMode.targetNum + " player " + rm.playerObj.transform.position);
-		var objs = EngineHost.Objects.Where(g => g.GetComponent<PhysObj>() != null && g.activeInHierarchy).ToList();
-		foreach(var g in objs) o.WriteLine(g.name + " " + g.transform.position + " room " + g.transform.parent?.name);
-		foreach(var g in objs.Take(8)) {
-			Knock(g.GetComponent<PhysObj>());
-			o.WriteLine(g.name + " now " + g.transform.position + " counted " + g.GetComponent<PhysObj>().hasBeenCounted + " player " + rm.playerObj.transform.position + " score " + rm.playerUI.scoreLabel.text);
-		}
-		foreach(var e in EngineHost.Errors) o.WriteLine(e.ToString());
+	static List<T> All<T>() where T : Component {
+		return EngineHost.Objects.Where(g => g.activeInHierarchy && g.GetComponent<T>() != null).Select(g => g.GetComponent<T>()).ToList();
 	}
 
-	// The cat stands on the furniture behind the object, faces it and swats it off (key F).
-	static void Knock(PhysObj obj) {
-		Vector3 p = obj.transform.position;
-		RaycastHit hit;
-		Physics.Raycast(p + Vector3.up * 0.05f, Vector3.down, out hit, 1f, 1 << LayerMask.NameToLayer("Level"));
-		Vector3 d = obj.transform.parent.position - p;
-		d = Mathf.Abs(d.x) > Mathf.Abs(d.z) ? new Vector3(Mathf.Sign(d.x), 0, 0) : new Vector3(0, 0, Mathf.Sign(d.z));
+	// Horizontal axis from the object toward the middle of its room
+	static Vector3 Out(PhysObj o) {
+		Vector3 d = o.transform.parent.position - o.transform.position;
+		return Mathf.Abs(d.x) > Mathf.Abs(d.z) ? new Vector3(Mathf.Sign(d.x), 0, 0) : new Vector3(0, 0, Mathf.Sign(d.z));
+	}
+
+	// The cat stands behind the object on its furniture, faces it and swats (key F).
+	static void Swat(PhysObj o) {
+		Vector3 d = Out(o), p = o.transform.position;
 		GameObject player = LevelManager.roomManager.playerObj;
-		player.transform.position = new Vector3(p.x, hit.collider.bounds.max.y + 0.5f, p.z) - d * 0.5f;
+		player.transform.position = new Vector3(p.x, p.y + 0.5f, p.z) - d * 0.5f;
 		player.GetComponent<Rigidbody>().velocity = Vector3.zero;
 		player.GetComponentInChildren<SimpleSmoothMouseLook>().targetCharacterDirection = new Vector2(0, Quaternion.LookRotation(d).eulerAngles.y);
 		Play.Frames(2);
 		Input.SetKey(KeyCode.F, true); Play.Frames(2);
-		Input.SetKey(KeyCode.F, false); Play.Seconds(1.5f);
+		Input.SetKey(KeyCode.F, false); Play.Seconds(1.2f);
+	}
+
+	// Pushes objects off their furniture and lets them fall.
+	static void Push(IEnumerable<PhysObj> objs) {
+		foreach(PhysObj o in objs) {
+			Rigidbody rb = o.GetComponent<Rigidbody>();
+			rb.isKinematic = false;
+			rb.velocity = Out(o) * 3 + Vector3.up;
+		}
+		Play.Seconds(1.2f);
+	}
+
+	static void Hit(RoomManager rm, string name, int pts = 10, int num = 1, int dol = 7) {
+		rm.CountObj(name + "(Clone)", "Kitchen", pts, num, dol, Vector3.up, Quaternion.identity);
+	}
+
+	[Fact]
+	public void SwattedObjectsScoreAndTheGoalOpensTheBox() {
+		RoomManager rm = Level(2);
+		GameMode gm = LevelManager.currGameMode;
+		TransitionBox box = All<TransitionBox>().Single();
+		List<PhysObj> objs = All<PhysObj>();
+		Swat(objs[0]);
+		Assert.True(objs[0].hasBeenCounted);
+		Assert.True(gm.currNum > 0);
+		Assert.Equal(gm.currNum + "/" + gm.targetNum, rm.playerUI.scoreLabel.text);
+		Assert.True(rm.playerUI.tickerGrid.transform.childCount > 0);
+		Assert.False(box.unlocked);
+		foreach(PhysObj o in objs) if(!gm.gameWon && !o.hasBeenCounted) Swat(o);
+		Assert.True(gm.gameWon);
+		Assert.True(box.unlocked);
+		Assert.Equal(GameStates.INTERMISSION, rm.currGameState);
+		Assert.Equal(Localization.Get("Complete"), rm.playerUI.timerLabel.text);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void EnteringTheOpenBoxEndsTheLevelAndNextPlaysTheNextHouse() {
+		RoomManager rm = Level(2);
+		GameMode gm = LevelManager.currGameMode;
+		Push(All<PhysObj>());
+		Assert.True(gm.gameWon);
+		rm.playerObj.transform.position = All<TransitionBox>().Single().transform.position;
+		Play.Seconds(1);
+		Assert.Equal(GameStates.PREEND, rm.currGameState);
+		Assert.Equal(0, LevelManager.completedBuildings);
+		Play.Seconds(5.5f);
+		Assert.Equal(GameStates.END, rm.currGameState);
+		Assert.Equal(1, LevelManager.completedBuildings);
+		Assert.Equal(1, LevelManager.progInd);
+		int s = LevelManager.levelScores[0];
+		Assert.Equal(Localization.Get("Score") + ": " + gm.currNum.ToString("n0") + " + " + (s - gm.currNum).ToString("n0") + " = " + s.ToString("n0"), rm.playerUI.newTallyScoreLabel.text);
+		Assert.Equal(s.ToString("n0"), rm.playerUI.newTallyLabel2.text.Split('\n')[0]);
+		Assert.Equal(Localization.Get("Next"), rm.playerUI.endGameNextButtonLabel.text);
+		Play.Click(rm.playerUI.endGameNextButton);
+		Play.Frames(1);
+		Assert.NotSame(rm, Run());
+		Assert.Equal(rm.buildingList2[1].ToString(), LevelManager.currBuilding.buildingName);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void RunningOutOfTimeEndsInFailureAndContinueGoesToTheMenu() {
+		RoomManager rm = Level(2, 31);
+		Assert.Equal(1f, rm.audioSourceMusic.pitch);
+		Play.Seconds(1.5f);
+		Assert.Same(rm.timeWarningSound, rm.audioSourceSFX2.clip);
+		Assert.Equal(1.2f, rm.audioSourceMusic.pitch);
+		rm.gameTimer = 0.5f; // skips the rest of the countdown
+		Play.Seconds(1);
+		Assert.Equal(0.25f, Time.timeScale);
+		Assert.Equal(Localization.Get("TimeUp"), rm.playerUI.preEndGameLabel.text);
+		Play.Seconds(5);
+		Assert.Equal(GameStates.END, rm.currGameState);
+		Assert.Equal(Localization.Get("EndGameFailure"), rm.playerUI.endGameLabel.text);
+		Assert.Equal(Localization.Get("Score") + ": 0", rm.playerUI.newTallyScoreLabel.text);
+		Assert.Equal(0, LevelManager.completedBuildings);
+		Assert.Equal(Localization.Get("Continue"), rm.playerUI.endGameNextButtonLabel.text);
+		Play.Click(rm.playerUI.endGameNextButton);
+		Play.Frames(1);
+		Assert.Equal(Scenes.Names[0], Application.loadedLevelName);
+		Play.NoErrors();
+	}
+
+	// Every mode scores an object knocked to the floor: the progress bar moves.
+	[Theory]
+	[InlineData(0)] [InlineData(1)] [InlineData(3)] [InlineData(4)] [InlineData(6)]
+	public void KnockingScoresInEveryMode(int mode) {
+		RoomManager rm = Level(mode);
+		Assert.Equal(mode, LevelManager.currGameMode.mode);
+		Push(All<PhysObj>().Take(3));
+		Assert.Equal(3, rm.objectsHit);
+		Assert.True(rm.playerUI.progressBar.value > 0);
+		Play.NoErrors();
+	}
+
+	// Fall particles and pooled sounds go back to their pools once done.
+	[Fact]
+	public void PooledEffectsGoBackWhenDone() {
+		RoomManager rm = Level(2);
+		LevelManager.currGameMode.targetNum = 100000;
+		for(int i = 0; i < rm.particlePool.Count; i++) Hit(rm, "Pebble");
+		Assert.All(rm.particlePool, p => Assert.True(p.activeSelf));
+		AudioClip clip = rm.timeWarningSound;
+		for(int i = 0; i < rm.audioPoolMax; i++) Assert.NotNull(rm.RequestAudioObject(Vector3.zero, clip));
+		Assert.Null(rm.RequestAudioObject(Vector3.zero, clip));
+		Play.Seconds(clip.length + 0.1f);
+		Assert.All(rm.particlePool, p => Assert.False(p.activeSelf));
+		Assert.NotNull(rm.RequestAudioObject(Vector3.zero, clip));
+	}
+
+	[Fact]
+	public void PointsModePaysTheBankedPointsTimesTheComboWhenItEnds() {
+		RoomManager rm = Level(1);
+		LevelManager.currGameMode.targetScore = 100000;
+		for(int i = 0; i < 9; i++) Hit(rm, "Pebble");
+		Assert.Equal("COMBO! x2", rm.playerUI.comboLabel.text);
+		Assert.Equal(0, LevelManager.currGameMode.currScore);
+		Play.Seconds(0.6f);
+		Assert.Equal(180, LevelManager.currGameMode.currScore);
+		Hit(rm, "Pebble");
+		Play.Seconds(0.6f);
+		Assert.Equal(190, LevelManager.currGameMode.currScore);
+	}
+
+	// The high-value object scores valMultiplier: times its points (1), as its count (2), as dollars (3).
+	[Theory]
+	[InlineData(1)] [InlineData(2)] [InlineData(3)]
+	public void HighValueObjectScoresTheMultiplier(int mode) {
+		RoomManager rm = Level(mode);
+		GameMode gm = LevelManager.currGameMode;
+		gm.targetNum = gm.targetScore = 100000;
+		Hit(rm, gm.highValObj, pts: 10);
+		Play.Seconds(0.6f);
+		Assert.Equal(gm.valMultiplier * (mode == 1 ? 10 : 1), mode == 1 ? gm.currScore : gm.currNum);
+	}
+
+	[Fact]
+	public void MoneyModeAddsDollarsUpToTheTarget() {
+		RoomManager rm = Level(3);
+		GameMode gm = LevelManager.currGameMode;
+		Hit(rm, "Pebble", dol: 7);
+		Assert.Equal(7, gm.currNum);
+		Assert.Equal("$7\n/$" + gm.targetNum.ToString("n0"), rm.playerUI.scoreLabel.text);
+		Hit(rm, "Pebble", dol: 100000);
+		Assert.Equal(gm.targetNum, gm.currNum);
+		Assert.True(gm.gameWon);
+	}
+
+	[Fact]
+	public void ShoppingListCountsListedObjectsAndEndsWhenAllAreDone() {
+		RoomManager rm = Level(4);
+		GameMode gm = LevelManager.currGameMode;
+		Hit(rm, "Pebble");
+		Assert.False(gm.gameWon);
+		foreach(string s in gm.targetObjDict.Keys.ToList())
+			for(int i = 0; i < gm.targetObjDict[s]; i++) {
+				Assert.False(gm.gameWon);
+				Hit(rm, s);
+			}
+		Assert.All(gm.targetObjDict, kv => Assert.Equal(kv.Value, gm.currObjDict[kv.Key]));
+		Assert.True(gm.gameWon);
+	}
+
+	[Fact]
+	public void LitterboxCountsHitsWithoutATimer() {
+		RoomManager rm = Level(0);
+		GameMode gm = LevelManager.currGameMode;
+		Hit(rm, "Pebble");
+		Assert.Equal("1", rm.playerUI.scoreLabel.text);
+		while(gm.currNum < gm.targetNum) Hit(rm, "Pebble");
+		Assert.Equal("Done! (" + gm.targetNum + ")", rm.playerUI.scoreLabel.text);
+		float t = rm.gameTimer;
+		Play.Seconds(1);
+		Assert.Equal(t, rm.gameTimer);
+	}
+
+	[Fact]
+	public void SecondaryTargetGivesARewardBox() {
+		RoomManager rm = Level(2);
+		GameMode gm = LevelManager.currGameMode;
+		gm.targetNum = 100000;
+		for(int i = 0; i < gm.secTargetNum; i++) {
+			Assert.DoesNotContain(EngineHost.Objects, g => g.name.StartsWith("TreasureBox"));
+			Hit(rm, gm.secTarget);
+		}
+		Assert.Equal("Done!", rm.playerUI.secObjLabel.text);
+		Assert.Single(EngineHost.Objects, g => g.name.StartsWith("TreasureBox"));
+	}
+
+	[Theory]
+	[InlineData(999, "A_TOPPLE_1000")] [InlineData(4999, "A_TOPPLE_5000")] [InlineData(19999, "A_TOPPLE_20000")]
+	public void ObjectCountsUnlockTheirAchievement(int before, string ach) {
+		RoomManager rm = Level(2);
+		GameManager.saveData.statInts["TotalObjectsHit"] = before - 1;
+		Hit(rm, "Pebble");
+		Assert.Equal(0, GameManager.saveData.statInts[ach]);
+		Hit(rm, "Pebble");
+		Assert.Equal(1, GameManager.saveData.statInts[ach]);
 	}
 }

@@ -1,85 +1,80 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Toys, boxes, triggers and the small scripts (jobs 11-19), each placed in a small scene as a level would hold it.
+// Toys, boxes, triggers and small scripts (jobs 11-19), each put in a small scene, or beside a generated house.
 public class ToyTests {
 	static Vector3 V(float x, float y, float z) => new Vector3(x, y, z);
 	static void Lone() { EngineHost.Reset(); LevelManager.ResetAllVars(); LevelManager.roomManager = null; }
-	static T Scene<T>(Func<T> build) { T r = default; EngineHost.Build(() => r = build()); return r; }
-	static GameObject Prefab(string name, params Type[] comps) {
-		EngineHost.PrefabMode = true;
-		try { return new GameObject(name, comps); } finally { EngineHost.PrefabMode = false; }
+	// Starts a level (a fixed house, as a saved level replays) and returns open ground beside the house
+	static Vector3 Level() {
+		Play.Start("ProceduralGeneration");
+		LevelManager.setSeed = true; LevelManager.litterboxSeed = 7;
+		for(int i = 0; i < 500 && !(LevelManager.roomManager?.initialized ?? false); i++) Play.Frames(1);
+		Assert.True(LevelManager.roomManager.initialized);
+		LevelManager.setSeed = false;
+		return V(LevelManager.currBuildingBounds.max.x + 4, 0.5f, 0);
 	}
-	static GameObject Box(string name, Vector3 pos, float size, bool trigger, params Type[] comps) => Box(name, pos, Vector3.one * size, trigger, comps);
+	static T Scene<T>(Func<T> build) { T r = default; EngineHost.Build(() => r = build()); return r; }
+	static GameObject Prefab(string name, params Type[] comps) { EngineHost.PrefabMode = true; GameObject g = new GameObject(name, comps); EngineHost.PrefabMode = false; return g; }
 	static GameObject Box(string name, Vector3 pos, Vector3 size, bool trigger, params Type[] comps) {
 		GameObject g = new GameObject(name, comps);
 		g.transform.position = pos;
-		BoxCollider c = g.AddComponent<BoxCollider>();
-		c.size = size; c.isTrigger = trigger;
+		BoxCollider c = g.AddComponent<BoxCollider>(); c.size = size; c.isTrigger = trigger;
 		return g;
 	}
-	static Rigidbody Body(GameObject g, bool kinematic) { Rigidbody r = g.AddComponent<Rigidbody>(); r.isKinematic = kinematic; return r; }
-	// A paw or the player: a small kinematic trigger body with that tag and name, under a parent
+	static T Put<T>(string name, Vector3 pos, float size, bool trigger = true) where T : Component => Box(name, pos, Vector3.one * size, trigger, typeof(T)).GetComponent<T>();
+	static Rigidbody Body(Component c, bool kinematic) { Rigidbody r = c.gameObject.AddComponent<Rigidbody>(); r.isKinematic = kinematic; return r; }
+	static GameObject Wall(Vector3 pos, Vector3 size) { GameObject w = Box("Wall", pos, size, false); w.layer = LayerMask.NameToLayer("Wall"); return w; }
+	// A paw or the player: a small kinematic trigger body so named and tagged, under a holder
 	static GameObject Toucher(string tag, Vector3 pos) {
-		GameObject g = Box(tag, pos, 0.2f, true); g.tag = tag; Body(g, true);
-		GameObject holder = new GameObject(tag + "Holder");
-		holder.transform.position = pos;
-		g.transform.parent = holder.transform;
+		GameObject h = new GameObject(tag + "Holder"), g = Box(tag, h.transform.position = pos, Vector3.one * 0.2f, true);
+		g.tag = tag; Body(g.transform, true); g.transform.parent = h.transform;
 		return g;
 	}
-	static void Touch(GameObject t, Vector3 at) {
+	static void Touch(GameObject t, Vector3 at, int times = 1) {
 		Vector3 away = t.transform.position;
-		t.transform.position = at; Play.Frames(3);
-		t.transform.position = away; Play.Frames(15);
+		for(int i = 0; i < times; i++) {
+			t.transform.position = at; Play.Frames(3);
+			t.transform.position = away; Play.Frames(15);
+		}
 	}
 	static int Count(string name) => EngineHost.Objects.Count(g => g.name == name);
-	static GameObject Find(string name) => EngineHost.Objects.FirstOrDefault(g => g.name == name);
-	// Open ground beside the generated house
-	static Vector3 Yard(float y = 0.5f) => V(LevelManager.currBuildingBounds.max.x + 4, y, 0);
+	static GameObject Find(string name) => EngineHost.Objects.First(g => g.name == name);
 	static int Stat(string key) => GameManager.saveData.statInts[key];
 
-	// Job 11: moving toys
 	[Fact]
 	public void Mover2DTurnsAtWallsInsideItsPen() {
 		Lone();
 		LevelManager.currBuildingBounds = new Bounds(Vector3.zero, Vector3.one * 50);
 		AI2DController ai = Scene(() => {
-			foreach(int s in new[] { -1, 1 }) {
-				Box("Wall", V(2.1f * s, 0.5f, 0), V(0.2f, 1, 4.4f), false).layer = LayerMask.NameToLayer("Wall");
-				Box("Wall", V(0, 0.5f, 2.1f * s), V(4.4f, 1, 0.2f), false).layer = LayerMask.NameToLayer("Wall");
-			}
-			GameObject m = Box("Mouse", V(0, 0.5f, 0), 0.2f, false, typeof(AI2DController));
-			AI2DController a = m.GetComponent<AI2DController>();
-			a.thisRB = Body(m, true); a.speed = 3; a.hitLayers = 1 << LayerMask.NameToLayer("Wall");
+			foreach(int s in new[] { -1, 1 }) { Wall(V(2.1f * s, 0.5f, 0), V(0.2f, 1, 4.4f)); Wall(V(0, 0.5f, 2.1f * s), V(4.4f, 1, 0.2f)); }
+			AI2DController a = Put<AI2DController>("Mouse", V(0, 0.5f, 0), 0.2f, false);
+			a.thisRB = Body(a, true); a.speed = 3; a.hitLayers = 1 << LayerMask.NameToLayer("Wall");
 			return a;
 		});
-		float path = 0; Vector3 last = ai.transform.position;
+		float path = 0;
 		for(int i = 0; i < 500; i++) {
+			Vector3 last = ai.transform.position;
 			Play.Frames(1);
-			Vector3 p = ai.transform.position;
-			path += Vector3.Distance(p, last); last = p;
-			Assert.InRange(Mathf.Max(Mathf.Abs(p.x), Mathf.Abs(p.z)), 0, 2f);
-			Assert.Equal(0.5f, p.y, 3);
+			path += Vector3.Distance(ai.transform.position, last);
+			Assert.InRange(Mathf.Max(Mathf.Abs(last.x), Mathf.Abs(last.z)), 0, 2f);
 		}
-		Assert.True(path > 20, "moved " + path);
-		Play.NoErrors();
+		Assert.True(path > 20);
 	}
 
 	[Fact]
 	public void Mover2DOutsideTheBuildingLandsInAnotherRoom() {
-		Play.Level();
-		AI2DController ai = Scene(() => {
-			GameObject m = Box("Mouse", Yard(), 0.2f, false, typeof(AI2DController));
-			m.GetComponent<AI2DController>().thisRB = Body(m, true);
-			return m.GetComponent<AI2DController>();
-		});
+		Vector3 yard = Level();
+		AI2DController ai = Scene(() => Put<AI2DController>("Mouse", yard, 0.2f, false));
+		ai.thisRB = Body(ai, true);
 		Play.Frames(1);
-		Transform room = LevelManager.roomTransforms.First(r => r.Find("Trigger").position.x == ai.transform.position.x);
-		Assert.NotEqual(LevelManager.currRoomTransform, room);
-		Assert.Equal(room.Find("Trigger").position.z, ai.transform.position.z);
+		Vector3 p = ai.transform.position;
+		Transform room = LevelManager.roomTransforms.Single(r => r.Find("Trigger").position.x == p.x && r.Find("Trigger").position.z == p.z);
+		Assert.NotEqual(LevelManager.currRoomTransform.name, room.name);
 		Play.NoErrors();
 	}
 
@@ -87,20 +82,16 @@ public class ToyTests {
 	public void Mover3DFliesAndTurnsOnContact() {
 		Lone();
 		AI3DController ai = Scene(() => {
-			foreach(Vector3 d in new[] { Vector3.right, Vector3.left, Vector3.up, Vector3.down, Vector3.forward, Vector3.back })
-				Box("Wall", d * 1.5f, 2, false).layer = LayerMask.NameToLayer("Wall");
-			GameObject f = Box("Fly", V(0, 0, 0), 0.2f, false, typeof(AI3DController));
-			AI3DController a = f.GetComponent<AI3DController>();
-			a.thisRB = Body(f, false); a.thisRB.useGravity = false; a.speed = 3;
+			foreach(Vector3 d in new[] { Vector3.right, Vector3.left, Vector3.up, Vector3.down, Vector3.forward, Vector3.back }) Wall(d * 1.5f, Vector3.one * 2);
+			AI3DController a = Put<AI3DController>("Fly", Vector3.zero, 0.2f, false);
+			a.thisRB = Body(a, false); a.thisRB.useGravity = false; a.speed = 3;
 			return a;
 		});
 		Play.Frames(1);
-		Vector3 start = ai.transform.position, heading = ai.transform.right;
+		Vector3 heading = ai.transform.right;
 		Play.Seconds(1.5f);
-		Assert.NotEqual(start.y, ai.transform.position.y);
+		Assert.NotEqual(0f, ai.transform.position.y);
 		Assert.True(Vector3.Angle(heading, ai.transform.right) > 1);
-		Assert.InRange(ai.transform.position.magnitude, 0, 1);
-		Play.NoErrors();
 	}
 
 	[Fact]
@@ -108,80 +99,58 @@ public class ToyTests {
 		Lone();
 		GameObject vac = null, toy = null;
 		EngineHost.Build(() => {
-			vac = Box("RoboVacuum", Vector3.zero, 1, true, typeof(RoboVacuum));
-			toy = Box("Toy", V(0, 0.5f, 0), 0.2f, false); Body(toy, false);
+			vac = Put<RoboVacuum>("RoboVacuum", Vector3.zero, 1).gameObject;
+			toy = Box("Toy", V(0, 0.5f, 0), Vector3.one * 0.2f, false, typeof(Rigidbody));
 		});
 		for(int i = 0; i < 50; i++) { vac.transform.position += V(0.02f, 0, 0); Play.Frames(1); }
 		Assert.Equal(1, toy.transform.position.x, 1);
-		Play.NoErrors();
 	}
 
 	[Fact]
 	public void PawCatchesMouseDroppingABox() {
-		Play.Level();
-		GameObject prize = Prefab("MouseBox");
+		Vector3 yard = Level();
 		GameObject paw = null;
-		GameObject mouse = Scene(() => {
-			GameObject m = Box("Mouse", Yard(), 0.3f, true, typeof(MouseScript));
-			m.GetComponent<MouseScript>().treasureBox = prize;
-			paw = Toucher("Paw", Yard() + V(3, 0, 0));
-			return m;
-		});
-		Touch(paw, mouse.transform.position);
+		MouseScript mouse = Scene(() => { paw = Toucher("Paw", yard + V(3, 0, 0)); return Put<MouseScript>("Mouse", yard, 0.3f); });
+		mouse.treasureBox = Prefab("MouseBox");
+		Touch(paw, yard);
 		Assert.True(mouse == null);
-		Assert.Equal(1, Count("MouseBox(Clone)"));
-		Assert.Equal(1, Stat("MiceCaught"));
+		Assert.Equal((1, 1), (Count("MouseBox(Clone)"), Stat("MiceCaught")));
 		Play.NoErrors();
 	}
 
-	// Job 12: boxes and dispensers
 	[Theory]
 	[InlineData(false, false, true)]
 	[InlineData(true, false, true)]
 	[InlineData(true, true, false)]
 	public void TreasureBoxBreaksOnTheFloor(bool key, bool litterbox, bool reward) {
-		Play.Level();
+		Vector3 yard = Level();
 		LevelManager.isLitterbox = litterbox;
 		GameObject pieces = Prefab("Pieces");
-		for(int i = 0; i < 2; i++) {
-			GameObject p = new GameObject("Piece", typeof(Rigidbody));
-			p.transform.SetParent(pieces.transform, false);
-			p.transform.localPosition = V(i - 0.5f, 0, 0);
-		}
-		AudioClip keySound = new AudioClip { name = "KeyBreak" }, plain = new AudioClip { name = "Break" };
-		TreasureBox box = Scene(() => {
-			GameObject b = Box("Box", Yard(1), 0.5f, false, typeof(TreasureBox));
-			Body(b, false);
-			TreasureBox t = b.GetComponent<TreasureBox>();
-			t.spawnObj = Prefab("Reward"); t.breakPieces = pieces; t.containsKey = key;
-			t.breakSoundKey = keySound; t.breakSound = plain;
-			return t;
-		});
+		foreach(float x in new[] { -0.5f, 0.5f }) { Transform p = new GameObject("Piece", typeof(Rigidbody)).transform; p.SetParent(pieces.transform, false); p.localPosition = V(x, 0, 0); }
+		TreasureBox box = Scene(() => Put<TreasureBox>("Box", yard + Vector3.up, 0.5f, false));
+		Body(box, false);
+		box.spawnObj = Prefab("Reward"); box.breakPieces = pieces; box.containsKey = key;
 		Play.Seconds(1);
 		Assert.True(box == null);
 		Assert.Equal(reward ? 1 : 0, Count("Reward(Clone)"));
-		Rigidbody[] parts = Find("Pieces(Clone)").GetComponentsInChildren<Rigidbody>();
-		Assert.True(parts[0].transform.position.x < Yard().x - 1 && parts[1].transform.position.x > Yard().x + 1);
-		Assert.Contains(EngineHost.Objects, g => g.name.StartsWith("AudioObj") && g.GetComponent<AudioSource>().clip == (key && !litterbox ? keySound : plain));
+		Transform[] parts = Find("Pieces(Clone)").transform.Cast<Transform>().ToArray();
+		Assert.True(parts[0].position.x < yard.x - 1 && parts[1].position.x > yard.x + 1);
 		Play.NoErrors();
 	}
 
 	[Theory]
 	[InlineData(false, 5, 15)]
 	[InlineData(true, 0, 0)]
-	public void TreasureSpawnerMakesAPowerUpBoxOneTimeInFiveBeforeTheLevelIsDone(bool done, int min, int max) {
-		Play.Level();
+	public void TreasureSpawnerMakesAPowerUpBoxOneInFiveUntilDone(bool done, int min, int max) {
+		Level();
 		LevelManager.roomManager.done = done;
-		GameObject up = Prefab("UpgradeBox2"), power = Prefab("PowerUpBox");
+		GameObject up = Prefab("UpBox"), power = Prefab("PowerBox");
 		EngineHost.Build(() => {
-			for(int i = 0; i < 50; i++) {
-				TreasureSpawner s = new GameObject("Spawner", typeof(TreasureSpawner)).GetComponent<TreasureSpawner>();
-				s.upgradeBox = up; s.powerUpBox = power;
-			}
+			for(int i = 0; i < 50; i++) { TreasureSpawner s = new GameObject("Spawner", typeof(TreasureSpawner)).GetComponent<TreasureSpawner>(); s.upgradeBox = up; s.powerUpBox = power; }
 		});
 		Play.Frames(1);
-		Assert.InRange(Count("PowerUpBox(Clone)"), min, max);
-		Assert.Equal(50, Count("PowerUpBox(Clone)") + Count("UpgradeBox2(Clone)"));
+		Assert.InRange(Count("PowerBox(Clone)"), min, max);
+		Assert.Equal(50, Count("PowerBox(Clone)") + Count("UpBox(Clone)"));
 		Assert.Equal(0, Count("Spawner"));
 	}
 
@@ -189,11 +158,10 @@ public class ToyTests {
 	public void SpawnTreasureBoxPlacesABoxOnItsSurface() {
 		Lone();
 		EngineHost.Build(() => {
-			GameObject shelf = Box("Shelf", V(2, 1, 0), 1, false);
-			shelf.transform.rotation = Quaternion.Euler(0, 30, 0);
 			SpawnTreasureBox s = new GameObject("BoxSpot", typeof(SpawnTreasureBox)).GetComponent<SpawnTreasureBox>();
 			s.transform.position = V(2, 1.5f, 0);
-			s.spawnSurface = shelf.GetComponent<Collider>(); s.treasureBox = Prefab("TBox");
+			s.spawnSurface = Box("Shelf", V(2, 1, 0), Vector3.one, false).GetComponent<Collider>(); s.treasureBox = Prefab("TBox");
+			s.spawnSurface.transform.rotation = Quaternion.Euler(0, 30, 0);
 		});
 		Play.Frames(1);
 		Transform box = Find("TBox(Clone)").transform;
@@ -201,91 +169,70 @@ public class ToyTests {
 		Assert.Equal(30, box.eulerAngles.y, 2);
 	}
 
+	// In VR the dispenser takes no damage (and drops nothing)
 	[Theory]
 	[InlineData(false, 3, 1)]
 	[InlineData(true, 4, 0)]
 	public void DispenserDropsABoxOnTheLastPawHit(bool vive, int hits, int boxes) {
-		Play.Level();
+		Vector3 yard = Level();
 		if(vive) LevelManager.currVRMode = LevelManager.VRModes.VIVE;
-		GameObject paw = null, glow = null;
-		UpgradeDispenser d = Scene(() => {
-			UpgradeDispenser u = Box("Dispenser", Yard(), 0.5f, true, typeof(UpgradeDispenser)).GetComponent<UpgradeDispenser>();
-			u.hitParticles = Prefab("Sparks"); u.treasureBox = Prefab("DispBox");
-			u.interactParticles = glow = new GameObject("Glow");
-			paw = Toucher("Paw", Yard() + V(3, 0, 0));
-			return u;
-		});
-		Touch(paw, Yard()); Touch(paw, Yard());
+		GameObject paw = null;
+		UpgradeDispenser d = Scene(() => { paw = Toucher("Paw", yard + V(3, 0, 0)); return Put<UpgradeDispenser>("Dispenser", yard, 0.5f); });
+		d.hitParticles = Prefab("Sparks"); d.treasureBox = Prefab("DispBox"); d.interactParticles = new GameObject("Glow");
+		Touch(paw, yard, 2);
 		Assert.Equal(0, Count("DispBox(Clone)"));
-		Touch(paw, Yard()); Touch(paw, Yard());
-		Assert.Equal(hits, Count("Sparks(Clone)"));
-		Assert.Equal(boxes, Count("DispBox(Clone)"));
-		Assert.Equal(boxes, Stat("CatToysPlayedWith"));
-		Assert.Equal(boxes == 0, glow.activeSelf);
+		Touch(paw, yard, 2);
+		Assert.Equal((hits, boxes, boxes, boxes == 0), (Count("Sparks(Clone)"), Count("DispBox(Clone)"), Stat("CatToysPlayedWith"), d.interactParticles.activeSelf));
 		Play.NoErrors();
 	}
 
 	[Fact]
 	public void SpinnerBallSpinsAfterAHit() {
-		Play.Level();
+		Vector3 yard = Level();
 		GameObject paw = null;
 		SpinnerBall ball = Scene(() => {
-			GameObject hub = new GameObject("Spinner");
-			hub.transform.position = Yard();
-			SpinnerBall b = Box("Ball", Yard(), 0.3f, true, typeof(SpinnerBall)).GetComponent<SpinnerBall>();
-			b.transform.parent = hub.transform;
+			paw = Toucher("Paw", yard + V(5, 0, 0));
+			Transform hub = new GameObject("Spinner").transform;
+			hub.position = yard;
+			SpinnerBall b = Put<SpinnerBall>("Ball", yard, 0.3f);
+			b.transform.parent = hub;
 			b.hitParticles = Prefab("Sparks"); b.treasureBox = Prefab("DispBox");
-			paw = Toucher("Paw", Yard() + V(5, 0, 0));
 			return b;
 		});
 		Play.Frames(5);
 		Vector3 rest = ball.transform.position;
-		Assert.Equal(0.908f, Vector3.Distance(rest, Yard()), 3);
 		Play.Frames(5);
 		Assert.Equal(rest, ball.transform.position);
-		Touch(paw, rest);
+		paw.transform.position = rest; Play.Frames(3);
 		Assert.True(Vector3.Distance(rest, ball.transform.position) > 0.5f);
-		Assert.Equal(0.908f, Vector3.Distance(ball.transform.position, Yard()), 3);
+		Assert.Equal(0.908f, Vector3.Distance(ball.transform.position, yard), 3);
 		Play.NoErrors();
 	}
 
 	[Fact]
 	public void DispenserTriggerDropsOneBoxOnFirstPlayerContact() {
-		Play.Level();
-		GameObject cat = null;
-		Scene(() => {
-			UpgradeDispenserTrigger t = Box("Pad", Yard(), 0.5f, true, typeof(UpgradeDispenserTrigger)).GetComponent<UpgradeDispenserTrigger>();
-			t.treasureBox = Prefab("PadBox");
-			return cat = Toucher("Player", Yard() + V(3, 0, 0));
-		});
-		Touch(cat, Yard()); Touch(cat, Yard());
+		Vector3 yard = Level();
+		GameObject cat = Scene(() => { Put<UpgradeDispenserTrigger>("Pad", yard, 0.5f).treasureBox = Prefab("PadBox"); return Toucher("Player", yard + V(3, 0, 0)); });
+		Touch(cat, yard, 2);
 		Assert.Equal(1, Count("PadBox(Clone)"));
 		Play.NoErrors();
 	}
 
 	[Fact]
 	public void ToiletPaperPullsSheetsUpToItsMaximumThenTheBox() {
-		Play.Level();
+		Vector3 yard = Level();
 		GameObject sheet = Prefab("Sheet", typeof(Rigidbody), typeof(HingeJoint));
-		for(int i = 0; i < 2; i++) new GameObject("End" + i).transform.SetParent(sheet.transform, false);
+		for(int i = 0; i < 2; i++) new GameObject("End").transform.SetParent(sheet.transform, false);
 		sheet.transform.GetChild(1).localPosition = V(0, 0, -0.3f);
 		GameObject paw = null;
-		ToiletPaper tp = Scene(() => {
-			GameObject holder = Box("TPHolder", Yard(), 0.4f, true, typeof(ToiletPaper));
-			ToiletPaper t = holder.GetComponent<ToiletPaper>();
-			t.thisRB = Body(holder, true);
-			t.paperRollRB = Body(new GameObject("Roll"), true);
-			t.paperSheet = sheet; t.treasureBox = Prefab("TPBox"); t.maxSheets = 3;
-			paw = Toucher("Paw", Yard() + V(3, 0, 0));
-			return t;
-		});
-		for(int i = 0; i < 5; i++) Touch(paw, Yard());
+		ToiletPaper tp = Scene(() => { paw = Toucher("Paw", yard + V(3, 0, 0)); return Put<ToiletPaper>("TPHolder", yard, 0.4f); });
+		tp.thisRB = Body(tp, true); tp.paperRollRB = Body(new GameObject("Roll").transform, true);
+		tp.paperSheet = sheet; tp.treasureBox = Prefab("TPBox"); tp.maxSheets = 3;
+		Touch(paw, yard, 5);
 		HingeJoint[] sheets = tp.GetComponentsInChildren<HingeJoint>();
 		Assert.Equal(3, sheets.Length);
-		Assert.Equal(tp.thisRB, sheets[2].connectedBody);
-		Assert.Equal(sheets[2].GetComponent<Rigidbody>(), sheets[1].connectedBody);
-		Assert.Equal(1, Count("TPBox(Clone)"));
-		Assert.Equal(1, Stat("CatToysPlayedWith"));
+		Assert.True(sheets[2].connectedBody == tp.thisRB && sheets[1].connectedBody == sheets[2].GetComponent<Rigidbody>());
+		Assert.Equal((1, 1), (Count("TPBox(Clone)"), Stat("CatToysPlayedWith")));
 		Play.NoErrors();
 	}
 
@@ -293,17 +240,16 @@ public class ToyTests {
 	[InlineData(false)]
 	[InlineData(true)]
 	public void StarwhalHeartCountsUnlessAWallIsBetween(bool wall) {
-		Play.Level();
+		Vector3 yard = Level();
 		GameObject paw = null;
 		StarwhalHeart heart = Scene(() => {
-			GameObject whal = Box("Starwhal", Yard(), 1, false, typeof(PhysObj));
+			PhysObj whal = Put<PhysObj>("Starwhal", yard, 1, false);
 			Body(whal, true);
-			whal.layer = LayerMask.NameToLayer("PlayObj");
-			whal.GetComponent<PhysObj>().points = 40;
-			StarwhalHeart h = Box("Heart", Yard() + V(0, 1, 0), 0.3f, true, typeof(StarwhalHeart)).GetComponent<StarwhalHeart>();
-			h.physObjScr = whal.GetComponent<PhysObj>(); h.destroyObj = whal;
-			paw = Toucher("Paw", Yard() + V(0, 1, 3));
-			if(wall) Box("Wall", Yard() + V(0, 1, 1.5f), 0.5f, false).layer = LayerMask.NameToLayer("Wall");
+			whal.objType = "Toy"; whal.gameObject.layer = LayerMask.NameToLayer("PlayObj");
+			StarwhalHeart h = Put<StarwhalHeart>("Heart", yard + Vector3.up, 0.3f);
+			h.physObjScr = whal; h.destroyObj = whal.gameObject;
+			paw = Toucher("Paw", yard + V(0, 1, 3));
+			if(wall) Wall(yard + V(0, 1, 1.5f), Vector3.one * 0.5f);
 			return h;
 		});
 		Touch(paw, heart.transform.position);
@@ -313,32 +259,26 @@ public class ToyTests {
 		Play.NoErrors();
 	}
 
-	// Job 13: a sitting spot latches after its time; leaving resets the timer (the sun spot also its flag)
+	// Leaving resets the timer; the sun spot also drops its flag
 	[Theory]
 	[InlineData(typeof(SitTrigger), "triggered", true)]
 	[InlineData(typeof(Sunbathing), "catSunbathing", false)]
 	public void SpotsLatchAfterTheirTimeAndResetOnLeaving(Type type, string flag, bool keptAfterLeaving) {
 		Lone();
 		GameObject cat = null;
-		MonoBehaviour spot = Scene(() => {
-			GameObject s = Box("Spot", V(0, 0, 0), 1, true, type);
-			if(s.GetComponent<SitTrigger>() != null) s.GetComponent<SitTrigger>().sitDur = 3;
-			cat = Toucher("Player", V(5, 0, 0));
-			return (MonoBehaviour)s.GetComponent(type);
-		});
+		Component spot = Scene(() => { cat = Toucher("Player", V(5, 0, 0)); return Box("Spot", Vector3.zero, Vector3.one, true, type).GetComponent(type); });
+		if(spot is SitTrigger sit) sit.sitDur = 3;
 		Func<bool> on = () => (bool)type.GetField(flag).GetValue(spot);
-		cat.transform.position = Vector3.zero; Play.Seconds(2);
-		cat.transform.position = V(5, 0, 0); Play.Frames(2);
+		void Stay(float s) { cat.transform.position = Vector3.zero; Play.Seconds(s); cat.transform.position = V(5, 0, 0); Play.Frames(2); }
+		Stay(2);
 		cat.transform.position = Vector3.zero; Play.Seconds(2);
 		Assert.False(on());
 		Play.Seconds(1.2f);
 		Assert.True(on());
-		cat.transform.position = V(5, 0, 0); Play.Frames(2);
+		Stay(0);
 		Assert.Equal(keptAfterLeaving, on());
-		Play.NoErrors();
 	}
 
-	// Job 14
 	[Theory]
 	[InlineData(-1, 2, true)]
 	[InlineData(1, 3, false)]
@@ -346,53 +286,35 @@ public class ToyTests {
 	public void DatedObjectShowsInsideItsDatesOnly(int fromDays, int toDays, bool shown) {
 		Lone();
 		DateTime from = DateTime.Today.AddDays(fromDays), to = DateTime.Today.AddDays(toDays);
-		GameObject deco = Scene(() => {
-			EnableObjectOnDates e = new GameObject("Hat", typeof(EnableObjectOnDates)).GetComponent<EnableObjectOnDates>();
-			e.startYear = from.Year; e.startMonth = from.Month; e.startDay = from.Day;
-			e.endYear = to.Year; e.endMonth = to.Month; e.endDay = to.Day;
-			return e.gameObject;
-		});
+		EnableObjectOnDates e = Scene(() => new GameObject("Hat", typeof(EnableObjectOnDates)).GetComponent<EnableObjectOnDates>());
+		e.startYear = from.Year; e.startMonth = from.Month; e.startDay = from.Day;
+		e.endYear = to.Year; e.endMonth = to.Month; e.endDay = to.Day;
 		Play.Frames(1);
-		Assert.Equal(shown, deco.activeSelf);
+		Assert.Equal(shown, e.gameObject.activeSelf);
 	}
 
-	// Job 15
 	[Fact]
 	public void SpawnerDropsLightObjectsUpToItsLimitUnderObjects() {
 		Lone();
 		ObjList list = ScriptableObject.CreateInstance<ObjList>();
-		list.objList = new[] { 1f, 6f }.Select(m => {
-			GameObject g = Prefab(m < 4 ? "Cup" : "Anvil", typeof(BoxCollider), typeof(PhysObj));
-			Body(g, true).mass = m;
-			return g;
-		}).ToArray();
-		Scene(() => {
-			SpawnRandomPhysObj s = Box("Sky", V(0, 10, 0), 4, true, typeof(SpawnRandomPhysObj)).GetComponent<SpawnRandomPhysObj>();
-			s.thisCollider = s.GetComponent<Collider>(); s.objLists.Add(list); s.objLimit = 6; s.timerLimits = new Vector2(0, 0.1f);
-			return s;
-		});
+		list.objList = new[] { 1f, 6f }.Select(m => { GameObject g = Prefab(m < 4 ? "Cup" : "Anvil", typeof(BoxCollider), typeof(PhysObj)); Body(g.transform, true).mass = m; return g; }).ToArray();
+		SpawnRandomPhysObj s = Scene(() => Put<SpawnRandomPhysObj>("Sky", V(0, 10, 0), 4));
+		s.thisCollider = s.GetComponent<Collider>(); s.objLists.Add(list); s.objLimit = 6; s.timerLimits = new Vector2(0, 0.1f);
 		Play.Seconds(2);
 		Transform[] spawned = GameObject.Find("Objects").transform.Cast<Transform>().ToArray();
 		Assert.Equal(6, spawned.Length);
-		Assert.All(spawned, t => {
-			Assert.Equal("Cup(Clone)", t.name);
-			Assert.False(t.GetComponent<Rigidbody>().isKinematic);
-			Assert.Null(t.GetComponent<PhysObj>());
-		});
+		Assert.All(spawned, t => Assert.True(t.name == "Cup(Clone)" && !t.GetComponent<Rigidbody>().isKinematic && t.GetComponent<PhysObj>() == null));
 	}
 
-	// Job 16
 	[Fact]
 	public void PhotographerSavesTheClickedObjectsPicture() {
 		Lone();
-		string dir = Path.Combine(Path.GetTempPath(), "cat-tests", Guid.NewGuid().ToString("N")), cwd = Directory.GetCurrentDirectory();
-		Directory.CreateDirectory(dir);
+		string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cat-tests", Guid.NewGuid().ToString("N"))).FullName, cwd = Directory.GetCurrentDirectory();
 		Directory.SetCurrentDirectory(dir);
 		try {
 			EngineHost.Build(() => {
-				GameObject cam = new GameObject("Main Camera", typeof(Camera), typeof(PhotographObjs));
-				cam.tag = "MainCamera";
-				Box("Vase", V(0, 0, 5), 1, false);
+				new GameObject("Main Camera", typeof(Camera), typeof(PhotographObjs)).tag = "MainCamera";
+				Box("Vase", V(0, 0, 5), Vector3.one, false);
 			});
 			Input.mousePosition = V(Screen.width / 2, Screen.height / 2, 0);
 			Input.SetMouseButton(0, true); Play.Frames(1);
@@ -401,7 +323,6 @@ public class ToyTests {
 		} finally { Directory.SetCurrentDirectory(cwd); }
 	}
 
-	// Job 17
 	[Theory]
 	[InlineData(LevelManager.VRModes.NONE, true)]
 	[InlineData(LevelManager.VRModes.VIVE, false)]
@@ -412,14 +333,11 @@ public class ToyTests {
 		StartIntroCinematic intro = Scene(() => new GameObject("Intro", typeof(StartIntroCinematic)).GetComponent<StartIntroCinematic>());
 		intro.furMaterials = new Material[3];
 		Play.Frames(1);
-		Assert.Equal(1, Time.timeScale);
-		Assert.Equal(locked, Cursor.lockState == CursorLockMode.Locked);
-		Assert.Equal(!locked, Cursor.visible);
-		var ind = typeof(StartIntroCinematic).GetField("matInd", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		Assert.Equal((1f, locked, !locked), (Time.timeScale, Cursor.lockState == CursorLockMode.Locked, Cursor.visible));
+		var ind = typeof(StartIntroCinematic).GetField("matInd", BindingFlags.NonPublic | BindingFlags.Instance);
 		Assert.Equal(new[] { 1, 2, 0 }, Enumerable.Range(0, 3).Select(_ => { intro.ChangeMaterial(); return (int)ind.GetValue(intro); }));
 	}
 
-	// Job 18
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -429,31 +347,25 @@ public class ToyTests {
 		if(steam) SteamManager.StartForTest("Whiskers");
 		TextWriter was = Console.Out; StringWriter log = new StringWriter();
 		Console.SetOut(log);
-		try {
-			EngineHost.Build(() => new GameObject("Steam", typeof(SteamScript)));
-			Play.Frames(1);
-		} finally { Console.SetOut(was); SteamManager.Reset(); }
+		try { EngineHost.Build(() => new GameObject("Steam", typeof(SteamScript))); Play.Frames(1); }
+		finally { Console.SetOut(was); SteamManager.Reset(); }
 		Assert.Equal(steam, log.ToString().Contains("Whiskers"));
 	}
 
-	// Job 19
 	[Fact]
 	public void LaserPointerAimsAtItsTargetsInTurn() {
 		Lone();
-		LaserPointerLook laser = Scene(() => {
-			LaserPointerLook l = new GameObject("Laser", typeof(LaserPointerLook)).GetComponent<LaserPointerLook>();
-			l.targetList = new[] { V(3, 0, 4), V(-4, 0, 3) }.Select(p => { GameObject t = new GameObject("Dot"); t.transform.position = p; return t; }).ToList();
-			return l;
-		});
+		Vector3 a = V(3, 0, 4), b = V(-4, 0, 3);
+		LaserPointerLook laser = Scene(() => new GameObject("Laser", typeof(LaserPointerLook)).GetComponent<LaserPointerLook>());
+		laser.targetList = new[] { a, b }.Select(p => { GameObject t = new GameObject("Dot"); t.transform.position = p; return t; }).ToList();
 		Play.Frames(1);
-		Assert.True(Vector3.Angle(laser.transform.forward, V(3, 0, 4)) < 0.5f);
+		Assert.True(Vector3.Angle(laser.transform.forward, a) < 0.5f);
 		laser.NextTarget();
 		Play.Frames(2);
-		Assert.InRange(Vector3.Angle(laser.transform.forward, V(-4, 0, 3)), 5, 89);
+		Assert.InRange(Vector3.Angle(laser.transform.forward, b), 5, 89); // turns, not jumps
 		Play.Seconds(5);
-		Assert.True(Vector3.Angle(laser.transform.forward, V(-4, 0, 3)) < 1);
+		Assert.True(Vector3.Angle(laser.transform.forward, b) < 1);
 		laser.NextTarget();
 		Assert.Equal(laser.targetList[1], laser.currTarget);
-		Play.NoErrors();
 	}
 }

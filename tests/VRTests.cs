@@ -82,8 +82,8 @@ public class VRTests {
 			Dev(1).SetAxis(EVRButtonId.k_EButton_SteamVR_Touchpad, new Vector2(x, 0));
 			Press(1, EVRButtonId.k_EButton_SteamVR_Touchpad);
 			Assert.Same(cats[ind], LevelManager.currCat);
+			Assert.Same(cats[ind].pawTex, Paw(2).thisRend.material.mainTexture);
 		}
-		Assert.Same(cats[2].pawTex, Paw(2).thisRend.material.mainTexture);
 		Play.Seconds(3.1f);
 		Assert.False(paw.catThumb.gameObject.activeSelf);
 		Play.NoErrors();
@@ -260,8 +260,9 @@ public class VRTests {
 		TrajectoryController tc = All<TrajectoryController>()[0];
 		tc.trajectoryStart = Paw(1).transform;
 		tc.Show(6, bounces, tc.throwThing.GetComponent<Collider>());
-		Assert.Equal(bounces + 1, tc.trajectoryCurve.Count(p => p.y < 0.03f));
-		Assert.True(tc.trajectoryCurve.Last().y < 0.03f);
+		var c = tc.trajectoryCurve;
+		Assert.Equal(bounces, Enumerable.Range(1, c.Count - 3).Count(i => c[i].y < c[i - 1].y && c[i + 1].y > c[i].y));
+		Assert.InRange(c.Last().y, 0, 0.03f);
 	}
 
 	[Fact]
