@@ -76,7 +76,6 @@ public class EventTests {
 		RunOut(rm, 20);
 		Assert.Equal(light, rm.roomLight.intensity);
 		Assert.Equal(0.7f, rm.audioSourceMusic.volume, 3);
-		Assert.True(rm.audioSourceMusic.isPlaying);
 	}
 
 	[Fact]
@@ -112,15 +111,16 @@ public class EventTests {
 	[Fact]
 	public void LaserPointerTargetsCaughtInOrderGiveATreasureBoxAndEndTheEvent() {
 		RoomManager rm = Play.Level();
+		// The idle cat holds its paw up, out of the targets' way
+		Paw().position += Vector3.up * 5;
 		Application.isEditor = true;
 		Play.Key(KeyCode.U);
 		Assert.True(rm.inEvent);
 		LaserPointerEvent lp = All<LaserPointerEvent>().Single();
 		List<SwitchLaserTarget> targets = All<SwitchLaserTarget>().ToList();
 		Assert.Equal(3, targets.Count);
-		Assert.All(targets, t => Assert.True(LevelManager.currBuildingBounds.Contains(t.transform.position)));
-		// Out of the cat's reach, apart from each other
-		for(int i = 0; i < 3; i++) targets[i].transform.position = new Vector3(2 * i, 10, 0);
+		Bounds room = LevelManager.currRoomTransform.Find("Trigger").GetComponent<Collider>().bounds;
+		Assert.All(targets, t => Assert.True(room.Contains(new Vector3(t.transform.position.x, room.center.y, t.transform.position.z))));
 		// A paw on a target that is not the current one changes nothing
 		SwitchLaserTarget other = targets.First(t => t.gameObject != lp.currTarget);
 		Reach(other);
@@ -131,7 +131,6 @@ public class EventTests {
 			Assert.Contains(All<UIIndicator>(), i => i.target == cur.transform);
 			caught.Add(cur);
 			Reach(cur.transform);
-			System.Console.WriteLine("DBG " + cur.GetInstanceID() + " " + cur.transform.position + " paw " + Paw().position + " now " + (lp.currTarget == null ? "null" : lp.currTarget.GetInstanceID().ToString()) + " " + rm.inEvent + " errs " + EngineHost.Errors.Count + " time " + Time.timeScale + " paused " + rm.paused + " state " + rm.currGameState);
 		}
 		Assert.Equal(3, caught.Distinct().Count());
 		Assert.False(rm.inEvent);

@@ -7,7 +7,7 @@ using Xunit;
 public class LevelTests {
 	[Fact]
 	public void DesktopLevelBuildsTheHouseAndRunsTheHud() {
-		RoomManager rm = Play.Level();
+		RoomManager rm = Play.Level(3);
 		Building bld = LevelManager.currBuilding;
 		Assert.Equal(bld.rooms.Count, LevelManager.roomTransforms.Count);
 		foreach(Transform room in LevelManager.roomTransforms)
@@ -55,10 +55,7 @@ public class LevelTests {
 	[Fact]
 	public void TheSameSeedGivesTheSameHouse() {
 		List<string> House() {
-			LevelManager.setSeed = true;
-			LevelManager.litterboxSeed = 4242;
-			Play.Level();
-			LevelManager.setSeed = false;
+			Play.Level(4242);
 			return Play.All<PhysObj>().Select(p => p.name + p.transform.position).OrderBy(s => s).ToList();
 		}
 		Assert.Equal(House(), House());

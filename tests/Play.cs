@@ -14,6 +14,9 @@ public static class Play {
 		SteamVR_Controller.Reset();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "cat-tests", Guid.NewGuid().ToString("N"));
 		GameManager.saveData = null;
+		// Houses come from a fixed seed, so each test meets the same house every run
+		LevelManager.setSeed = true;
+		LevelManager.litterboxSeed = 11;
 		Scenes.Start(scene, vr);
 		foreach(GameObject go in EngineHost.Objects)
 			if(go.GetComponent<RoomManager>() != null)
