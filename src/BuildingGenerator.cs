@@ -163,6 +163,8 @@ public class BuildingGenerator : MonoBehaviour {
 						PlaceObjects(p, room.physObjs, rt, objs);
 				}
 			}
+			foreach(GameObject o in objs)
+				if(o.transform.parent == rt) LevelManager.roomRendererDicts[i][1].AddRange(o.GetComponentsInChildren<Renderer>());
 			if(i > 0 || n == 1)
 				spawnTB.AddRange(spots[i]);
 			yield return null;

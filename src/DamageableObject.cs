@@ -5,23 +5,17 @@ using UnityEngine;
 public class DamageableObject : MonoBehaviour {
 	public int hitpoints = 3;
 	public GameObject hitParticles;
-	public float hitCooldown = 0.25f;
-
-	protected float lastHitTime;
 
 	public virtual void Awake() {
-		lastHitTime = -hitCooldown;
 	}
 
 	public virtual void Update() {
 	}
 
-	// One paw entry counts as one hit; the cooldown (timed, since subclasses replace Update) stops a swat hitting twice.
+	// One paw entry counts as one hit.
 	public virtual void OnTriggerEnter(Collider col) {
-		if(col.CompareTag("Paw") && Time.time - lastHitTime >= hitCooldown) {
-			lastHitTime = Time.time;
+		if(col.CompareTag("Paw"))
 			HitObject(col.transform.position);
-		}
 	}
 
 	public virtual void HitObject(Vector3 hitPos) {

@@ -8,7 +8,6 @@ using UnityEngine;
 public static class GameManager {
 	public static GameObject currUICamera;
 	public static GameObject achievementNotification;
-	public static CatList catList;
 	static GameSaveData save;
 	static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { IncludeFields = true };
 
@@ -47,9 +46,9 @@ public static class GameManager {
 		SaveData();
 	}
 
-	// Unlocks one of the still-locked cats of the CatList (Resources "CatList" unless catList is set).
+	// Unlocks one of the still-locked cats of the CatList (Resources "CatList").
 	public static void UnlockRandomCat() {
-		if (catList == null) catList = Resources.Load("CatList") as CatList;
+		CatList catList = Resources.Load("CatList") as CatList;
 		if (catList == null) return;
 		List<string> locked = new List<string>();
 		foreach (Cat c in catList.catList)

@@ -42,15 +42,4 @@ public class OptionsPanel : MonoBehaviour {
 		GetOptionPrefs();
 		UpdateLabels();
 	}
-
-	// Stores one option (its PlayerPrefs key) and applies it, as the panel's buttons do.
-	public virtual void SetOption(string key, int value) {
-		PlayerPrefs.SetInt(key, value);
-		if(key == "Fullscreen")
-			Screen.fullScreen = value == 1;
-		GetOptionPrefs();
-		foreach(AudioSourceControl a in audioControllers)
-			if(a != null) a.UpdateVolumes(musicVolume * 1f/10, effectsVolume * 1f/10);
-		UpdateLabels();
-	}
 }

@@ -19,8 +19,6 @@ public class Room {
 		public int chance;
 		public int maxNum;
 
-		public Furniture() {}
-
 		public Furniture(GameObject furnObj, int padding, bool againstWall, int chance, int maxNum) {
 			this.furnObj = furnObj;
 			this.padding = padding;

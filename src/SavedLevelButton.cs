@@ -5,14 +5,8 @@ using UnityEngine;
 public class SavedLevelButton : MonoBehaviour {
 	public UILabel levelLabel;
 	public UILabel seedLabel;
-	[HideInInspector]
-	public int levelType;
-	[HideInInspector]
-	public int levelSeed;
 
 	public virtual void SetButtonValues(int type, int seed) {
-		levelType = type;
-		levelSeed = seed;
 		if(levelLabel != null) levelLabel.text = Localization.Get("Level") + " " + (type + 1);
 		if(seedLabel != null) seedLabel.text = seed.ToString();
 	}
