@@ -9,7 +9,7 @@ public struct HSBColor
 	public HSBColor(float h, float s, float b, float a = 1f) { this.h = h; this.s = s; this.b = b; this.a = a; }
 	public HSBColor(Color col) { this = FromColor(col); }
 
-	public static HSBColor FromColor(Color c)
+	static HSBColor FromColor(Color c)
 	{
 		float max = Mathf.Max(c.r, Mathf.Max(c.g, c.b)), min = Mathf.Min(c.r, Mathf.Min(c.g, c.b)), d = max - min;
 		float h = 0f;
@@ -37,6 +37,4 @@ public struct HSBColor
 			default: return new Color(v, p, q, hsb.a);
 		}
 	}
-
-	public Color ToColor() { return ToColor(this); }
 }

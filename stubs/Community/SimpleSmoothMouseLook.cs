@@ -3,11 +3,9 @@ using UnityEngine;
 
 public class SimpleSmoothMouseLook : MonoBehaviour
 {
-	public Vector2 clampInDegrees = new Vector2(360, 180);
-	public bool lockCursor;
-	public Vector2 sensitivity = new Vector2(2, 2);
-	public Vector2 smoothing = new Vector2(3, 3);
-	public Vector2 targetDirection;
+	Vector2 sensitivity = new Vector2(2, 2);
+	Vector2 smoothing = new Vector2(3, 3);
+	Vector2 targetDirection;
 	public Vector2 targetCharacterDirection;
 	public GameObject characterBody;
 	Vector2 mouseAbsolute, smoothMouse;
@@ -20,14 +18,12 @@ public class SimpleSmoothMouseLook : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if (lockCursor) Cursor.lockState = CursorLockMode.Locked;
 		Quaternion targetOrientation = Quaternion.Euler(targetDirection);
 		float sx = Mathf.Max(smoothing.x, 1f), sy = Mathf.Max(smoothing.y, 1f);
 		smoothMouse.x = Mathf.Lerp(smoothMouse.x, Input.GetAxis("Mouse X") * sensitivity.x * sx, 1f / sx);
 		smoothMouse.y = Mathf.Lerp(smoothMouse.y, Input.GetAxis("Mouse Y") * sensitivity.y * sy, 1f / sy);
 		mouseAbsolute.x += smoothMouse.x; mouseAbsolute.y += smoothMouse.y;
-		if (clampInDegrees.x < 360) mouseAbsolute.x = Mathf.Clamp(mouseAbsolute.x, -clampInDegrees.x * 0.5f, clampInDegrees.x * 0.5f);
-		if (clampInDegrees.y < 360) mouseAbsolute.y = Mathf.Clamp(mouseAbsolute.y, -clampInDegrees.y * 0.5f, clampInDegrees.y * 0.5f);
+		mouseAbsolute.y = Mathf.Clamp(mouseAbsolute.y, -90f, 90f);
 		transform.localRotation = Quaternion.AngleAxis(-mouseAbsolute.y, targetOrientation * Vector3.right) * targetOrientation;
 		Quaternion yaw = Quaternion.AngleAxis(mouseAbsolute.x, Vector3.up);
 		if (characterBody) characterBody.transform.localRotation = yaw * Quaternion.Euler(targetCharacterDirection);

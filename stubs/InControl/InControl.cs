@@ -7,15 +7,9 @@ namespace InControl
 {
 	public enum BindingSourceType { None, DeviceBindingSource, KeyBindingSource, MouseBindingSource }
 
-	public enum Key
-	{
-		None, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Key0, Key1, Key2, Key3, Key4, Key5, Key6, Key7, Key8, Key9,
-		UpArrow, DownArrow, LeftArrow, RightArrow, Space, Return, Escape, Tab, Backspace,
-		Shift, LeftShift, RightShift, Control, LeftControl, RightControl, Alt, LeftAlt, RightAlt
-	}
+	public enum Key { A, C, D, E, F, M, Q, S, W, UpArrow, DownArrow, LeftArrow, RightArrow, Space, LeftControl }
 
-	public enum Mouse { None, LeftButton, RightButton, MiddleButton, NegativeX, PositiveX, NegativeY, PositiveY, PositiveScrollWheel, NegativeScrollWheel }
+	public enum Mouse { LeftButton, RightButton, NegativeX, PositiveX, NegativeY, PositiveY }
 
 	// Value now and one frame ago; pressed edges compare the two.
 	public abstract class OneAxisInputControl
@@ -49,41 +43,27 @@ namespace InControl
 	class Binding
 	{
 		public BindingSourceType type;
-		public KeyCode[][] keys;
+		public KeyCode[] keys;
 		public Mouse mouse;
 		int frame = -1;
 		float axisNow, axisPrev;
 
-		static KeyCode[] Codes(Key k)
-		{
-			switch (k) {
-				case Key.Shift: return new[] { KeyCode.LeftShift, KeyCode.RightShift };
-				case Key.Control: return new[] { KeyCode.LeftControl, KeyCode.RightControl };
-				case Key.Alt: return new[] { KeyCode.LeftAlt, KeyCode.RightAlt };
-			}
-			string n = k.ToString();
-			return new[] { (KeyCode)Enum.Parse(typeof(KeyCode), n.StartsWith("Key") ? "Alpha" + n.Substring(3) : n) };
-		}
-
-		public Binding(Key[] combo) { type = BindingSourceType.KeyBindingSource; keys = Array.ConvertAll(combo, Codes); }
+		public Binding(Key[] combo) { type = BindingSourceType.KeyBindingSource; keys = Array.ConvertAll(combo, k => (KeyCode)Enum.Parse(typeof(KeyCode), k.ToString())); }
 		public Binding(Mouse m) { type = BindingSourceType.MouseBindingSource; mouse = m; }
 
-		static bool KeyNow(KeyCode c) { return Input.GetKey(c); }
-		static bool KeyPrev(KeyCode c) { return (Input.GetKey(c) && !Input.GetKeyDown(c)) || Input.GetKeyUp(c); }
+		// Held one frame ago: held now and not just pressed, or just released.
+		static bool Was(KeyCode c) { return (Input.GetKey(c) && !Input.GetKeyDown(c)) || Input.GetKeyUp(c); }
 
 		public float Get(bool prev)
 		{
 			if (type == BindingSourceType.KeyBindingSource)
-				return Array.TrueForAll(keys, alt => Array.Exists(alt, c => prev ? KeyPrev(c) : KeyNow(c))) ? 1f : 0f;
-			if (type != BindingSourceType.MouseBindingSource) return 0f;
-			int b = mouse == Mouse.LeftButton ? 0 : mouse == Mouse.RightButton ? 1 : mouse == Mouse.MiddleButton ? 2 : -1;
-			if (b >= 0) return (prev ? (Input.GetMouseButton(b) && !Input.GetMouseButtonDown(b)) || Input.GetMouseButtonUp(b) : Input.GetMouseButton(b)) ? 1f : 0f;
+				return Array.TrueForAll(keys, c => prev ? Was(c) : Input.GetKey(c)) ? 1f : 0f;
+			if (mouse <= Mouse.RightButton) { KeyCode b = KeyCode.Mouse0 + (int)mouse; return (prev ? Was(b) : Input.GetKey(b)) ? 1f : 0f; }
 			int f = Time.frameCount;
 			if (f != frame) {
-				string axis = mouse <= Mouse.PositiveX ? "Mouse X" : mouse <= Mouse.PositiveY ? "Mouse Y" : "Mouse ScrollWheel";
-				bool negative = mouse == Mouse.NegativeX || mouse == Mouse.NegativeY || mouse == Mouse.NegativeScrollWheel;
+				bool negative = mouse == Mouse.NegativeX || mouse == Mouse.NegativeY;
 				axisPrev = frame == f - 1 ? axisNow : 0f;
-				axisNow = Mathf.Max(0f, Input.GetAxis(axis) * (negative ? -1f : 1f));
+				axisNow = Mathf.Max(0f, Input.GetAxis(mouse <= Mouse.PositiveX ? "Mouse X" : "Mouse Y") * (negative ? -1f : 1f));
 				frame = f;
 			}
 			return prev ? axisPrev : axisNow;
@@ -92,11 +72,9 @@ namespace InControl
 
 	public class PlayerAction : OneAxisInputControl
 	{
-		public readonly string Name;
-		public readonly PlayerActionSet Owner;
 		internal readonly List<Binding> bindings = new List<Binding>();
 
-		public PlayerAction(string name, PlayerActionSet owner) { Name = name; Owner = owner; owner.Actions.Add(this); }
+		internal PlayerAction(PlayerActionSet owner) { owner.Actions.Add(this); }
 
 		public void AddDefaultBinding(params Key[] keys) { bindings.Add(new Binding(keys)); }
 		public void AddDefaultBinding(Mouse control) { bindings.Add(new Binding(control)); }
@@ -121,10 +99,10 @@ namespace InControl
 
 	public abstract class PlayerActionSet
 	{
-		public readonly List<PlayerAction> Actions = new List<PlayerAction>();
+		internal readonly List<PlayerAction> Actions = new List<PlayerAction>();
 		BindingSourceType last;
 
-		public PlayerAction CreatePlayerAction(string name) { return new PlayerAction(name, this); }
+		public PlayerAction CreatePlayerAction(string name) { return new PlayerAction(this); }
 
 		public PlayerOneAxisAction CreateOneAxisPlayerAction(PlayerAction negativeAction, PlayerAction positiveAction)
 		{

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-	public enum ControlScheme { Mouse, Touch, Controller }
+	public enum ControlScheme { Mouse, Controller }
 	public static GameObject selectedObject, hoveredObject;
 	public static ControlScheme currentScheme = ControlScheme.Mouse;
 }
@@ -41,12 +41,10 @@ public class UISlider : UIProgressBar { }
 
 public class UIScrollBar : UISlider { }
 
-// Plays its factor from 0 to 1 over duration (unscaled time when ignoreTimeScale) once PlayForward is called.
+// Plays its factor from 0 to 1 over a second of unscaled time once PlayForward is called.
 public abstract class UITweener : MonoBehaviour
 {
-	public float duration = 1f;
-	public bool ignoreTimeScale = true;
-	public float tweenFactor;
+	float tweenFactor;
 
 	public void ResetToBeginning() { tweenFactor = 0f; OnUpdate(0f); }
 
@@ -54,7 +52,7 @@ public abstract class UITweener : MonoBehaviour
 
 	public virtual void Update()
 	{
-		tweenFactor = Mathf.Clamp01(tweenFactor + (ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime) / Mathf.Max(duration, 1e-4f));
+		tweenFactor = Mathf.Clamp01(tweenFactor + Time.unscaledDeltaTime);
 		OnUpdate(tweenFactor);
 		if (tweenFactor >= 1f) enabled = false;
 	}

@@ -5,7 +5,6 @@ public class UIWidget : MonoBehaviour
 {
 	public Color color = Color.white;
 	public int depth;
-	public float alpha { get { return color.a; } set { color.a = value; } }
 }
 
 public class UIFont : MonoBehaviour
@@ -28,14 +27,14 @@ public class UISprite : UIWidget
 
 public static class NGUIText
 {
-	public enum Alignment { Automatic, Left, Center, Right, Justified }
+	public enum Alignment { Automatic, Left, Center }
 }
 
-// Lays out the active children in rows of maxPerLine (0: one row), cellWidth by cellHeight apart.
+// Lays out the active children in rows of maxPerLine (0: one row), cells 200 apart.
 public class UIGrid : MonoBehaviour
 {
 	public int maxPerLine;
-	public float cellWidth = 200f, cellHeight = 200f;
+	const float cellWidth = 200f, cellHeight = 200f;
 
 	public void Reposition()
 	{

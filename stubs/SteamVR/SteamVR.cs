@@ -7,8 +7,7 @@ namespace Valve.VR
 {
 	public enum EVRButtonId
 	{
-		k_EButton_System = 0, k_EButton_ApplicationMenu = 1, k_EButton_Grip = 2,
-		k_EButton_A = 7, k_EButton_SteamVR_Touchpad = 32, k_EButton_SteamVR_Trigger = 33,
+		k_EButton_ApplicationMenu = 1, k_EButton_Grip = 2, k_EButton_SteamVR_Touchpad = 32,
 	}
 }
 
@@ -22,14 +21,12 @@ public class SteamVR_TrackedObject : MonoBehaviour
 // Reads its pad from the device of the SteamVR_TrackedObject on its object each frame.
 public class SteamVR_TrackedController : MonoBehaviour
 {
-	public uint controllerIndex;
 	public bool padPressed;
 
 	public virtual void Update()
 	{
 		SteamVR_TrackedObject t = GetComponent<SteamVR_TrackedObject>();
 		if (t == null) return;
-		controllerIndex = (uint)t.index;
 		padPressed = SteamVR_Controller.Input((int)t.index).GetPress(EVRButtonId.k_EButton_SteamVR_Touchpad);
 	}
 }
@@ -41,7 +38,7 @@ public static class SteamVR_Controller
 	public static Device Input(int deviceIndex)
 	{
 		Device d;
-		if (!devices.TryGetValue(deviceIndex, out d)) devices[deviceIndex] = d = new Device(deviceIndex);
+		if (!devices.TryGetValue(deviceIndex, out d)) devices[deviceIndex] = d = new Device();
 		return d;
 	}
 
@@ -55,13 +52,10 @@ public static class SteamVR_Controller
 		readonly Dictionary<EVRButtonId, Button> buttons = new Dictionary<EVRButtonId, Button>();
 		readonly Dictionary<EVRButtonId, Vector2> axes = new Dictionary<EVRButtonId, Vector2>();
 
-		public readonly int index;
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
 		// HOST-readable haptic pulses (durations in microseconds).
 		public readonly List<ushort> hapticPulses = new List<ushort>();
-
-		public Device(int i) { index = i; }
 
 		Button B(EVRButtonId id)
 		{

@@ -1,11 +1,9 @@
 // Stand-in for Steamworks.NET (Steam): off unless a test starts it; every call sent to Steam is recorded.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public class SteamManager : MonoBehaviour
 {
-	internal static readonly List<Action> resets = new List<Action>();
 	internal static string persona = "";
 
 	public static bool Initialized { get; private set; }
@@ -16,12 +14,8 @@ public class SteamManager : MonoBehaviour
 	// HOST: starts the stand-in as a signed-in user.
 	public static void StartForTest(string personaName) { Initialized = true; persona = personaName; }
 
-	// HOST: back to off, records and callbacks cleared.
-	public static void Reset()
-	{
-		Initialized = false; persona = ""; Calls.Clear();
-		foreach (Action a in resets) a();
-	}
+	// HOST: back to off, records cleared.
+	public static void Reset() { Initialized = false; persona = ""; Calls.Clear(); }
 
 	internal static bool Record(string call)
 	{
@@ -32,13 +26,12 @@ public class SteamManager : MonoBehaviour
 
 namespace Steamworks
 {
-	public struct SteamLeaderboard_t { public ulong m_SteamLeaderboard; }
-	public struct SteamAPICall_t { public ulong m_SteamAPICall; }
+	public struct SteamLeaderboard_t { }
+	public struct SteamAPICall_t { }
 	public struct GameOverlayActivated_t { public byte m_bActive; }
 
 	public enum ELeaderboardUploadScoreMethod
 	{
-		k_ELeaderboardUploadScoreMethodNone = 0,
 		k_ELeaderboardUploadScoreMethodKeepBest = 1,
 		k_ELeaderboardUploadScoreMethodForceUpdate = 2,
 	}
@@ -51,8 +44,6 @@ namespace Steamworks
 
 	public static class SteamUserStats
 	{
-		static ulong calls;
-
 		public static bool SetAchievement(string name) { return SteamManager.Record("SetAchievement " + name); }
 		public static bool SetStat(string name, int data) { return SteamManager.Record("SetStat " + name + " " + data); }
 		public static bool StoreStats() { return SteamManager.Record("StoreStats"); }
@@ -64,29 +55,15 @@ namespace Steamworks
 
 		public static SteamAPICall_t UploadLeaderboardScore(SteamLeaderboard_t board, ELeaderboardUploadScoreMethod method, int score, int[] details, int detailsCount)
 		{
-			bool sent = SteamManager.Record("UploadLeaderboardScore " + board.m_SteamLeaderboard + " " + method + " " + score);
-			return new SteamAPICall_t { m_SteamAPICall = sent ? ++calls : 0 };
+			SteamManager.Record("UploadLeaderboardScore " + method + " " + score);
+			return new SteamAPICall_t();
 		}
 	}
 
-	// Handlers kept per callback type; a test raises one with Callback<T>.Raise.
+	// A handler for a Steam callback; this stand-in's Steam sends none.
 	public class Callback<T>
 	{
 		public delegate void DispatchDelegate(T param);
-		static readonly List<Callback<T>> live = new List<Callback<T>>();
-		readonly DispatchDelegate func;
-
-		static Callback() { SteamManager.resets.Add(() => live.Clear()); }
-		Callback(DispatchDelegate f) { func = f; }
-
-		public static Callback<T> Create(DispatchDelegate func)
-		{
-			var c = new Callback<T>(func);
-			live.Add(c);
-			return c;
-		}
-
-		// HOST: delivers a callback to every handler created for T.
-		public static void Raise(T param) { foreach (Callback<T> c in live.ToArray()) c.func(param); }
+		public static Callback<T> Create(DispatchDelegate func) { return new Callback<T>(); }
 	}
 }

@@ -4,12 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3 }
+	public enum LightType { Directional = 1, Point = 2 }
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f;
+		const float fieldOfView = 60f;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture;
 		public static Camera main
@@ -40,16 +40,16 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material sharedMaterial;
+		Material shared;
 		[NonSerialized] bool instanced;
 		public Material material
 		{
 			get
 			{
-				if (!instanced) { sharedMaterial = sharedMaterial == null ? new Material() : new Material(sharedMaterial); instanced = true; }
-				return sharedMaterial;
+				if (!instanced) { shared = shared == null ? new Material() : new Material(shared); instanced = true; }
+				return shared;
 			}
-			set { sharedMaterial = value; instanced = true; }
+			set { shared = value; instanced = true; }
 		}
 		public Bounds bounds => GetComponent(typeof(Collider)) is Collider c ? c.bounds : new Bounds(transform.position, transform.lossyScale);
 	}
@@ -96,8 +96,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		/// <summary>HOST: every clip started, in order.</summary>
-		[NonSerialized] public List<AudioClip> played = new();
 		float playEnd = -1, shotEnd = -1;
 		bool playing;
 		public bool isPlaying => enabled && ((playing && Time.time < playEnd) || Time.time < shotEnd);
@@ -106,20 +104,17 @@ namespace UnityEngine
 			if (clip == null) return;
 			playing = true;
 			playEnd = Time.time + clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f);
-			played.Add(clip);
 		}
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
 		{
 			if (clip == null) return;
 			shotEnd = Mathf.Max(shotEnd, Time.time + clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f));
-			played.Add(clip);
 		}
 	}
 
 	public class Animator : Behaviour
 	{
 		public RuntimeAnimatorController runtimeAnimatorController;
-		public float speed = 1f;
 		/// <summary>HOST: the state last played.</summary>
 		public string state;
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;

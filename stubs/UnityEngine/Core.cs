@@ -49,29 +49,25 @@ namespace UnityEngine
 			names[10] = "Level"; names[11] = "PlayObj"; names[14] = "Wall";
 		}
 		int mask;
-		public int value { get => mask; set => mask = value; }
 		public static implicit operator int(LayerMask m) => m.mask;
 		public static implicit operator LayerMask(int i) => new LayerMask { mask = i };
 		public static int NameToLayer(string name) => Array.IndexOf(names, name);
-		public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
 	}
 
-	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1;
-		public RequireComponent(Type t) { m_Type0 = t; }
-		public RequireComponent(Type t, Type t2) { m_Type0 = t; m_Type1 = t2; }
+		public RequireComponent(Type t) { }
+		public RequireComponent(Type t, Type t2) { }
 	}
 
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 	public enum Space { World = 0, Self = 1 }
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+	public enum CursorLockMode { None = 0, Locked = 1 }
 
 	public enum KeyCode
 	{
@@ -94,10 +90,7 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild { get; set; }
 		public static void Log(object message) => Console.WriteLine(message == null ? "Null" : message.ToString());
-		public static void LogWarning(object message) => Log(message);
-		public static void LogError(object message) => Log(message);
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0, bool depthTest = true) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0, bool depthTest = true) { }
 	}
 
 	public static class Time
@@ -106,7 +99,6 @@ namespace UnityEngine
 		public static float deltaTime => inFixedStep ? fixedDeltaTime : dt;
 		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static float timeScale { get; set; } = 1;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -117,11 +109,11 @@ namespace UnityEngine
 		internal static void Advance(float realDt)
 		{
 			unscaledDeltaTime = realDt; dt = realDt * timeScale;
-			time += dt; unscaledTime += realDt; realtimeSinceStartup += realDt; frameCount++;
+			time += dt; realtimeSinceStartup += realDt; frameCount++;
 		}
 		internal static void Reset()
 		{
-			dt = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0;
+			dt = unscaledDeltaTime = time = realtimeSinceStartup = 0;
 			timeScale = 1; fixedDeltaTime = 0.02f; frameCount = 0; inFixedStep = false;
 		}
 	}
@@ -145,25 +137,16 @@ namespace UnityEngine
 		public static bool GetKeyDown(string name) => GetKeyDown(Key(name.Replace(" ", "")));
 		static KeyCode Key(string n) => n.Length == 1 && char.IsDigit(n[0]) ? KeyCode.Alpha0 + (n[0] - '0')
 			: Enum.TryParse(n, true, out KeyCode k) || Enum.TryParse(n + "Arrow", true, out k) ? k : throw new ArgumentException("Input Key named: " + n + " is unknown");
-		public static bool GetMouseButton(int b) => GetKey(KeyCode.Mouse0 + b);
 		public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
-		public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
 		public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0;
-		public static float GetAxisRaw(string name) => GetAxis(name);
 	}
 
 	public static class PlayerPrefs
 	{
-		static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
-		public static int GetInt(string key, int def = 0) => prefs.TryGetValue(key, out object v) && v is int i ? i : def;
+		static readonly Dictionary<string, int> prefs = new Dictionary<string, int>();
+		public static int GetInt(string key, int def = 0) => prefs.TryGetValue(key, out int v) ? v : def;
 		public static void SetInt(string key, int value) => prefs[key] = value;
-		public static float GetFloat(string key, float def = 0) => prefs.TryGetValue(key, out object v) && v is float f ? f : def;
-		public static void SetFloat(string key, float value) => prefs[key] = value;
-		public static string GetString(string key, string def = "") => prefs.TryGetValue(key, out object v) && v is string s ? s : def;
-		public static void SetString(string key, string value) => prefs[key] = value;
-		public static bool HasKey(string key) => prefs.ContainsKey(key);
 		public static void DeleteAll() => prefs.Clear();
-		public static void Save() { }
 	}
 
 	public static class Screen

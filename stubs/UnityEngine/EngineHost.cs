@@ -37,11 +37,11 @@ namespace UnityEngine
 			finally { deferWake--; }
 			if (deferWake == 0) foreach (var g in all.ToArray()) if (g.activeInHierarchy) g.Changed(true);
 		}
-		/// <summary>Loads a scene now: destroys objects not kept by DontDestroyOnLoad, then builds it with SceneLoader.</summary>
+		/// <summary>Loads a scene now: destroys every object, then builds it with SceneLoader.</summary>
 		public static void LoadScene(string name)
 		{
 			pendingLevel = null;
-			foreach (var g in all.ToArray()) if (g.transform.parent == null && !g.keep) Kill(g, false);
+			foreach (var g in all.ToArray()) if (g.transform.parent == null) Kill(g, false);
 			Application.loadedLevelName = name;
 			Application.loadedLevel = SceneNames.IndexOf(name);
 			if (SceneLoader == null) throw new InvalidOperationException("EngineHost.SceneLoader is not set");
@@ -232,8 +232,6 @@ namespace UnityEngine
 		/// <summary>HOST: makes an asset loadable by path.</summary>
 		public static void Register(string path, Object asset) => assets[path] = asset;
 		public static Object Load(string path) => assets.TryGetValue(path, out var a) ? a : null;
-		public static T Load<T>(string path) where T : Object => Load(path) as T;
-		public static Object Load(string path, Type systemTypeInstance) { var a = Load(path); return systemTypeInstance.IsInstanceOfType(a) ? a : null; }
 		public static void UnloadUnusedAssets() { }
 	}
 }

@@ -8,12 +8,11 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> comps = new();
-		internal bool self = true, keep, asset;
+		internal bool self = true, asset;
 		public Transform transform { get; }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -73,24 +72,16 @@ namespace UnityEngine
 		}
 		public bool CompareTag(string t) => tag == t;
 
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		// The engine's SendMessage (no receiver needed), as physics sends its messages.
+		internal void Send(string methodName, object value)
 		{
-			bool any = false;
-			foreach (var c in comps.ToArray()) if (c is MonoBehaviour && !c.destroyed) any |= EngineHost.Message(c, methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			foreach (var c in comps.ToArray()) if (c is MonoBehaviour && !c.destroyed) EngineHost.Message(c, methodName, value);
 		}
 
 		public static GameObject Find(string name)
 		{
-			var path = name.Split('/', StringSplitOptions.RemoveEmptyEntries);
-			if (path.Length == 0) return null;
-			foreach (var g in EngineHost.all.ToArray())
-			{
-				if (!g.activeInHierarchy || g.name != path[0] || (name.StartsWith("/") && g.transform.parent != null)) continue;
-				if (path.Length == 1) return g;
-				var t = g.transform.Find(string.Join("/", path, 1, path.Length - 1));
-				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-			}
+			if (string.IsNullOrEmpty(name)) return null;
+			foreach (var g in EngineHost.all) if (g.activeInHierarchy && g.name == name) return g;
 			return null;
 		}
 	}
@@ -101,16 +92,13 @@ namespace UnityEngine
 		public GameObject gameObject => go;
 		public Transform transform => go?.transform;
 		public override string name { get => go?.name; set { if (go != null) go.name = value; } }
-		public string tag { get => go.tag; set => go.tag = value; }
 		internal virtual void Attached() { }
 		internal virtual void Detached() { }
 		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 		public bool CompareTag(string t) => go.tag == t;
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
 	}
 
 	public class Behaviour : Component
@@ -146,7 +134,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			var c = new Coroutine { owner = this };
-			if (!go.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!"); return c; }
+			if (!go.activeInHierarchy) { Debug.Log("Coroutine couldn't be started because the game object '" + name + "' is inactive!"); return c; }
 			c.stack.Push(routine);
 			EngineHost.coroutines.Add(c);
 			EngineHost.Resume(c);
@@ -155,8 +143,7 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) => EngineHost.invokes.Add(new EngineHost.Call { owner = this, method = methodName, at = Time.time + time });
 	}
 
-	public class YieldInstruction { }
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new();
@@ -165,10 +152,10 @@ namespace UnityEngine
 		internal float until;
 		internal bool done;
 	}
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0) { }
 		public float this[int i]
 		{
 			get => i == 0 ? x : i == 1 ? y : z;
@@ -124,7 +123,6 @@ namespace UnityEngine
 				else { ey = Math.Atan2(-m20, m00); ez = 0; }
 				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
 			}
-			set { this = Euler(value); }
 		}
 		static float Wrap(double rad)
 		{
@@ -161,7 +159,6 @@ namespace UnityEngine
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
 		public static float Round(float f) => (float)Math.Round(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
-		public static int RoundToInt(float f) => (int)Math.Round(f);
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
@@ -179,8 +176,6 @@ namespace UnityEngine
 		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color red => new Color(1, 0, 0);
 		public static Color white => new Color(1, 1, 1);
-		public static Color black => new Color(0, 0, 0);
-		public static Color clear => new Color(0, 0, 0, 0);
 		public static Color Lerp(Color x, Color y, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -193,9 +188,9 @@ namespace UnityEngine
 	{
 		public Vector3 center, extents;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-		public Vector3 size { get => extents * 2; set => extents = value * 0.5f; }
-		public Vector3 min { get => center - extents; set => SetMinMax(value, max); }
-		public Vector3 max { get => center + extents; set => SetMinMax(min, value); }
+		public Vector3 size => extents * 2;
+		public Vector3 min => center - extents;
+		public Vector3 max => center + extents;
 		public void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) * 0.5f; center = min + extents; }
 		public bool Contains(Vector3 p)
 		{
@@ -209,22 +204,6 @@ namespace UnityEngine
 		}
 		public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
 		public void Encapsulate(Bounds o) { Encapsulate(o.min); Encapsulate(o.max); }
-		// Slab test; distance 0 when the origin is inside.
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			float tmin = 0, tmax = float.MaxValue;
-			Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
-			for (int i = 0; i < 3; i++)
-			{
-				float oi = o[i], di = d[i], l = lo[i], h = hi[i];
-				if (Math.Abs(di) < 1e-12f) { if (oi < l || oi > h) { distance = 0; return false; } continue; }
-				float t1 = (l - oi) / di, t2 = (h - oi) / di;
-				if (t1 > t2) (t1, t2) = (t2, t1);
-				tmin = Math.Max(tmin, t1); tmax = Math.Min(tmax, t2);
-				if (tmin > tmax) { distance = 0; return false; }
-			}
-			distance = tmin; return true;
-		}
 		public override string ToString() => "Center: " + center + ", Extents: " + extents;
 	}
 
@@ -232,9 +211,8 @@ namespace UnityEngine
 	{
 		Vector3 o, d;
 		public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
-		public Vector3 origin { get => o; set => o = value; }
-		public Vector3 direction { get => d; set => d = value.normalized; }
-		public Vector3 GetPoint(float distance) => o + d * distance;
+		public Vector3 origin => o;
+		public Vector3 direction => d;
 	}
 
 	public struct Rect

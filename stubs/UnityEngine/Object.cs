@@ -24,16 +24,9 @@ namespace UnityEngine
 		public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
 		public override int GetHashCode() => id;
 
-		public static Object Instantiate(Object original) => Clone(original, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation);
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation);
 		public static void Destroy(Object obj, float t = 0f) { if (!Dead(obj)) EngineHost.destroyQueue.Add((obj, Time.time + t)); }
-		public static void DontDestroyOnLoad(Object obj)
-		{
-			var go = obj as GameObject ?? (obj as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.keep = true;
-		}
 
 		static Object Clone(Object o, Vector3? pos, Quaternion? rot)
 		{
@@ -136,7 +129,7 @@ namespace UnityEngine
 				foreach (var t in ts)
 					if (t != null && t.Name == className && typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract) return CreateInstance(t);
 			}
-			Debug.LogWarning("Instance of " + className + " couldn't be created because there is no script with that name.");
+			Debug.Log("Instance of " + className + " couldn't be created because there is no script with that name.");
 			return null;
 		}
 		public static ScriptableObject CreateInstance(Type type)

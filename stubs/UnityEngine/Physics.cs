@@ -6,15 +6,14 @@ namespace UnityEngine
 {
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = -1;
-		const float Eps = 1e-3f, Friction = 0.6f;
+		const int DefaultRaycastLayers = ~(1 << 2); // all but Ignore Raycast
+		const float Eps = 1e-3f, Friction = 0.6f, MaxSpin = 7f;
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-		public static bool queriesHitTriggers = true;
-		class Pair { public Collider a, b; public bool trig; public Vector3 point, normal, va, vb; }
+		class Pair { public Collider a, b; public bool trig; public Vector3 point; }
 		static Dictionary<long, Pair> pairs = new();
 		static readonly int[] ignored = new int[32];
 
-		internal static void Reset() { gravity = new Vector3(0, -9.81f, 0); queriesHitTriggers = true; pairs.Clear(); Array.Clear(ignored); }
+		internal static void Reset() { gravity = new Vector3(0, -9.81f, 0); pairs.Clear(); Array.Clear(ignored); }
 
 		// The project's layer collision matrix: colliders on these two layers never meet.
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
@@ -43,13 +42,13 @@ namespace UnityEngine
 				{
 					var v = rb.velocity + rb.acc * dt + rb.dv;
 					if (rb.useGravity) v += gravity * dt;
-					rb.velocity = v * Mathf.Clamp01(1 - rb.drag * dt);
+					rb.velocity = v;
 					t.position += rb.velocity * dt;
 					if (!rb.freezeRotation)
 					{
 						var w = (rb.angularVelocity + rb.tacc * dt + rb.tdv) * Mathf.Clamp01(1 - rb.angularDrag * dt);
 						float m = w.magnitude;
-						if (m > rb.maxAngularVelocity) { w *= rb.maxAngularVelocity / m; m = rb.maxAngularVelocity; }
+						if (m > MaxSpin) { w *= MaxSpin / m; m = MaxSpin; }
 						rb.angularVelocity = w;
 						if (m > 1e-6f) t.rotation = Quaternion.AngleAxis(m * dt * Mathf.Rad2Deg, w / m) * t.rotation;
 					}
@@ -73,10 +72,8 @@ namespace UnityEngine
 					bool trig = cols[i].isTrigger || cols[j].isTrigger;
 					if (!trig && (!Dyn(ri) && !Dyn(rj) || linked.Contains((ri, rj)))) continue;
 					Vector3 lo = Vector3.Max(mn[i], mn[j]), hi = Vector3.Min(mx[i], mx[j]);
-					int ax = 0; for (int k = 1; k < 3; k++) if (hi[k] - lo[k] < hi[ax] - lo[ax]) ax = k;
-					var nrm = Vector3.zero; nrm[ax] = mn[i][ax] + mx[i][ax] < mn[j][ax] + mx[j][ax] ? -1 : 1;
 					var c1 = cols[i]; var c2 = cols[j];
-					cur[Key(c1, c2)] = new Pair { a = c1, b = c2, trig = trig, point = (lo + hi) * 0.5f, normal = nrm, va = Vel(ri), vb = Vel(rj) };
+					cur[Key(c1, c2)] = new Pair { a = c1, b = c2, trig = trig, point = (lo + hi) * 0.5f };
 					if (!trig) solid.Add((i, j));
 				}
 			var shift = new Dictionary<Rigidbody, Vector3>();
@@ -140,7 +137,7 @@ namespace UnityEngine
 			if (force > j.breakForce)
 			{
 				j.broken = true;
-				j.gameObject.SendMessage("OnJointBreak", force, SendMessageOptions.DontRequireReceiver);
+				j.gameObject.Send("OnJointBreak", force);
 				Object.Destroy(j);
 				return;
 			}
@@ -156,22 +153,22 @@ namespace UnityEngine
 				Send(p.b, "OnTrigger" + phase, p.a);
 				return;
 			}
-			Send(p.a, "OnCollision" + phase, Hit(p.a, p.b, p.normal, p.point, p.vb - p.va, phase));
-			Send(p.b, "OnCollision" + phase, Hit(p.b, p.a, -p.normal, p.point, p.va - p.vb, phase));
+			Send(p.a, "OnCollision" + phase, Hit(p.b, p.point, phase));
+			Send(p.b, "OnCollision" + phase, Hit(p.a, p.point, phase));
 		}
 
-		static Collision Hit(Collider self, Collider other, Vector3 nrm, Vector3 point, Vector3 rel, string phase) => new Collision
+		static Collision Hit(Collider other, Vector3 point, string phase) => new Collision
 		{
-			collider = other, rigidbody = other.attachedRigidbody, relativeVelocity = rel,
-			contacts = phase == "Exit" ? new ContactPoint[0] : new[] { new ContactPoint { point = point, normal = nrm, thisCollider = self, otherCollider = other } }
+			collider = other, rigidbody = other.attachedRigidbody,
+			contacts = phase == "Exit" ? new ContactPoint[0] : new[] { new ContactPoint { point = point } }
 		};
 
 		static void Send(Collider c, string msg, object arg)
 		{
 			if (c.destroyed || c.gameObject == null || !c.gameObject.activeInHierarchy) return;
-			c.gameObject.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);
+			c.gameObject.Send(msg, arg);
 			var r = c.attachedRigidbody;
-			if (r != null && r.gameObject != c.gameObject) r.gameObject.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);
+			if (r != null && r.gameObject != c.gameObject) r.gameObject.Send(msg, arg);
 		}
 
 		static List<Collider> Live()
@@ -189,7 +186,7 @@ namespace UnityEngine
 			if (d == Vector3.zero) return false;
 			foreach (var c in Live())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
+				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				var b = c.bounds; Vector3 lo = b.min, hi = b.max, nrm = Vector3.zero;
 				float t0 = float.NegativeInfinity, t1 = float.PositiveInfinity; bool miss = false;
 				for (int k = 0; k < 3 && !miss; k++)
@@ -208,8 +205,6 @@ namespace UnityEngine
 		}
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(origin, direction, out _, maxDistance, layerMask);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(ray.origin, ray.direction, out _, maxDistance, layerMask);
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) => Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) => Linecast(start, end, out _, layerMask);
+		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) => Raycast(start, end - start, out _, (end - start).magnitude, layerMask);
 	}
 }

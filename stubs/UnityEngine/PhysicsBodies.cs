@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public class Rigidbody : Component
 	{
-		public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f;
+		public float mass = 1f, angularDrag = 0.05f;
 		public bool useGravity = true, isKinematic, freezeRotation;
 		[NonSerialized] public Vector3 velocity, angularVelocity;
 		Vector3? com;
@@ -78,7 +78,7 @@ namespace UnityEngine
 		public Rigidbody connectedBody;
 		public Vector3 anchor, connectedAnchor;
 		public bool autoConfigureConnectedAnchor = true, enablePreprocessing = true;
-		public float breakForce = float.PositiveInfinity, breakTorque = float.PositiveInfinity;
+		public float breakForce = float.PositiveInfinity;
 		internal Rigidbody seen;
 		internal bool broken;
 	}
@@ -92,18 +92,15 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
+		public Vector3 point;
 	}
 
 	public class Collision
 	{
 		public Collider collider;
 		public Rigidbody rigidbody;
-		public Vector3 relativeVelocity;
 		public ContactPoint[] contacts = new ContactPoint[0];
 		public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider?.gameObject;
-		public Transform transform => gameObject?.transform;
 	}
 
 	public struct RaycastHit

@@ -29,21 +29,14 @@ namespace UnityEngine
 			}
 			if (was != go.activeInHierarchy) go.Changed(!was);
 		}
-		public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 		public void SetAsLastSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Add(this); } }
 		public Transform Find(string n)
 		{
-			var t = this;
-			foreach (var part in n.Split('/'))
-			{
-				Transform f = null;
-				foreach (var c in t.children) if (c.name == part) { f = c; break; }
-				if ((t = f) == null) return null;
-			}
-			return t;
+			foreach (var c in children) if (c.name == n) return c;
+			return null;
 		}
 
 		public Vector3 position
