@@ -45,7 +45,8 @@ public static class Play {
 		return Run();
 	}
 
-	static RoomManager Run() {
+	// Runs frames until the level has initialized.
+	public static RoomManager Run() {
 		for(int i = 0; i < 2000 && (LevelManager.roomManager == null || !LevelManager.roomManager.initialized); i++)
 			EngineHost.Step(0.02f);
 		Assert.True(LevelManager.roomManager.initialized);

@@ -17,17 +17,7 @@ public class ScoringTests {
 		}
 		LevelManager.isLitterbox = mode == 0;
 		LevelManager.setSeed = true; LevelManager.litterboxSeed = 7;
-		return Run();
-	}
-
-	static RoomManager Run() {
-		for(int i = 0; i < 500 && (LevelManager.roomManager == null || !LevelManager.roomManager.initialized); i++) Play.Frames(1);
-		Assert.True(LevelManager.roomManager.initialized);
-		return LevelManager.roomManager;
-	}
-
-	static List<T> All<T>() where T : Component {
-		return EngineHost.Objects.Where(g => g.activeInHierarchy && g.GetComponent<T>() != null).Select(g => g.GetComponent<T>()).ToList();
+		return Play.Run();
 	}
 
 	// Horizontal axis from the object toward the middle of its room
@@ -66,8 +56,8 @@ public class ScoringTests {
 	public void SwattedObjectsScoreAndTheGoalOpensTheBox() {
 		RoomManager rm = Level(2);
 		GameMode gm = LevelManager.currGameMode;
-		TransitionBox box = All<TransitionBox>().Single();
-		List<PhysObj> objs = All<PhysObj>();
+		TransitionBox box = Play.All<TransitionBox>().Single();
+		List<PhysObj> objs = Play.All<PhysObj>();
 		Swat(objs[0]);
 		Assert.True(objs[0].hasBeenCounted);
 		Assert.True(gm.currNum > 0);
@@ -86,9 +76,9 @@ public class ScoringTests {
 	public void EnteringTheOpenBoxEndsTheLevelAndNextPlaysTheNextHouse() {
 		RoomManager rm = Level(2);
 		GameMode gm = LevelManager.currGameMode;
-		Push(All<PhysObj>());
+		Push(Play.All<PhysObj>());
 		Assert.True(gm.gameWon);
-		rm.playerObj.transform.position = All<TransitionBox>().Single().transform.position;
+		rm.playerObj.transform.position = Play.All<TransitionBox>().Single().transform.position;
 		Play.Seconds(1);
 		Assert.Equal(GameStates.PREEND, rm.currGameState);
 		Assert.Equal(0, LevelManager.completedBuildings);
@@ -102,7 +92,7 @@ public class ScoringTests {
 		Assert.Equal(Localization.Get("Next"), rm.playerUI.endGameNextButtonLabel.text);
 		Play.Click(rm.playerUI.endGameNextButton);
 		Play.Frames(1);
-		Assert.NotSame(rm, Run());
+		Assert.NotSame(rm, Play.Run());
 		Assert.Equal(rm.buildingList2[1].ToString(), LevelManager.currBuilding.buildingName);
 		Play.NoErrors();
 	}
@@ -136,7 +126,7 @@ public class ScoringTests {
 	public void KnockingScoresInEveryMode(int mode) {
 		RoomManager rm = Level(mode);
 		Assert.Equal(mode, LevelManager.currGameMode.mode);
-		Push(All<PhysObj>().Take(3));
+		Push(Play.All<PhysObj>().Take(3));
 		Assert.Equal(3, rm.objectsHit);
 		Assert.True(rm.playerUI.progressBar.value > 0);
 		Play.NoErrors();

@@ -11,10 +11,7 @@ public class ToyTests {
 	static void Lone() { EngineHost.Reset(); LevelManager.ResetAllVars(); LevelManager.roomManager = null; }
 	// Starts a level (a fixed house, as a saved level replays) and returns open ground beside the house
 	static Vector3 Level() {
-		Play.Start("ProceduralGeneration");
-		LevelManager.setSeed = true; LevelManager.litterboxSeed = 7;
-		for(int i = 0; i < 500 && !(LevelManager.roomManager?.initialized ?? false); i++) Play.Frames(1);
-		Assert.True(LevelManager.roomManager.initialized);
+		Play.Level(7);
 		LevelManager.setSeed = false;
 		return V(LevelManager.currBuildingBounds.max.x + 4, 0.5f, 0);
 	}

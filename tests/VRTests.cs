@@ -160,7 +160,7 @@ public class VRTests {
 		if(item == "Quit") return;
 		Assert.Equal("ProceduralGeneration", Application.loadedLevelName);
 		Assert.Equal(item == "Litterbox", LevelManager.isLitterbox);
-		for(int i = 0; i < 500 && (LevelManager.roomManager == null || !LevelManager.roomManager.initialized); i++) Play.Frames(1);
+		Play.Run();
 		Assert.Equal(LevelManager.VRModes.VIVE, LevelManager.currVRMode);
 		Assert.Equal("VRPlayer", LevelManager.roomManager.playerObj.name);
 		Play.NoErrors();
