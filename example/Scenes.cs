@@ -14,8 +14,8 @@ public static partial class Scenes {
 
 	// Knockable objects: name, type, points, count value, dollar value, size
 	static readonly (string name, string type, int pts, int num, int dol, float size)[] Toys = {
-		("Mug", "Kitchen", 10, 1, 5, 0.2f), ("Plate", "Kitchen", 15, 1, 10, 0.25f),
-		("Vase", "Decor", 25, 2, 40, 0.3f), ("Book", "Office", 5, 1, 2, 0.25f), ("Lamp", "Decor", 20, 1, 25, 0.3f) };
+		("Mug", "Cup", 10, 1, 5, 0.2f), ("Plate", "Plate", 15, 1, 10, 0.25f),
+		("Vase", "Vase", 25, 2, 40, 0.3f), ("Book", "Book", 5, 1, 2, 0.25f), ("Lamp", "Lamp", 20, 1, 25, 0.3f) };
 	// Collectibles: name (localization key), type (0 upgrade, 1 power-up), move, jump, swat, time scale
 	static readonly (string name, int type, int move, int jump, int swat, float scale)[] Collectibles = {
 		("UpgradeMove", 0, 1, 0, 0, 1), ("UpgradeJump", 0, 0, 1, 0, 1), ("UpgradeSwat", 0, 0, 0, 1, 1),

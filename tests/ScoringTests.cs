@@ -49,7 +49,7 @@ public class ScoringTests {
 	}
 
 	static void Hit(RoomManager rm, string name, int pts = 10, int num = 1, int dol = 7) {
-		rm.CountObj(name + "(Clone)", "Kitchen", pts, num, dol, Vector3.up, Quaternion.identity);
+		rm.CountObj(name + "(Clone)", "Cup", pts, num, dol, Vector3.up, Quaternion.identity);
 	}
 
 	[Fact]
