@@ -15,7 +15,7 @@ public static class Program {
 			Console.WriteLine("usage: <scene> [seconds] [--vr] [--seed <house seed>]   scenes: " + string.Join(", ", Scenes.Names));
 			return 0;
 		}
-		float seconds = pos.Count > 1 ? float.Parse(pos[1], CultureInfo.InvariantCulture) : 60;
+		float seconds = pos.Count > 1 ? F(pos[1]) : 60;
 		// Key lines: <second> <KeyCode> <down|up>; VR controller lines: <second> controller<index> <vx> <vy> <vz> (velocity)
 		List<(float t, KeyCode key, bool down)> keys = new List<(float, KeyCode, bool)>();
 		List<(float t, int dev, Vector3 v)> swings = new List<(float, int, Vector3)>();
@@ -23,7 +23,7 @@ public static class Program {
 			string line;
 			while((line = Console.In.ReadLine()) != null) {
 				string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-				if(w.Length == 3) keys.Add((float.Parse(w[0], CultureInfo.InvariantCulture), Enum.Parse<KeyCode>(w[1], true), w[2] == "down"));
+				if(w.Length == 3) keys.Add((F(w[0]), Enum.Parse<KeyCode>(w[1], true), w[2] == "down"));
 				if(w.Length == 5) swings.Add((F(w[0]), int.Parse(w[1].Substring(10)), new Vector3(F(w[2]), F(w[3]), F(w[4]))));
 			}
 			keys.Sort((a, b) => a.t.CompareTo(b.t));
@@ -44,15 +44,15 @@ public static class Program {
 			RoomManager rm = LevelManager.roomManager;
 			if(rm != null && rm.initialized && !started) {
 				started = true;
-				Console.WriteLine("[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s] level started, player " + rm.playerObj.name + ", mode " + LevelManager.currGameMode.mode);
+				Log("level started, player " + rm.playerObj.name + ", mode " + LevelManager.currGameMode.mode);
 			}
 			if(started && LevelManager.currRoomTransform != room && (room = LevelManager.currRoomTransform) != null)
-				Console.WriteLine("[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s] player in room " + room.name);
+				Log("player in room " + room.name);
 			// The end of a level: the wrap-up message, then the end screen's tally
 			if(rm != null && rm.playerUI != null && rm.currGameState != shown && (shown = rm.currGameState) >= GameStates.PREEND) {
 				PlayerUI u = rm.playerUI;
 				string end = shown == GameStates.PREEND ? Line(u.preEndGameLabel) : string.Join(" | ", new[] { u.endGameLabel, u.newTallyWidget.activeSelf ? u.newTallyScoreLabel : u.tallyLabel, u.newTallyWidget.activeSelf ? u.newTallyTotalLabel : null, u.endGameNextButtonLabel }.Where(l => l != null && !string.IsNullOrEmpty(l.text)).Select(Line));
-				Console.WriteLine("[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s] " + shown + ": " + end);
+				Log(shown + ": " + end);
 			}
 			if(Time.time >= nextHud - 1e-3f) {
 				nextHud = MathF.Round(Time.time) + 1;
@@ -60,9 +60,11 @@ public static class Program {
 					Console.WriteLine("[" + MathF.Round(Time.time) + " s] HUD " + Line(rm.playerUI.timerLabel) + " | score " + Line(rm.playerUI.scoreLabel));
 			}
 		}
-		if(Application.quitRequested) Console.WriteLine("[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s] quit requested");
+		if(Application.quitRequested) Log("quit requested");
 		return 0;
 	}
+
+	static void Log(string s) { Console.WriteLine("[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s] " + s); }
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 

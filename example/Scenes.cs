@@ -32,7 +32,7 @@ public static partial class Scenes {
 
 	const int PlayerTriggerLayer = 8;
 	// Special events: event object prefab, name key, duration, spawned in the current room at height y, flashy
-	public static readonly (string obj, string key, float dur, bool inRoom, float y, bool flashy)[] Events = {
+	static readonly (string obj, string key, float dur, bool inRoom, float y, bool flashy)[] Events = {
 		("DimLights", "EventDimLights", 20, false, 0, false), ("DiscoLights", "EventDiscoLights", 20, false, 0, true),
 		("Gravity", "EventGravity", 20, false, 0, false), ("LaserPointer", "EventLaserPointer", 25, true, 2.5f, false),
 		("RandHiVal", "EventRandHiVal", 20, false, 0, false), ("SpawnMouse", "EventSpawnMouse", 25, true, 0.1f, false) };
@@ -84,7 +84,7 @@ public static partial class Scenes {
 		GameObject g = Obj(name, parent, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
 		g.transform.localPosition = pos;
 		g.layer = LayerMask.NameToLayer(layer);
-		g.GetComponent<MeshFilter>().mesh = new Mesh { name = name };
+		g.GetComponent<MeshFilter>().mesh = MeshOf(name);
 		BoxCollider c = g.GetComponent<BoxCollider>();
 		c.size = size;
 		c.center = new Vector3(0, size.y / 2, 0);
@@ -98,6 +98,9 @@ public static partial class Scenes {
 		c.isTrigger = true;
 		return g;
 	}
+
+	// Layer mask of the house geometry
+	static int Walls() { return (1 << LayerMask.NameToLayer("Level")) | (1 << LayerMask.NameToLayer("Wall")); }
 
 	static AudioClip Clip(string name) { return new AudioClip { name = name, length = 3 }; }
 	static Texture2D Tex(string name) { return new Texture2D { name = name }; }
@@ -152,19 +155,18 @@ public static partial class Scenes {
 
 	// The event objects, a laser target (a paw catches it) and a mouse that runs about the room
 	static void MakeEventObjects() {
-		int walls = (1 << LayerMask.NameToLayer("Level")) | (1 << LayerMask.NameToLayer("Wall"));
 		prefabs["DimLights"] = Obj("DimLights", null, typeof(DimLightsEvent));
 		prefabs["DiscoLights"] = Obj("DiscoLights", null, typeof(DiscoLightsEvent));
 		prefabs["DiscoLights"].GetComponent<DiscoLightsEvent>().lightCookie = Tex("DiscoCookie");
 		prefabs["Gravity"] = Obj("Gravity", null, typeof(GravityEvent));
 		prefabs["RandHiVal"] = Obj("RandHiVal", null, typeof(RandHiValEvent));
 		LaserPointerEvent lp = Obj("LaserPointer", null, typeof(LaserPointerEvent)).GetComponent<LaserPointerEvent>();
-		lp.numTargets = 3; lp.rayLayers = walls; lp.treasureBox = prefabs["TreasureBox"]; lp.doneSound = Clip("LaserDone");
+		lp.numTargets = 3; lp.rayLayers = Walls(); lp.treasureBox = prefabs["TreasureBox"]; lp.doneSound = Clip("LaserDone");
 		lp.targetPrefab = Trigger("LaserTarget", null, new Vector3(0.3f, 0.1f, 0.3f), typeof(MeshRenderer), typeof(SwitchLaserTarget));
 		prefabs["LaserPointer"] = lp.gameObject;
 		GameObject mouse = Trigger("Mouse", null, new Vector3(0.3f, 0.15f, 0.15f), typeof(MeshRenderer), typeof(Rigidbody), typeof(AI2DController), typeof(MouseScript));
 		AI2DController ai = mouse.GetComponent<AI2DController>();
-		ai.thisRB = mouse.GetComponent<Rigidbody>(); ai.thisRB.isKinematic = true; ai.speed = 2; ai.hitLayers = walls;
+		ai.thisRB = mouse.GetComponent<Rigidbody>(); ai.thisRB.isKinematic = true; ai.speed = 2; ai.hitLayers = Walls();
 		mouse.GetComponent<MouseScript>().treasureBox = prefabs["TreasureBox"];
 		mouse.GetComponent<MouseScript>().catchSound = Clip("MouseCaught");
 		SpawnObjEvent so = Obj("SpawnMouse", null, typeof(SpawnObjEvent)).GetComponent<SpawnObjEvent>();
@@ -227,7 +229,7 @@ public static partial class Scenes {
 		ground.GetComponent<SetGrounded>().playerScript = fps;
 		fps.startSpeed = 5; fps.FPSCamera = cam.GetComponent<Camera>(); fps.thisCollider = col; fps.thisRB = p.GetComponent<Rigidbody>();
 		fps.baseCollider = ground; fps.soundSource = p.GetComponent<AudioSource>(); fps.jumpSound = Clip("Jump");
-		fps.checkLayers = fps.phyObjLinecastLayers = (1 << LayerMask.NameToLayer("Level")) | (1 << LayerMask.NameToLayer("Wall"));
+		fps.checkLayers = fps.phyObjLinecastLayers = Walls();
 		p.GetComponent<AudioSourceControl>().sfxPlayers.Add(p.GetComponent<AudioSource>());
 		AddPlayerUI(p);
 		return p;
@@ -273,7 +275,7 @@ public static partial class Scenes {
 		rm.fallParticles = prefabs["FallParticles"]; rm.audioObj = prefabs["AudioObj"]; rm.achNotif = prefabs["AchNotif"];
 		rm.particlePoolMax = 10; rm.audioPoolMax = 5;
 		// What blocks a paw from a toy (StarwhalHeart): the house geometry
-		rm.physLayerMask = (1 << LayerMask.NameToLayer("Level")) | (1 << LayerMask.NameToLayer("Wall"));
+		rm.physLayerMask = Walls();
 		rm.catAnimController = new RuntimeAnimatorController { name = "CatAnimator" };
 		rm.menuRenderTexture = new RenderTexture { name = "MenuRT" };
 		rm.debugAnimStates = new List<string> { "Idle", "Sit", "Groom" };

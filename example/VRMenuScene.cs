@@ -7,7 +7,6 @@ using UnityEngine.UI;
 public static partial class Scenes {
 	// Adds to the VR player: paw poses and triggers, the mouth, the teleport arc and the HUD
 	static void AddVRParts(GameObject p, VRPaws[] paws) {
-		int level = LayerMask.NameToLayer("Level"), hit = (1 << level) | (1 << LayerMask.NameToLayer("Wall"));
 		Transform head = p.transform.GetChild(0).GetChild(0).GetChild(0);
 		head.localPosition = new Vector3(0, 1.3f, 0);
 		GameObject mouth = Trigger("Mouth", head, Vector3.one * 0.15f, typeof(Rigidbody), typeof(VRMeowth));
@@ -22,7 +21,7 @@ public static partial class Scenes {
 		TeleportTarget tt = target.GetComponent<TeleportTarget>();
 		tt.thisRend = target.GetComponent<MeshRenderer>(); tt.trajCtrl = tc; tt.maxHeight = 0.5f;
 		tt.validMat = new Material { name = "Valid" }; tt.invalidMat = new Material { name = "Invalid" };
-		tc.throwThing = target; tc.hitLayers = hit; tc.trajectoryStrength = 6; tc.trajectoryMaxCollisions = 2; tc.trajectoryDecrement = 0.5f;
+		tc.throwThing = target; tc.hitLayers = Walls(); tc.trajectoryStrength = 6; tc.trajectoryMaxCollisions = 2; tc.trajectoryDecrement = 0.5f;
 
 		for(int i = 0; i < 2; i++) {
 			VRPaws vp = paws[i];

@@ -6,10 +6,6 @@ using Xunit;
 // Job 6: special events, scheduled (popup) or started by the debug keys, each changing the level and
 // putting it back when it ends.
 public class EventTests {
-	static IEnumerable<T> All<T>() where T : Component {
-		return EngineHost.Objects.Select(g => g.GetComponent<T>()).Where(c => c != null).ToList();
-	}
-
 	// A level with the named event next in the queue, started by debug key 4 as in an editor build.
 	static RoomManager Started(string key, RoomManager rm = null) {
 		rm = rm ?? Play.Level();
@@ -32,14 +28,6 @@ public class EventTests {
 		Play.NoErrors();
 	}
 
-	// A laser target comes under the cat's paw (anew, if it was there already).
-	static void Reach(Component t) {
-		t.transform.position += Vector3.up * 20;
-		Play.Frames(1);
-		t.transform.position = Paw().position;
-		Play.Frames(2);
-	}
-
 	static Transform Paw() { return EngineHost.Objects.First(g => g.CompareTag("Paw")).transform; }
 	// The cat's paw leaves what it touches and reaches the object.
 	static void Touch(Component c) {
@@ -58,7 +46,7 @@ public class EventTests {
 		for(int i = 0; i < 950 && !rm.inEvent; i++) {
 			if(LevelManager.currEvents.Count > 0) rm.gameTimer = LevelManager.currEvents[0].eventDur + spare;
 			EngineHost.Step(0.1f);
-			popup |= All<EventPopup>().Any();
+			popup |= Play.All<EventPopup>(true).Any();
 		}
 		Assert.Equal(starts, popup);
 		Assert.Equal(starts, rm.inEvent);
@@ -84,7 +72,7 @@ public class EventTests {
 		Color colour = rm.roomLight.color;
 		Light room = rm.roomLight;
 		Started("EventDiscoLights", rm);
-		Light helper = All<Light>().Single(l => l.name == "TempLight");
+		Light helper = Play.All<Light>(true).Single(l => l.name == "TempLight");
 		Assert.Equal(0.3f, helper.intensity);
 		Assert.Equal(colour, helper.color);
 		Assert.NotNull(room.cookie);
@@ -96,7 +84,7 @@ public class EventTests {
 		Assert.False(rm.inEvent);
 		Assert.Null(room.cookie);
 		Assert.Equal(colour.r, room.color.r, 3); Assert.Equal(colour.g, room.color.g, 3); Assert.Equal(colour.b, room.color.b, 3);
-		Assert.DoesNotContain(All<Light>(), l => l.name == "TempLight");
+		Assert.DoesNotContain(Play.All<Light>(true), l => l.name == "TempLight");
 		Play.NoErrors();
 	}
 
@@ -116,28 +104,28 @@ public class EventTests {
 		Application.isEditor = true;
 		Play.Key(KeyCode.U);
 		Assert.True(rm.inEvent);
-		LaserPointerEvent lp = All<LaserPointerEvent>().Single();
-		List<SwitchLaserTarget> targets = All<SwitchLaserTarget>().ToList();
+		LaserPointerEvent lp = Play.All<LaserPointerEvent>(true).Single();
+		List<SwitchLaserTarget> targets = Play.All<SwitchLaserTarget>(true);
 		Assert.Equal(3, targets.Count);
 		Bounds room = LevelManager.currRoomTransform.Find("Trigger").GetComponent<Collider>().bounds;
 		Assert.All(targets, t => Assert.True(room.Contains(new Vector3(t.transform.position.x, room.center.y, t.transform.position.z))));
 		// A paw on a target that is not the current one changes nothing
 		SwitchLaserTarget other = targets.First(t => t.gameObject != lp.currTarget);
-		Reach(other);
+		Touch(other);
 		Assert.NotEqual(other.gameObject, lp.currTarget);
 		List<GameObject> caught = new List<GameObject>();
 		while(rm.inEvent && caught.Count < 3) {
 			GameObject cur = lp.currTarget;
-			Assert.Contains(All<UIIndicator>(), i => i.target == cur.transform);
+			Assert.Contains(Play.All<UIIndicator>(true), i => i.target == cur.transform);
 			caught.Add(cur);
-			Reach(cur.transform);
+			Touch(cur.transform);
 		}
 		Assert.Equal(3, caught.Distinct().Count());
 		Assert.False(rm.inEvent);
 		Assert.Equal(1, GameManager.saveData.statInts["LaserPointersCaught"]);
 		Assert.Single(EngineHost.Objects, g => g.name == "TreasureBox(Clone)");
-		Assert.Empty(All<SwitchLaserTarget>());
-		Assert.DoesNotContain(All<UIIndicator>(), i => caught.Any(c => i.target == c.transform));
+		Assert.Empty(Play.All<SwitchLaserTarget>(true));
+		Assert.DoesNotContain(Play.All<UIIndicator>(true), i => caught.Any(c => i.target == c.transform));
 		Play.NoErrors();
 	}
 
@@ -166,10 +154,10 @@ public class EventTests {
 		// The idle cat holds its paw up, out of the mouse's way
 		Paw().position += Vector3.up * 5;
 		Started("EventSpawnMouse", rm);
-		MouseScript mouse = All<MouseScript>().Single();
+		MouseScript mouse = Play.All<MouseScript>(true).Single();
 		Bounds room = LevelManager.currRoomTransform.Find("Trigger").GetComponent<Collider>().bounds;
 		Assert.True(room.Contains(mouse.transform.position));
-		UIIndicator ind = All<UIIndicator>().Single(i => i.target == mouse.transform);
+		UIIndicator ind = Play.All<UIIndicator>(true).Single(i => i.target == mouse.transform);
 		Assert.Equal("!", ind.GetComponent<UILabel>().text);
 		Vector3 start = mouse.transform.position;
 		Play.Seconds(1);
@@ -180,8 +168,8 @@ public class EventTests {
 		Assert.False(rm.inEvent);
 		Assert.Equal(1, GameManager.saveData.statInts["MiceCaught"]);
 		Assert.Single(EngineHost.Objects, g => g.name == "TreasureBox(Clone)");
-		Assert.Empty(All<MouseScript>());
-		Assert.Empty(All<SpawnObjEvent>());
+		Assert.Empty(Play.All<MouseScript>(true));
+		Assert.Empty(Play.All<SpawnObjEvent>(true));
 		Assert.DoesNotContain(ind.gameObject, EngineHost.Objects);
 		Play.NoErrors();
 	}

@@ -4,10 +4,6 @@ using Xunit;
 
 // Jobs 5, 7, 20: pause menu and its buttons, RoomManager's public calls, debug keys.
 public class PauseAndCallsTests {
-	static UIIndicator IndicatorOf(GameObject target) {
-		return EngineHost.Objects.Select(g => g.GetComponent<UIIndicator>()).FirstOrDefault(i => i != null && i.target == target.transform);
-	}
-
 	[Fact]
 	public void EscapePausesAndEscapeResumes() {
 		RoomManager rm = Play.Level();
@@ -83,7 +79,7 @@ public class PauseAndCallsTests {
 		Assert.Contains(list, p => p.GetComponent<Collectible>().collName == c.collName);
 		Assert.Equal(type, c.collType);
 		Assert.Equal("Collectibles", coll.transform.parent.name);
-		UIIndicator ind = IndicatorOf(coll);
+		UIIndicator ind = Play.All<UIIndicator>(true).FirstOrDefault(i => i.target == coll.transform);
 		Assert.Equal(Localization.Get(text), ind.GetComponent<UILabel>().text);
 		Play.Frames(1);
 		Assert.Equal(0, Vector3.Distance(coll.transform.position + new Vector3(0, 0.75f, 0), ind.transform.position), 3);

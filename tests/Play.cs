@@ -62,11 +62,11 @@ public static class Play {
 		UIEventListener.Get(button).onClick(button);
 	}
 
-	// Every active component of this type in the scene.
-	public static List<T> All<T>() where T : Component {
+	// Every active component of this type in the scene (inactive ones too when asked).
+	public static List<T> All<T>(bool inactive = false) where T : Component {
 		List<T> l = new List<T>();
 		foreach(GameObject go in EngineHost.Objects)
-			if(go.activeInHierarchy && go.GetComponent<T>() != null)
+			if((inactive || go.activeInHierarchy) && go.GetComponent<T>() != null)
 				l.Add(go.GetComponent<T>());
 		return l;
 	}

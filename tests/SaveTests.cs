@@ -71,9 +71,7 @@ public class SaveTests {
 		Application.persistentDataPath = folder;
 		LevelManager.setSeed = true;
 		LevelManager.litterboxSeed = 5;
-		Play.Frames(300);
-		rm = LevelManager.roomManager;
-		Assert.True(rm.initialized);
+		rm = Play.Run();
 		Assert.Equal(1, GameManager.saveData.statInts["TotalObjectsHit"]);
 		Assert.False(GameManager.UnlockPhysObject(first, "any"));
 		Knock();

@@ -226,14 +226,14 @@ public class ScoringTests {
 		Assert.Single(EngineHost.Objects, g => g.name.StartsWith("TreasureBox"));
 	}
 
-	[Theory]
-	[InlineData(999, "A_TOPPLE_1000")] [InlineData(4999, "A_TOPPLE_5000")] [InlineData(19999, "A_TOPPLE_20000")]
-	public void ObjectCountsUnlockTheirAchievement(int before, string ach) {
+	// The 1000 and 20000 marks are in SaveTests
+	[Fact]
+	public void FiveThousandthObjectUnlocksItsAchievement() {
 		RoomManager rm = Level(2);
-		GameManager.saveData.statInts["TotalObjectsHit"] = before - 1;
+		GameManager.saveData.statInts["TotalObjectsHit"] = 4998;
 		Hit(rm, "Pebble");
-		Assert.Equal(0, GameManager.saveData.statInts[ach]);
+		Assert.Equal(0, GameManager.saveData.statInts["A_TOPPLE_5000"]);
 		Hit(rm, "Pebble");
-		Assert.Equal(1, GameManager.saveData.statInts[ach]);
+		Assert.Equal(1, GameManager.saveData.statInts["A_TOPPLE_5000"]);
 	}
 }

@@ -7,8 +7,7 @@ using Xunit;
 // The VR paws, menu, HUD and teleport arc, driven through the SteamVR stand-in's devices.
 public class VRTests {
 	static SteamVR_Controller.Device Dev(int i) { return SteamVR_Controller.Input(i); }
-	static T[] All<T>() where T : Component { return EngineHost.Objects.Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray(); }
-	static VRPaws Paw(int i) { return All<VRPaws>().First(p => (int)p.trackedObj.index == i); }
+	static VRPaws Paw(int i) { return Play.All<VRPaws>(true).First(p => (int)p.trackedObj.index == i); }
 	static void Press(int dev, EVRButtonId b) {
 		Dev(dev).SetButton(b, true); Play.Frames(1);
 		Dev(dev).SetButton(b, false); Play.Frames(1);
@@ -170,7 +169,7 @@ public class VRTests {
 	public void LevelWheelSpinsAndSelectorHighlightsOneLevel() {
 		Menu();
 		Image[] items = Enumerable.Range(1, 5).Select(i => GameObject.Find(i.ToString()).GetComponent<Image>()).ToArray();
-		VRLevelSelect sel = All<VRLevelSelect>()[0];
+		VRLevelSelect sel = Play.All<VRLevelSelect>(true)[0];
 		Assert.Equal(1, LevelManager.forceLevel);
 		Transform wheel = GameObject.Find("LevelWheel").transform;
 		Swing(Paw(1), wheel.position + new Vector3(0, -0.7f, 0), new Vector3(0, 3, 0), 0.15f);
@@ -186,7 +185,7 @@ public class VRTests {
 	[InlineData(false, "VRMainMenu")]
 	public void DemoTimerShowsClockWarnsAndContinues(bool win, string next) {
 		RoomManager rm = Play.Level(vr: true);
-		VRDemoTimer hud = All<VRDemoTimer>()[0];
+		VRDemoTimer hud = Play.All<VRDemoTimer>(true)[0];
 		Play.Frames(2);
 		Assert.Equal(rm.timerDisplay, hud.clockText.text);
 		Assert.Equal(LevelManager.currGameMode.currNum + "/" + LevelManager.currGameMode.targetNum, hud.scoreText.text);
@@ -213,7 +212,7 @@ public class VRTests {
 	[Fact]
 	public void DemoModeCountsDownAndReturnsToMenu() {
 		Play.Level(vr: true);
-		VRDemoTimer hud = All<VRDemoTimer>()[0];
+		VRDemoTimer hud = Play.All<VRDemoTimer>(true)[0];
 		hud.isDemo = true; hud.demoTime = 2;
 		hud.Start();
 		Play.Seconds(0.5f);
@@ -230,8 +229,8 @@ public class VRTests {
 	[Fact]
 	public void ArcShowsWhileOnePadIsPressedAndHidesWhenNone() {
 		Menu();
-		TrajectoryController tc = All<TrajectoryController>()[0];
-		TeleportTarget tt = All<TeleportTarget>()[0];
+		TrajectoryController tc = Play.All<TrajectoryController>(true)[0];
+		TeleportTarget tt = Play.All<TeleportTarget>(true)[0];
 		LineRenderer line = tc.GetComponent<LineRenderer>();
 		Dev(1).SetButton(EVRButtonId.k_EButton_SteamVR_Touchpad, true);
 		Play.Frames(3);
@@ -257,7 +256,7 @@ public class VRTests {
 	[InlineData(2)]
 	public void ArcStopsOrBouncesUpToTheCount(int bounces) {
 		Menu();
-		TrajectoryController tc = All<TrajectoryController>()[0];
+		TrajectoryController tc = Play.All<TrajectoryController>(true)[0];
 		tc.trajectoryStart = Paw(1).transform;
 		tc.Show(6, bounces, tc.throwThing.GetComponent<Collider>());
 		var c = tc.trajectoryCurve;
