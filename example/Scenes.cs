@@ -7,15 +7,17 @@ using UnityEngine.UI;
 // Builds from code what the game's Unity scenes and prefabs hold: objects, components and inspector
 // values, with blank placeholder art. The host and the tests start scenes through it.
 public static partial class Scenes {
-	// Build order: index 0 is the desktop main menu (LoadLevel(0)); menus are empty scenes here
-	public static readonly string[] Names = { "MainMenuNewTest", "VRMainMenu", "Tutorial", "ProceduralGeneration" };
+	// Build order: index 0 is the desktop main menu (LoadLevel(0)); the desktop menus are empty scenes here
+	public static readonly string[] Names = { "MainMenuNewTest", "VRMainMenu", "Tutorial", "ProceduralGeneration", "MainMenuDemo" };
 	// Scene loads start the VR player when set
 	public static bool VR;
 
-	// Knockable objects: name, type, points, count value, dollar value, size
-	static readonly (string name, string type, int pts, int num, int dol, float size)[] Toys = {
-		("Mug", "Cup", 10, 1, 5, 0.2f), ("Plate", "Plate", 15, 1, 10, 0.25f),
-		("Vase", "Vase", 25, 2, 40, 0.3f), ("Book", "Book", 5, 1, 2, 0.25f), ("Lamp", "Lamp", 20, 1, 25, 0.3f) };
+	// Knockable objects: name, type, points, count value, dollar value, size, mass (kg)
+	static readonly (string name, string type, int pts, int num, int dol, float size, float mass)[] Toys = {
+		("Mug", "Cup", 10, 1, 5, 0.2f, 0.2f), ("Plate", "Plate", 15, 1, 10, 0.25f, 0.3f),
+		("Vase", "Vase", 25, 2, 40, 0.3f, 0.8f), ("Book", "Book", 5, 1, 2, 0.25f, 0.2f), ("Lamp", "Lamp", 20, 1, 25, 0.3f, 1.5f) };
+	// Bonus-level keys: each opens the bonus building of its name
+	static readonly string[] Keys = { "Aquarium", "YarnShop", "PetShop", "Aviary" };
 	// Collectibles: name (localization key), type (0 upgrade, 1 power-up), move, jump, swat, time scale
 	static readonly (string name, int type, int move, int jump, int swat, float scale)[] Collectibles = {
 		("UpgradeMove", 0, 1, 0, 0, 1), ("UpgradeJump", 0, 0, 1, 0, 1), ("UpgradeSwat", 0, 0, 0, 1, 1),
@@ -57,6 +59,8 @@ public static partial class Scenes {
 
 	// The SceneLoader: builds one scene by name (Application.LoadLevel comes here too)
 	public static void Build(string name) {
+		if(name.StartsWith("MainMenu"))
+			return;
 		EngineHost.PrefabMode = true;
 		try { MakePrefabs(); } finally { EngineHost.PrefabMode = false; }
 		// Layer matrix: the cat's ground check and paw meet no room trigger (Ignore Raycast)
@@ -69,7 +73,6 @@ public static partial class Scenes {
 		GameObject floor = Box("Floor", null, new Vector3(0, -0.1f, 0), new Vector3(40, 0.1f, 40), "Level");
 		floor.tag = "Floor";
 		floor.AddComponent<BuildingGenerator>();
-		new GameObject("Directional Light", typeof(Light)).GetComponent<Light>().type = LightType.Directional;
 		if(rm.isTutorial) MakeTutorial(rm);
 	}
 
@@ -102,6 +105,7 @@ public static partial class Scenes {
 	// Layer mask of the house geometry
 	static int Walls() { return (1 << LayerMask.NameToLayer("Level")) | (1 << LayerMask.NameToLayer("Wall")); }
 
+	static UILabel Label(string name, Transform parent) { return Obj(name, parent, typeof(UILabel)).GetComponent<UILabel>(); }
 	static AudioClip Clip(string name) { return new AudioClip { name = name, length = 3 }; }
 	static Texture2D Tex(string name) { return new Texture2D { name = name }; }
 	static Mesh MeshOf(string name) { return new Mesh { name = name }; }
@@ -110,7 +114,8 @@ public static partial class Scenes {
 		prefabs.Clear();
 		foreach(var t in Toys) {
 			GameObject g = Box(t.name, null, Vector3.zero, Vector3.one * t.size, "PlayObj");
-			g.AddComponent<Rigidbody>().isKinematic = true;
+			Rigidbody rb = g.AddComponent<Rigidbody>();
+			rb.isKinematic = true; rb.mass = t.mass;
 			PhysObj p = g.AddComponent<PhysObj>();
 			p.objType = t.type; p.points = t.pts; p.numVal = t.num; p.dollarVal = t.dol;
 			prefabs[t.name] = g;
@@ -122,17 +127,35 @@ public static partial class Scenes {
 		Trigger("BoxTrigger", tb.transform, Vector3.one * 0.9f, typeof(TransitionBox)).transform.localPosition = new Vector3(0, 0.9f, 0);
 		prefabs["TransitionBox"] = tb;
 
-		foreach(string k in new[] { "FishKey", "YarnKey" }) prefabs[k] = Trigger(k, null, Vector3.one * 0.3f, typeof(MeshRenderer));
-		foreach(string n in new[] { "TreasureBox", "UpgradeBox", "SleepParticles", "LoadingScreen" }) prefabs[n] = Obj(n, null);
+		foreach(var c in Collectibles) {
+			Collectible co = (prefabs[c.name] = Trigger(c.name, null, Vector3.one * 0.4f, typeof(MeshRenderer), typeof(Collectible))).GetComponent<Collectible>();
+			co.collName = c.name; co.collType = c.type; co.addMove = c.move; co.addJump = c.jump; co.addSPower = c.swat; co.powerUpTimeScale = c.scale;
+		}
+		foreach(string k in Keys) {
+			Collectible key = (prefabs[k] = Trigger(k, null, Vector3.one * 0.3f, typeof(MeshRenderer), typeof(Collectible))).GetComponent<Collectible>();
+			key.collName = k; key.collType = 2;
+		}
+		// Reward boxes: a body that falls and breaks on the floor into pieces, leaving a treasure spawner's pickup
+		GameObject pieces = Obj("BoxPieces", null);
+		foreach(float x in new[] { -0.15f, 0.15f }) Box("BoxPiece", pieces.transform, new Vector3(x, 0, 0), new Vector3(0.25f, 0.5f, 0.5f), "Default").AddComponent<Rigidbody>().mass = 5;
+		TreasureSpawner reward = Obj("Reward", null, typeof(TreasureSpawner)).GetComponent<TreasureSpawner>();
+		reward.upgradeBox = prefabs["UpgradeMove"]; reward.powerUpBox = prefabs["PowerUpSpeed"];
+		foreach(string n in new[] { "TreasureBox", "UpgradeBox" }) {
+			GameObject b = Box(n, null, Vector3.zero, Vector3.one * 0.5f, "Default");
+			b.AddComponent<Rigidbody>();
+			TreasureBox box = b.AddComponent<TreasureBox>();
+			box.breakPieces = pieces; box.spawnObj = reward.gameObject;
+			box.breakSound = Clip("BoxBreak"); box.breakSoundKey = Clip("BoxBreakKey"); box.audios.hitAudio1 = Clip("BoxHit");
+			prefabs[n] = b;
+		}
+		foreach(string n in new[] { "SleepParticles", "LoadingScreen" }) prefabs[n] = Obj(n, null);
 		prefabs["FallParticles"] = Obj("FallParticles", null, typeof(MeshRenderer), typeof(ParticleManager));
 		prefabs["AudioObj"] = Obj("AudioObj", null, typeof(AudioSource), typeof(ParticleManager));
 		prefabs["EventUI"] = Obj("EventUI", null, typeof(UILabel), typeof(EventPopup));
 		MakeEventObjects();
 		prefabs["AchNotif"] = Obj("AchNotif", null, typeof(UILabel));
-		foreach(var c in Collectibles) {
-			Collectible co = (prefabs[c.name] = Trigger(c.name, null, Vector3.one * 0.4f, typeof(MeshRenderer), typeof(Collectible))).GetComponent<Collectible>();
-			co.collName = c.name; co.collType = c.type; co.addMove = c.move; co.addJump = c.jump; co.addSPower = c.swat; co.powerUpTimeScale = c.scale;
-		}
+		// The fonts of the two languages (debug keys 1 and 2)
+		LevelManager.languageList = new List<UIFont> { Obj("EnglishFont", null, typeof(UIFont)).GetComponent<UIFont>(), Obj("JapaneseFont", null, typeof(UIFont)).GetComponent<UIFont>() };
 
 		GameObject cat = Obj("Cat", null, typeof(CapsuleCollider), typeof(CatAnimationManager));
 		cat.GetComponent<CapsuleCollider>().height = 0.05f;
@@ -197,6 +220,17 @@ public static partial class Scenes {
 			GameObject p = ui.Find(e.at).gameObject, g = e.name == null ? p : Obj(e.name, p.transform);
 			if(e.type != null) g.AddComponent(e.type);
 		}
+		// The old tally label and the tutorial list each sit in a widget of their own that the code shows and hides
+		foreach(string w in new[] { "tallyLabel", "tutGrid" }) ui.Find(w).SetParent(Obj(w + "Widget", ui).transform, false);
+		// The options' value labels and buttons; the saved-level preview's labels
+		OptionsPanel op = pui.optionsPanelDesktop.GetComponent<OptionsPanel>();
+		Transform o = op.transform;
+		op.musicLabel = Label("MusicLabel", o); op.effectsLabel = Label("EffectsLabel", o); op.fullscreenLabel = Label("FullscreenLabel", o);
+		op.crouchLabel = Label("CrouchLabel", o); op.flashyLabel = Label("FlashyLabel", o);
+		op.musicUpButton = Obj("MusicUp", o); op.musicDownButton = Obj("MusicDown", o); op.effectsUpButton = Obj("EffectsUp", o); op.effectsDownButton = Obj("EffectsDown", o);
+		op.fullscreenButton = Obj("FullscreenButton", o); op.crouchButton = Obj("CrouchButton", o); op.flashyButton = Obj("FlashyButton", o);
+		SavedLevelButton saved = pui.saveLevelPreview.GetComponent<SavedLevelButton>();
+		saved.levelLabel = Label("LevelLabel", saved.transform); saved.seedLabel = Label("SeedLabel", saved.transform);
 		foreach(UILabel l in player.GetComponentsInChildren<UILabel>(true)) l.bitmapFont = font;
 	}
 
@@ -222,6 +256,8 @@ public static partial class Scenes {
 		paw.tag = "Paw";
 		paw.layer = PlayerTriggerLayer;
 		paw.transform.localPosition = new Vector3(0, -0.25f, 0.4f);
+		// Swat impulse for toys of 0.2 to 1.5 kg
+		paw.GetComponent<SwatPaw>().minForce = 1; paw.GetComponent<SwatPaw>().maxForce = 3;
 		GameObject ground = Trigger("GroundCheck", p.transform, new Vector3(0.4f, 0.2f, 0.4f), typeof(SetGrounded));
 		ground.transform.localPosition = new Vector3(0, -0.5f, 0);
 		ground.layer = PlayerTriggerLayer;
@@ -296,8 +332,13 @@ public static partial class Scenes {
 		for(int i = 0; i < 3; i++) { rm.introMotives.motives.Add("Motive" + i); rm.introMotives.directives.Add("Directive" + i); }
 		rm.photosCats = Photos("Cat"); rm.photosDogs = Photos("Dog");
 
-		rm.bonusKeys2 = new List<string> { "FishKey", "YarnKey" };
-		foreach(string k in rm.bonusKeys2) Resources.Register("Keys/" + k, prefabs[k]);
+		rm.bonusKeys2 = new List<string>(Keys);
+		for(int k = 0; k < Keys.Length; k++) {
+			Resources.Register("Keys/" + Keys[k], prefabs[Keys[k]]);
+			Building bonus = MakeBuilding(BuildingType.House);
+			bonus.name = bonus.buildingName = Keys[k]; bonus.buildingIndex = 5 + k; bonus.bonusLevel = true;
+			Resources.Register("Buildings/" + Keys[k], bonus);
+		}
 		rm.buildingList2 = new List<BuildingType>();
 		foreach(BuildingType bt in Enum.GetValues(typeof(BuildingType))) {
 			rm.buildingList2.Add(bt);
@@ -318,7 +359,10 @@ public static partial class Scenes {
 			if(typeof(UIWidget).IsAssignableFrom(f.FieldType)) {
 				EngineHost.PrefabMode = true;
 				GameObject w = Obj(f.Name, null, f.FieldType);
-				if(f.Name == "tickerSprite") w.AddComponent<PhysObjSprite>();
+				if(f.Name == "tickerSprite") {
+					PhysObjSprite ps = w.AddComponent<PhysObjSprite>();
+					ps.pointsLabel = Label("Points", w.transform); ps.multiLabel = Label("Count", w.transform);
+				}
 				if(f.Name == "upgradeIndicator") { w.AddComponent<UIIndicator>(); w.AddComponent<UILocalize>(); }
 				EngineHost.PrefabMode = false;
 				f.SetValue(rm, w.GetComponent(f.FieldType));
@@ -389,7 +433,7 @@ public static partial class Scenes {
 		rm.forceSpawnObj = spawn;
 		Box("Table", null, new Vector3(0, 0, 2), Furniture[0].size, "Level");
 		Transform objs = new GameObject("PhysObjs").transform;
-		string[] names = { "Mug", "Mug", "Vase", "Book" };
+		string[] names = { "Mug", "Mug", "Plate", "Book" };
 		for(int i = 0; i < names.Length; i++) {
 			GameObject o = UnityEngine.Object.Instantiate(prefabs[names[i]], new Vector3(-0.45f + 0.3f * i, 0.81f, 2), Quaternion.identity);
 			o.transform.parent = objs;

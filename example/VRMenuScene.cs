@@ -92,7 +92,7 @@ public static partial class Scenes {
 			po.menuItem = (VRMenuItem)i; po.VRMenu = menu; po.thisRB = o.GetComponent<Rigidbody>(); po.floorTransform = floor.transform;
 		}
 
-		// Wheel turning about x, levels 1-5 round its rim; the selector sits at the top
+		// Wheel turning about x, the buildings (named by index) round its rim; the selector sits at the top
 		Vector3 at = new Vector3(-1.2f, 1.2f, 0.6f);
 		GameObject wheel = Trigger("LevelWheel", null, new Vector3(0.1f, 0.9f, 0.9f), typeof(Rigidbody), typeof(VRLevelSelectWheel));
 		wheel.transform.position = at;
@@ -102,11 +102,11 @@ public static partial class Scenes {
 		VRLevelSelect sel = Trigger("LevelSelector", null, Vector3.one * 0.1f, typeof(VRLevelSelect)).GetComponent<VRLevelSelect>();
 		sel.transform.position = at + new Vector3(0, 0.4f, 0);
 		sel.imgActiveColor = sel.outlineHoverColor = new Color(1, 0.9f, 0.2f); sel.imgInactiveColor = new Color(0.5f, 0.5f, 0.5f); sel.outlineColor = Color.white;
-		for(int i = 1; i <= 5; i++) {
+		for(int i = 0; i < 5; i++) {
 			GameObject it = Trigger(i.ToString(), wheel.transform, Vector3.one * 0.12f, typeof(Image));
 			it.tag = "LevelSelectObj";
 			it.GetComponent<Image>().color = sel.imgInactiveColor;
-			float a = (i - 1) * 2 * Mathf.PI / 5;
+			float a = i * 2 * Mathf.PI / 5;
 			it.transform.localPosition = new Vector3(0, 0.4f * Mathf.Cos(a), 0.4f * Mathf.Sin(a));
 		}
 	}

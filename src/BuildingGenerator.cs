@@ -369,7 +369,7 @@ public class BuildingGenerator : MonoBehaviour {
 	// The level's goal, from the Building and the objects placed
 	GameMode CreateGameMode(Building bld, List<GameObject> objs) {
 		GameMode gm = ScriptableObject.CreateInstance<GameMode>();
-		gm.mode = LevelManager.isLitterbox ? 0 : (bld.forceMode > 0 ? bld.forceMode : new int[] {1, 2, 3, 4}[Random.Range(0, 4)]);
+		gm.mode = LevelManager.isLitterbox ? 0 : (bld.forceMode > 0 ? bld.forceMode : new int[] {2, 3, 4}[Random.Range(0, 3)]);
 		gm.gameTimer = bld.gameTimer;
 		Dictionary<string,int> counts = new Dictionary<string,int>();
 		int total = 0, pts = 0, num = 0, dol = 0;

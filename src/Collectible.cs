@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // A pickup: an upgrade (type 0) raises the modifiers for the run; a power-up (type 1) changes them,
-// and the time scale, until RoomManager's power-up timer runs out and reverts them.
+// and the time scale, until RoomManager's power-up timer runs out and reverts them; a key (type 2)
+// opens the bonus building of its name ("Buildings/<collName>") as the next level.
 [System.Serializable]
 public class Collectible : MonoBehaviour {
 	public string collName;
@@ -31,6 +32,10 @@ public class Collectible : MonoBehaviour {
 		LevelManager.modSPower = Mathf.Min(LevelManager.modIncr, LevelManager.modSPower + addSPower);
 		if(collType == 0)
 			LevelManager.currUpgrades.Add(this);
+		if(collType == 2) {
+			rm.AddBonusLevel(Resources.Load("Buildings/" + collName) as Building);
+			LevelManager.currKeys2.Remove(collName);
+		}
 		rm.RequestAudioObject(transform.position, rm.collectSound);
 		rm.ShowUpgradeText(Localization.Get(collName), collName, collType);
 		if(collType == 1) rm.UpdatePawseStats();

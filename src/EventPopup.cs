@@ -1,6 +1,7 @@
 using UnityEngine;
 
-// The special event popup: once shown, it starts the next event after its delay and goes away.
+// The special event popup: once shown, it goes away after its delay and starts the next event if the
+// level still runs (the schedule's own condition).
 [System.Serializable]
 public class EventPopup : MonoBehaviour {
 	public float delay = 3;
@@ -13,8 +14,9 @@ public class EventPopup : MonoBehaviour {
 		delay -= Time.deltaTime;
 		if(delay > 0)
 			return;
-		if(LevelManager.roomManager != null && !LevelManager.roomManager.inEvent && LevelManager.currEvents.Count > 0)
-			LevelManager.roomManager.StartEvent(LevelManager.currEvents[0]);
 		Destroy(gameObject);
+		RoomManager rm = LevelManager.roomManager;
+		if(rm != null && !rm.inEvent && !rm.done && !rm.gameOver && rm.currGameState == GameStates.MAIN && LevelManager.currEvents.Count > 0)
+			rm.StartEvent(LevelManager.currEvents[0]);
 	}
 }

@@ -1,7 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// The options panel: reads the saved options, shows them, and stores and applies a changed one.
+// The options panel: shows the saved options; its controls change one, which is saved and applied at once
+// (volumes to every audio controller, fullscreen to the screen; RigidbodyFPS and the events read the rest).
 [System.Serializable]
 public class OptionsPanel : MonoBehaviour {
 	[HideInInspector]
@@ -14,9 +15,21 @@ public class OptionsPanel : MonoBehaviour {
 	public UILabel fullscreenLabel;
 	public UILabel crouchLabel;
 	public UILabel flashyLabel;
+	public GameObject musicUpButton, musicDownButton, effectsUpButton, effectsDownButton, fullscreenButton, crouchButton, flashyButton;
 
 	[HideInInspector]
 	public int musicVolume, effectsVolume, fullscreen, crouchToggle, flashyEffects;
+
+	// Hooks the panel's buttons to the changes they make
+	public virtual void Awake() {
+		UIEventListener.Get(musicUpButton).onClick = go => ChangeMusicVolume(1);
+		UIEventListener.Get(musicDownButton).onClick = go => ChangeMusicVolume(-1);
+		UIEventListener.Get(effectsUpButton).onClick = go => ChangeEffectsVolume(1);
+		UIEventListener.Get(effectsDownButton).onClick = go => ChangeEffectsVolume(-1);
+		UIEventListener.Get(fullscreenButton).onClick = go => ToggleFullscreen();
+		UIEventListener.Get(crouchButton).onClick = go => ToggleCrouch();
+		UIEventListener.Get(flashyButton).onClick = go => ToggleFlashyEffects();
+	}
 
 	public virtual void GetOptionPrefs() {
 		musicVolume = PlayerPrefs.GetInt("MusicVolume", 10);
@@ -40,6 +53,36 @@ public class OptionsPanel : MonoBehaviour {
 
 	public virtual void Show() {
 		GetOptionPrefs();
+		UpdateLabels();
+	}
+
+	// Volumes go up or down a step, from 0 to 10
+	public virtual void ChangeMusicVolume(int step) {
+		Save("MusicVolume", Mathf.Clamp(musicVolume + step, 0, 10));
+	}
+
+	public virtual void ChangeEffectsVolume(int step) {
+		Save("EffectsVolume", Mathf.Clamp(effectsVolume + step, 0, 10));
+	}
+
+	public virtual void ToggleFullscreen() {
+		Screen.fullScreen = fullscreen == 0;
+		Save("Fullscreen", 1 - fullscreen);
+	}
+
+	public virtual void ToggleCrouch() {
+		Save("CrouchToggle", 1 - crouchToggle);
+	}
+
+	public virtual void ToggleFlashyEffects() {
+		Save("FlashyEffects", 1 - flashyEffects);
+	}
+
+	void Save(string key, int value) {
+		PlayerPrefs.SetInt(key, value);
+		GetOptionPrefs();
+		foreach(AudioSourceControl a in audioControllers)
+			a.UpdateVolumes(musicVolume * 1f/10, effectsVolume * 1f/10);
 		UpdateLabels();
 	}
 }

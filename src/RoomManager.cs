@@ -348,9 +348,10 @@ public virtual void Start() {
 
 		// Initialize the building and wait for generation to finish
 		if(!LevelManager.currProg[LevelManager.progInd].bonusLevel) {
-			// This indexes buildingList2 with progInd. Once bonus levels are inserted into
-			// currProg, progInd can be larger than buildingList2 allows.
-			string blName = "Buildings/" + buildingList2[LevelManager.progInd];
+			// This indexes buildingList2 with progInd (a litterbox run builds the level chosen in
+			// forceLevel). Once bonus levels are inserted into currProg, progInd can be larger than
+			// buildingList2 allows.
+			string blName = "Buildings/" + buildingList2[LevelManager.isLitterbox ? LevelManager.forceLevel : LevelManager.progInd];
 			LevelManager.currProg[LevelManager.progInd] = CreateBuilding(Resources.Load(blName) as Building);
 		}
 

@@ -1,8 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// The desktop cat's paw (a trigger tagged "Paw"): a swat action thrusts it out, and each body it
-// touches during the swat is knocked in the swat direction with a force set by LevelManager.modSPower.
+// The desktop cat's paw (a trigger tagged "Paw", live only during a swat): a swat action thrusts it out,
+// and each body it touches is knocked in the swat direction with a force set by LevelManager.modSPower
+// (a resting object on layer 11 is woken first, as VRPawTrigger does).
 [System.Serializable]
 public class SwatPaw : MonoBehaviour {
 	public float minForce = 3f;
@@ -17,9 +18,12 @@ public class SwatPaw : MonoBehaviour {
 	private Vector3 swatDir;
 	private float swatTimer;
 	private List<Rigidbody> swatted = new List<Rigidbody>();
+	private Collider thisCollider;
 
 	public virtual void Start() {
 		restPos = transform.localPosition;
+		thisCollider = GetComponent<Collider>();
+		thisCollider.enabled = false;
 	}
 
 	public virtual void Update() {
@@ -39,6 +43,7 @@ public class SwatPaw : MonoBehaviour {
 			Transform eye = transform.parent != null ? transform.parent : transform;
 			swatDir = Quaternion.AngleAxis(angle, eye.up) * eye.forward;
 		}
+		thisCollider.enabled = swatTimer > 0;
 		if(swatTimer > 0) {
 			swatTimer -= Time.deltaTime;
 			// Out and back over swatTime, along the swat direction in the parent's space.
@@ -56,7 +61,8 @@ public class SwatPaw : MonoBehaviour {
 		if(swatTimer <= 0 || rb == null || col.CompareTag("Player") || swatted.Contains(rb))
 			return;
 		swatted.Add(rb);
-		rb.isKinematic = false;
+		if(col.gameObject.layer == 11)
+			rb.isKinematic = false;
 		float force = minForce + LevelManager.modSPower * ((maxForce - minForce) / LevelManager.modIncr);
 		rb.AddForce((swatDir + 0.3f * Vector3.up).normalized * force, ForceMode.Impulse);
 	}

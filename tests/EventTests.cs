@@ -28,27 +28,28 @@ public class EventTests {
 		Play.NoErrors();
 	}
 
-	static Transform Paw() { return EngineHost.Objects.First(g => g.CompareTag("Paw")).transform; }
-	// The cat's paw leaves what it touches and reaches the object.
-	static void Touch(Component c) {
-		Paw().position += Vector3.up * 5;
-		Play.Frames(1);
-		Paw().position = c.transform.position;
-		Play.Frames(2);
-	}
+	// The treasure box a caught toy drops, whole or broken on the floor
+	static bool RewardBox(GameObject g) { return g.name == "TreasureBox(Clone)" || g.name == "BoxPieces(Clone)"; }
 
+	// The popup starts its event only while the level still runs: not once the goal is reached
 	[Theory]
-	[InlineData(59, false)]
-	[InlineData(61, true)]
-	public void ScheduleShowsThePopupOnlyWhenTheEventCanFinishWithAMinuteLeft(float spare, bool starts) {
+	[InlineData(59, false, false)]
+	[InlineData(61, false, true)]
+	[InlineData(61, true, false)]
+	public void ScheduleShowsThePopupOnlyWhenTheEventCanFinishWithAMinuteLeft(float spare, bool won, bool starts) {
 		RoomManager rm = Play.Level();
 		bool popup = false;
-		for(int i = 0; i < 950 && !rm.inEvent; i++) {
+		for(int i = 0; i < 950 && !rm.inEvent && !(popup && won); i++) {
 			if(LevelManager.currEvents.Count > 0) rm.gameTimer = LevelManager.currEvents[0].eventDur + spare;
 			EngineHost.Step(0.1f);
 			popup |= Play.All<EventPopup>(true).Any();
 		}
-		Assert.Equal(starts, popup);
+		if(won) {
+			rm.GoalReached();
+			Play.Seconds(5);
+			Assert.Empty(Play.All<EventPopup>(true));
+		}
+		Assert.Equal(spare > 60, popup);
 		Assert.Equal(starts, rm.inEvent);
 		Play.NoErrors();
 	}
@@ -96,11 +97,10 @@ public class EventTests {
 		Assert.Equal(new Vector3(0, -9.81f, 0), Physics.gravity);
 	}
 
+	// The cat catches a target by swatting it
 	[Fact]
 	public void LaserPointerTargetsCaughtInOrderGiveATreasureBoxAndEndTheEvent() {
 		RoomManager rm = Play.Level();
-		// The idle cat holds its paw up, out of the targets' way
-		Paw().position += Vector3.up * 5;
 		Application.isEditor = true;
 		Play.Key(KeyCode.U);
 		Assert.True(rm.inEvent);
@@ -111,19 +111,19 @@ public class EventTests {
 		Assert.All(targets, t => Assert.True(room.Contains(new Vector3(t.transform.position.x, room.center.y, t.transform.position.z))));
 		// A paw on a target that is not the current one changes nothing
 		SwitchLaserTarget other = targets.First(t => t.gameObject != lp.currTarget);
-		Touch(other);
+		Play.Swat(other.transform);
 		Assert.NotEqual(other.gameObject, lp.currTarget);
 		List<GameObject> caught = new List<GameObject>();
 		while(rm.inEvent && caught.Count < 3) {
 			GameObject cur = lp.currTarget;
 			Assert.Contains(Play.All<UIIndicator>(true), i => i.target == cur.transform);
 			caught.Add(cur);
-			Touch(cur.transform);
+			Play.Swat(cur.transform);
 		}
 		Assert.Equal(3, caught.Distinct().Count());
 		Assert.False(rm.inEvent);
 		Assert.Equal(1, GameManager.saveData.statInts["LaserPointersCaught"]);
-		Assert.Single(EngineHost.Objects, g => g.name == "TreasureBox(Clone)");
+		Assert.Single(EngineHost.Objects, RewardBox);
 		Assert.Empty(Play.All<SwitchLaserTarget>(true));
 		Assert.DoesNotContain(Play.All<UIIndicator>(true), i => caught.Any(c => i.target == c.transform));
 		Play.NoErrors();
@@ -148,11 +148,10 @@ public class EventTests {
 		Assert.Equal("= " + mult.ToString("n0"), rm.playerUI.highValObjPts.text);
 	}
 
+	// The mouse starts where the cat stands: the idle paw catches nothing, a swat does
 	[Fact]
 	public void SpawnedMouseRunsWithAnIndicatorAndCatchingItEndsTheEvent() {
 		RoomManager rm = Play.Level();
-		// The idle cat holds its paw up, out of the mouse's way
-		Paw().position += Vector3.up * 5;
 		Started("EventSpawnMouse", rm);
 		MouseScript mouse = Play.All<MouseScript>(true).Single();
 		Bounds room = LevelManager.currRoomTransform.Find("Trigger").GetComponent<Collider>().bounds;
@@ -163,11 +162,10 @@ public class EventTests {
 		Play.Seconds(1);
 		Assert.NotEqual(start, mouse.transform.position);
 		Assert.True(rm.inEvent);
-		Touch(mouse);
-		Play.Frames(1);
+		Play.Swat(mouse.transform);
 		Assert.False(rm.inEvent);
 		Assert.Equal(1, GameManager.saveData.statInts["MiceCaught"]);
-		Assert.Single(EngineHost.Objects, g => g.name == "TreasureBox(Clone)");
+		Assert.Single(EngineHost.Objects, RewardBox);
 		Assert.Empty(Play.All<MouseScript>(true));
 		Assert.Empty(Play.All<SpawnObjEvent>(true));
 		Assert.DoesNotContain(ind.gameObject, EngineHost.Objects);

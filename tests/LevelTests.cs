@@ -7,7 +7,7 @@ using Xunit;
 public class LevelTests {
 	[Fact]
 	public void DesktopLevelBuildsTheHouseAndRunsTheHud() {
-		RoomManager rm = Play.Level(3);
+		RoomManager rm = Play.Level(1);
 		Building bld = LevelManager.currBuilding;
 		Assert.Equal(bld.rooms.Count, LevelManager.roomTransforms.Count);
 		foreach(Transform room in LevelManager.roomTransforms)
@@ -35,8 +35,9 @@ public class LevelTests {
 		Play.NoErrors();
 	}
 
+	// Knocking every object opens the box; the cat in the box ends the tutorial
 	[Fact]
-	public void TutorialStartsAfterItsIntroInModeFive() {
+	public void TutorialStartsAfterItsIntroInModeFiveAndEndsInTheBox() {
 		RoomManager rm = Play.Start("Tutorial");
 		Play.Seconds(1);
 		Assert.True(rm.preInitialized);
@@ -49,15 +50,30 @@ public class LevelTests {
 		Assert.Equal(objs.childCount, LevelManager.currGameMode.targetNum);
 		Assert.Equal(objs.childCount, LevelManager.currGameMode.targetObjDict.Values.Sum());
 		Assert.Equal(Localization.Get("TutTitle"), rm.playerUI.timerLabel.text);
+		Play.Push(Play.All<PhysObj>());
+		Assert.True(LevelManager.currGameMode.gameWon);
+		Assert.All(rm.playerUI.tutGrid.transform.Cast<Transform>(), t => Assert.Equal("OK!", t.GetChild(1).GetComponent<UILabel>().text));
+		Assert.False(rm.playerUI.tutGrid.gameObject.activeInHierarchy);
+		rm.playerObj.transform.position = GameObject.Find("Transition Box").transform.position;
+		Play.Seconds(7);
+		Assert.Equal(GameStates.END, rm.currGameState);
+		Assert.Equal(Localization.Get("TutEndMessage1"), rm.playerUI.endGameLabel.text);
+		Play.EndScreenShown(rm);
+		Assert.Equal(1, GameManager.saveData.statInts["TutorialComplete"]);
 		Play.NoErrors();
 	}
 
+	// A random house draws only the modes its end scores (not 1, points)
 	[Fact]
 	public void TheSameSeedGivesTheSameHouse() {
-		List<string> House() {
-			Play.Level(4242);
+		List<string> House(int seed) {
+			Play.Level(seed);
+			Assert.NotEqual(1, LevelManager.currGameMode.mode);
 			return Play.All<PhysObj>().Select(p => p.name + p.transform.position).OrderBy(s => s).ToList();
 		}
-		Assert.Equal(House(), House());
+		List<string> first = House(4242);
+		Assert.NotEmpty(first);
+		Assert.Equal(first, House(4242));
+		for(int seed = 1; seed <= 12; seed++) House(seed);
 	}
 }

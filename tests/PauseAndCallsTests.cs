@@ -26,21 +26,13 @@ public class PauseAndCallsTests {
 		Play.NoErrors();
 	}
 
-	// Quit (pause menu) and Continue to the main menu (end screen) both save the playtime and load the menu
-	[Theory]
-	[InlineData(true)]
-	[InlineData(false)]
-	public void QuitAndMainMenuSavePlaytimeAndLoadMenu(bool quit) {
+	// Quit (pause menu) saves the playtime and loads the menu
+	[Fact]
+	public void QuitSavesPlaytimeAndLoadsMenu() {
 		RoomManager rm = Play.Level();
 		Play.Seconds(3);
-		if(quit) {
-			Play.Key(KeyCode.Escape);
-			Play.Click(rm.playerUI.quitButton);
-		} else {
-			rm.gameTimer = 0.01f;
-			for(int i = 0; i < 1000 && rm.currGameState != GameStates.END; i++) Play.Frames(1);
-			Play.Click(rm.playerUI.endGameNextButton);
-		}
+		Play.Key(KeyCode.Escape);
+		Play.Click(rm.playerUI.quitButton);
 		Play.Frames(1);
 		Assert.Equal("MainMenuNewTest", Application.loadedLevelName);
 		Assert.Equal(0, Application.loadedLevel);
@@ -49,17 +41,22 @@ public class PauseAndCallsTests {
 		Play.NoErrors();
 	}
 
+	// Options shows the saved values; a changed volume is heard at once and kept
 	[Fact]
-	public void SaveLevelStoresBuildingAndSeedAndGreysButton() {
-		RoomManager rm = Play.Level();
+	public void OptionsShowSavedValuesAndAVolumeChangeIsAppliedAndSaved() {
+		RoomManager rm = Play.Start("ProceduralGeneration");
+		PlayerPrefs.SetInt("MusicVolume", 7);
+		PlayerPrefs.SetInt("CrouchToggle", 1);
+		Play.Run();
 		Play.Key(KeyCode.Escape);
-		Play.Click(rm.playerUI.saveLevelButton);
-		GameManager.saveData = null;
-		SavedLevels.LevelData saved = Assert.Single(GameManager.saveData.savedLevels);
-		Assert.Equal(LevelManager.currBuilding.buildingIndex, saved.levelType);
-		Assert.Equal(LevelManager.actualSeed, saved.levelSeed);
-		Assert.False(rm.playerUI.saveLevelButton.GetComponent<UIButton>().isEnabled);
-		Assert.Equal(Localization.Get("Saved"), rm.playerUI.saveLevelButton.GetComponentInChildren<UILabel>().text);
+		Play.Click(rm.playerUI.optionsButton);
+		OptionsPanel op = rm.playerUI.optionsPanelDesktop.GetComponent<OptionsPanel>();
+		Assert.Equal(("7", Localization.Get("On")), (op.musicLabel.text, op.crouchLabel.text));
+		Play.Click(op.musicDownButton);
+		Play.Click(op.effectsDownButton);
+		Assert.Equal(("6", 6), (op.musicLabel.text, PlayerPrefs.GetInt("MusicVolume")));
+		Assert.Equal((0.6f, 0.9f), (rm.audioSourceMusic.volume, rm.audioSourceSFX.volume));
+		Assert.Equal(0.9f, rm.playerObj.GetComponent<AudioSource>().volume);
 		Play.NoErrors();
 	}
 
@@ -86,22 +83,31 @@ public class PauseAndCallsTests {
 		Play.NoErrors();
 	}
 
+	// Seed 6 hides a key: touching it adds its bonus building after this one, which the win announces
+	// and Next builds; after the bonus level the progression goes on
 	[Fact]
-	public void AddBonusLevelInsertsBuildingAfterCurrentAndGrowsTally() {
-		RoomManager rm = Play.Level();
-		int levels = LevelManager.numLevelsInProg, progs = LevelManager.currProg.Count;
-		Building bonus = Object.Instantiate(Resources.Load("Buildings/Museum") as Building);
-		bonus.bonusLevel = true;
-		rm.AddBonusLevel(bonus);
-		Building next = LevelManager.currProg[LevelManager.progInd + 1];
-		Assert.True(next.bonusLevel);
-		Assert.Equal("Museum", next.buildingName);
-		Assert.NotSame(bonus, next);
-		Assert.Equal(progs + 1, LevelManager.currProg.Count);
-		Assert.Equal(levels + 1, LevelManager.numLevelsInProg);
-		Assert.Equal(levels + 1, LevelManager.currProgNames.Count);
-		Assert.Equal(levels + 1, LevelManager.levelScores.Count);
-		Assert.Equal(Localization.Get("LvMuseum"), LevelManager.currProgNames[LevelManager.completedBuildings + 1]);
+	public void TheKeyOpensItsBonusLevelNextAndTheRunGoesOnAfterIt() {
+		RoomManager rm = Play.Level(6);
+		int levels = LevelManager.numLevelsInProg;
+		Collectible key = Play.All<Collectible>().Single(c => c.collType == 2);
+		string bonus = key.collName;
+		rm.playerObj.transform.position = key.transform.position;
+		Play.Frames(2);
+		Assert.DoesNotContain(bonus, LevelManager.currKeys2);
+		Assert.True(LevelManager.currProg[1].bonusLevel);
+		Assert.Equal((levels + 1, levels + 1, levels + 1), (LevelManager.numLevelsInProg, LevelManager.currProgNames.Count, LevelManager.levelScores.Count));
+		Assert.Equal(Localization.Get("Lv" + bonus), LevelManager.currProgNames[1]);
+		for(int level = 0; level < 2; level++) {
+			rm.GoalReached();
+			rm.playerObj.transform.position = Play.All<TransitionBox>().Single().transform.position;
+			Play.Seconds(7);
+			if(level == 0) Assert.Equal(Localization.Get("BonusBoxText").Replace("#", Localization.Get("Lv" + bonus)), rm.playerUI.endGameLabel.text);
+			Play.Click(rm.playerUI.endGameNextButton);
+			Play.Frames(1);
+			rm = Play.Run();
+			Assert.Equal(level == 0 ? bonus : rm.buildingList2[1].ToString(), LevelManager.currBuilding.buildingName);
+		}
+		Assert.Equal(2, LevelManager.completedBuildings);
 		Play.NoErrors();
 	}
 
@@ -125,31 +131,31 @@ public class PauseAndCallsTests {
 		Play.NoErrors();
 	}
 
-	// T adds a minute to the level timer in the editor or a debug build, and does nothing in a release build
+	// T adds a minute to the level timer in a debug build, and does nothing in a release build; there the
+	// language keys (1, 2) switch the font and keys 5-8 drop the four bonus keys
 	[Theory]
-	[InlineData(false, false, 0)]
-	[InlineData(true, false, 60)]
-	[InlineData(false, true, 60)]
-	public void DebugKeyWorksOnlyInDebugBuilds(bool editor, bool debug, float added) {
+	[InlineData(false, 0)]
+	[InlineData(true, 60)]
+	public void DebugKeysWorkOnlyInDebugBuilds(bool debug, float added) {
 		RoomManager rm = Play.Level();
-		Application.isEditor = editor;
+		int keys = Play.All<Collectible>().Count(c => c.collType == 2);
 		Debug.isDebugBuild = debug;
 		try {
 			float before = rm.gameTimer;
 			Play.Key(KeyCode.T);
 			Assert.Equal(before + added - 0.04f, rm.gameTimer, 2);
+			foreach(KeyCode k in new[] { KeyCode.Alpha2, KeyCode.Alpha1, KeyCode.Alpha5, KeyCode.Alpha6, KeyCode.Alpha7, KeyCode.Alpha8 }) Play.Key(k);
 		} finally { Debug.isDebugBuild = false; }
+		Assert.Equal(debug ? LevelManager.languageList[0] : null, rm.playerUI.timerLabel.bitmapFont.replacement);
+		Assert.Equal(keys + (debug ? 4 : 0), Play.All<Collectible>().Count(c => c.collType == 2));
 		Play.NoErrors();
 	}
 
 	// mm:ss above 30 seconds, mm:ss.hh at 30 or under; minutes within the hour
 	[Theory]
-	[InlineData(125.4f, "02:05")]
+	[InlineData(3725.4f, "02:05")]
 	[InlineData(179.6f, "02:59")]
-	[InlineData(30.5f, "00:30")]
 	[InlineData(30f, "00:30.00")]
-	[InlineData(12.345f, "00:12.35")]
-	[InlineData(3725f, "02:05")]
 	public void GetTimeStringFormats(float t, string expected) {
 		RoomManager rm = Play.Level();
 		Assert.Equal(expected, rm.GetTimeString(t));

@@ -58,8 +58,45 @@ public static class Play {
 		Input.SetKey(k, false); Frames(1);
 	}
 
+	// Clicks a button the player sees (a hidden one fails the test)
 	public static void Click(GameObject button) {
+		Assert.True(button.activeInHierarchy, button.name + " is hidden");
 		UIEventListener.Get(button).onClick(button);
+	}
+
+	// Horizontal axis from the object toward the middle of its room (its parent, else the cat's room)
+	static Vector3 Out(Transform o) {
+		Vector3 d = (o.parent != null ? o.parent : LevelManager.currRoomTransform).position - o.position;
+		return Mathf.Abs(d.x) > Mathf.Abs(d.z) ? new Vector3(Mathf.Sign(d.x), 0, 0) : new Vector3(0, 0, Mathf.Sign(d.z));
+	}
+
+	// The cat stands behind the object (toward its room's middle), faces it and swats (key F).
+	public static void Swat(Transform o) {
+		Vector3 d = Out(o), p = o.position;
+		GameObject player = LevelManager.roomManager.playerObj;
+		player.transform.position = new Vector3(p.x, p.y + 0.5f, p.z) - d * 0.5f;
+		player.GetComponent<Rigidbody>().velocity = Vector3.zero;
+		player.GetComponentInChildren<SimpleSmoothMouseLook>().targetCharacterDirection = new Vector2(0, Quaternion.LookRotation(d).eulerAngles.y);
+		Frames(2);
+		Input.SetKey(KeyCode.F, true); Frames(2);
+		Input.SetKey(KeyCode.F, false); Seconds(1.2f);
+	}
+
+	// Pushes objects off their furniture and lets them fall.
+	public static void Push(IEnumerable<PhysObj> objs) {
+		foreach(PhysObj o in objs) {
+			Rigidbody rb = o.GetComponent<Rigidbody>();
+			rb.isKinematic = false;
+			rb.velocity = Out(o.transform) * 3 + Vector3.up;
+		}
+		Seconds(1.2f);
+	}
+
+	// The end screen shows its label, tally and button.
+	public static void EndScreenShown(RoomManager rm) {
+		PlayerUI u = rm.playerUI;
+		Assert.True(u.endGameLabel.gameObject.activeInHierarchy && u.endGameNextButton.activeInHierarchy);
+		Assert.True(u.newTallyWidget.activeInHierarchy || u.tallyLabel.gameObject.activeInHierarchy);
 	}
 
 	// Every active component of this type in the scene (inactive ones too when asked).

@@ -58,13 +58,18 @@ public class SaveTests {
 	}
 
 	// Two runs sharing the save folder: what the first saves (from the pause menu's save-level
-	// button) the second reads back, and its own counts add to it.
+	// button, which its preview labels and which then greys) the second reads back, and its own
+	// counts add to it.
 	[Fact]
 	public void SavedStatsObjectsAndLevelsCarryIntoTheNextRun() {
 		RoomManager rm = Level();
 		string folder = Application.persistentDataPath, first = Knock();
 		Play.Key(KeyCode.Escape);
+		Assert.Equal(LevelManager.actualSeed.ToString(), rm.playerUI.saveLevelPreview.GetComponent<SavedLevelButton>().seedLabel.text);
 		Play.Click(rm.playerUI.saveLevelButton);
+		Assert.False(rm.playerUI.saveLevelButton.GetComponent<UIButton>().isEnabled);
+		Assert.Equal(Localization.Get("Saved"), rm.playerUI.saveLevelButton.GetComponentInChildren<UILabel>().text);
+		int building = LevelManager.currBuilding.buildingIndex;
 
 		GameManager.saveData = null;
 		Scenes.Start("ProceduralGeneration");
@@ -73,7 +78,7 @@ public class SaveTests {
 		LevelManager.litterboxSeed = 5;
 		rm = Play.Run();
 		Assert.Equal(1, GameManager.saveData.statInts["TotalObjectsHit"]);
-		Assert.False(GameManager.UnlockPhysObject(first, "any"));
+		Assert.True(GameManager.saveData.physObjs.ContainsKey(first));
 		Knock();
 		Play.Key(KeyCode.Escape);
 		Play.Click(rm.playerUI.saveLevelButton);
@@ -81,6 +86,7 @@ public class SaveTests {
 		GameManager.saveData = null;
 		Assert.Equal(2, GameManager.saveData.statInts["TotalObjectsHit"]);
 		Assert.Equal(new[] { 4, 5 }, GameManager.saveData.savedLevels.Select(l => l.levelSeed));
+		Assert.Equal(building, GameManager.saveData.savedLevels[0].levelType);
 		Play.NoErrors();
 	}
 }

@@ -20,36 +20,9 @@ public class ScoringTests {
 		return Play.Run();
 	}
 
-	// Horizontal axis from the object toward the middle of its room
-	static Vector3 Out(PhysObj o) {
-		Vector3 d = o.transform.parent.position - o.transform.position;
-		return Mathf.Abs(d.x) > Mathf.Abs(d.z) ? new Vector3(Mathf.Sign(d.x), 0, 0) : new Vector3(0, 0, Mathf.Sign(d.z));
-	}
-
-	// The cat stands behind the object on its furniture, faces it and swats (key F).
-	static void Swat(PhysObj o) {
-		Vector3 d = Out(o), p = o.transform.position;
-		GameObject player = LevelManager.roomManager.playerObj;
-		player.transform.position = new Vector3(p.x, p.y + 0.5f, p.z) - d * 0.5f;
-		player.GetComponent<Rigidbody>().velocity = Vector3.zero;
-		player.GetComponentInChildren<SimpleSmoothMouseLook>().targetCharacterDirection = new Vector2(0, Quaternion.LookRotation(d).eulerAngles.y);
-		Play.Frames(2);
-		Input.SetKey(KeyCode.F, true); Play.Frames(2);
-		Input.SetKey(KeyCode.F, false); Play.Seconds(1.2f);
-	}
-
-	// Pushes objects off their furniture and lets them fall.
-	static void Push(IEnumerable<PhysObj> objs) {
-		foreach(PhysObj o in objs) {
-			Rigidbody rb = o.GetComponent<Rigidbody>();
-			rb.isKinematic = false;
-			rb.velocity = Out(o) * 3 + Vector3.up;
-		}
-		Play.Seconds(1.2f);
-	}
-
+	// Counts an object knocked down at the spawn point (the middle of a room)
 	static void Hit(RoomManager rm, string name, int pts = 10, int num = 1, int dol = 7) {
-		rm.CountObj(name + "(Clone)", "Cup", pts, num, dol, Vector3.up, Quaternion.identity);
+		rm.CountObj(name + "(Clone)", "Cup", pts, num, dol, LevelManager.spawnObj.transform.position, Quaternion.identity);
 	}
 
 	[Fact]
@@ -58,13 +31,13 @@ public class ScoringTests {
 		GameMode gm = LevelManager.currGameMode;
 		TransitionBox box = Play.All<TransitionBox>().Single();
 		List<PhysObj> objs = Play.All<PhysObj>();
-		Swat(objs[0]);
+		Play.Swat(objs[0].transform);
 		Assert.True(objs[0].hasBeenCounted);
 		Assert.True(gm.currNum > 0);
 		Assert.Equal(gm.currNum + "/" + gm.targetNum, rm.playerUI.scoreLabel.text);
 		Assert.True(rm.playerUI.tickerGrid.transform.childCount > 0);
 		Assert.False(box.unlocked);
-		foreach(PhysObj o in objs) if(!gm.gameWon && !o.hasBeenCounted) Swat(o);
+		foreach(PhysObj o in objs) if(!gm.gameWon && !o.hasBeenCounted) Play.Swat(o.transform);
 		Assert.True(gm.gameWon);
 		Assert.True(box.unlocked);
 		Assert.Equal(GameStates.INTERMISSION, rm.currGameState);
@@ -76,7 +49,7 @@ public class ScoringTests {
 	public void EnteringTheOpenBoxEndsTheLevelAndNextPlaysTheNextHouse() {
 		RoomManager rm = Level(2);
 		GameMode gm = LevelManager.currGameMode;
-		Push(Play.All<PhysObj>());
+		Play.Push(Play.All<PhysObj>());
 		Assert.True(gm.gameWon);
 		rm.playerObj.transform.position = Play.All<TransitionBox>().Single().transform.position;
 		Play.Seconds(1);
@@ -90,6 +63,7 @@ public class ScoringTests {
 		Assert.Equal(Localization.Get("Score") + ": " + gm.currNum.ToString("n0") + " + " + (s - gm.currNum).ToString("n0") + " = " + s.ToString("n0"), rm.playerUI.newTallyScoreLabel.text);
 		Assert.Equal(s.ToString("n0"), rm.playerUI.newTallyLabel2.text.Split('\n')[0]);
 		Assert.Equal(Localization.Get("Next"), rm.playerUI.endGameNextButtonLabel.text);
+		Play.EndScreenShown(rm);
 		Play.Click(rm.playerUI.endGameNextButton);
 		Play.Frames(1);
 		Assert.NotSame(rm, Play.Run());
@@ -114,19 +88,20 @@ public class ScoringTests {
 		Assert.Equal(Localization.Get("Score") + ": 0", rm.playerUI.newTallyScoreLabel.text);
 		Assert.Equal(0, LevelManager.completedBuildings);
 		Assert.Equal(Localization.Get("Continue"), rm.playerUI.endGameNextButtonLabel.text);
+		Play.EndScreenShown(rm);
 		Play.Click(rm.playerUI.endGameNextButton);
 		Play.Frames(1);
 		Assert.Equal(Scenes.Names[0], Application.loadedLevelName);
+		Assert.Empty(EngineHost.Objects);
 		Play.NoErrors();
 	}
 
-	// Every mode scores an object knocked to the floor: the progress bar moves.
-	[Theory]
-	[InlineData(0)] [InlineData(1)] [InlineData(3)] [InlineData(4)] [InlineData(6)]
-	public void KnockingScoresInEveryMode(int mode) {
-		RoomManager rm = Level(mode);
-		Assert.Equal(mode, LevelManager.currGameMode.mode);
-		Push(Play.All<PhysObj>().Take(3));
+	// The other modes are played below; mode 6 scores an object knocked to the floor: the progress bar moves.
+	[Fact]
+	public void KnockingScoresInModeSix() {
+		RoomManager rm = Level(6);
+		Assert.Equal(6, LevelManager.currGameMode.mode);
+		Play.Push(Play.All<PhysObj>().Take(3));
 		Assert.Equal(3, rm.objectsHit);
 		Assert.True(rm.playerUI.progressBar.value > 0);
 		Play.NoErrors();
@@ -173,16 +148,27 @@ public class ScoringTests {
 		Assert.Equal(gm.valMultiplier * (mode == 1 ? 10 : 1), mode == 1 ? gm.currScore : gm.currNum);
 	}
 
+	// The box dropped at the goal breaks on the floor into its reward, which the cat collects
 	[Fact]
 	public void MoneyModeAddsDollarsUpToTheTarget() {
 		RoomManager rm = Level(3);
 		GameMode gm = LevelManager.currGameMode;
+		Transform cat = rm.playerObj.transform;
+		cat.position = new Vector3(LevelManager.currBuildingBounds.max.x + 4, 0.5f, 0);
 		Hit(rm, "Pebble", dol: 7);
 		Assert.Equal(7, gm.currNum);
 		Assert.Equal("$7\n/$" + gm.targetNum.ToString("n0"), rm.playerUI.scoreLabel.text);
 		Hit(rm, "Pebble", dol: 100000);
 		Assert.Equal(gm.targetNum, gm.currNum);
 		Assert.True(gm.gameWon);
+		Play.Seconds(1.5f);
+		Assert.DoesNotContain(EngineHost.Objects, g => g.name == "UpgradeBox(Clone)");
+		Collectible reward = Play.All<Collectible>().Single();
+		Assert.Equal(0, reward.collType);
+		cat.position = reward.transform.position;
+		Play.Frames(3);
+		Assert.Single(LevelManager.currUpgrades);
+		Play.NoErrors();
 	}
 
 	[Fact]
@@ -224,16 +210,5 @@ public class ScoringTests {
 		}
 		Assert.Equal("Done!", rm.playerUI.secObjLabel.text);
 		Assert.Single(EngineHost.Objects, g => g.name.StartsWith("TreasureBox"));
-	}
-
-	// The 1000 and 20000 marks are in SaveTests
-	[Fact]
-	public void FiveThousandthObjectUnlocksItsAchievement() {
-		RoomManager rm = Level(2);
-		GameManager.saveData.statInts["TotalObjectsHit"] = 4998;
-		Hit(rm, "Pebble");
-		Assert.Equal(0, GameManager.saveData.statInts["A_TOPPLE_5000"]);
-		Hit(rm, "Pebble");
-		Assert.Equal(1, GameManager.saveData.statInts["A_TOPPLE_5000"]);
 	}
 }

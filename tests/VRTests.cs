@@ -109,48 +109,42 @@ public class VRTests {
 		Play.NoErrors();
 	}
 
+	// In a VR level the mouth carries a light toy where the head goes (a lamp is too heavy to hold, 8 kg
+	// too heavy to take); a jerk breaks the hold, and then the mouth takes the next toy
 	[Fact]
-	public void MeowthHoldsLightObjectAndLetsGoWhenJointBreaks() {
-		EngineHost.Reset(); LevelManager.ResetAllVars();
-		GameObject mouth = null;
-		GameObject Item(string n, float mass, float x) {
-			GameObject g = new GameObject(n, typeof(Rigidbody), typeof(BoxCollider));
-			g.layer = 11; g.GetComponent<Rigidbody>().mass = mass;
-			g.GetComponent<BoxCollider>().size = Vector3.one * 0.1f;
-			g.transform.position = new Vector3(x, 1, 0);
-			return g;
+	public void MeowthCarriesALightToyAndLetsGoWhenTheJointBreaks() {
+		RoomManager rm = Play.Level(vr: true);
+		VRMeowth mouth = Play.All<VRMeowth>().Single();
+		Rigidbody Toy(string name, float mass = 0) {
+			Rigidbody t = Play.All<PhysObj>().First(p => p.name.StartsWith(name) && p.GetComponent<Rigidbody>().isKinematic).GetComponent<Rigidbody>();
+			if(mass > 0) t.mass = mass;
+			t.isKinematic = false;
+			t.transform.position = mouth.transform.position;
+			Play.Frames(3);
+			return t;
 		}
-		EngineHost.Build(() => {
-			mouth = new GameObject("Mouth", typeof(Rigidbody), typeof(BoxCollider), typeof(VRMeowth));
-			mouth.transform.position = new Vector3(0, 1, 0);
-			mouth.GetComponent<Rigidbody>().isKinematic = true;
-			mouth.GetComponent<BoxCollider>().isTrigger = true;
-			mouth.GetComponent<VRMeowth>().thisRB = mouth.GetComponent<Rigidbody>();
-		});
-		GameObject heavy = Item("Heavy", 10, 0.05f);
-		Play.Frames(2);
-		Assert.Null(heavy.GetComponent<SpringJoint>());
-		heavy.transform.position = new Vector3(5, 0, 0);
-		GameObject a = Item("A", 0.2f, 0.05f);
-		Play.Seconds(1);
-		Assert.True(Vector3.Distance(a.transform.position, mouth.transform.position) < 0.05f);
-		mouth.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 5);
-		Play.Frames(2);
-		mouth.GetComponent<Rigidbody>().velocity = Vector3.zero;
+		Assert.Null(Toy("Vase", 8).GetComponent<SpringJoint>());
+		Rigidbody lamp = Toy("Lamp");
 		Play.Seconds(0.5f);
-		Assert.Null(a.GetComponent<SpringJoint>());
-		Assert.True(a.transform.position.y < 0);
-		GameObject b = Item("B", 0.2f, -0.05f);
+		Assert.True(lamp.transform.position.y < mouth.transform.position.y - 0.5f);
+		Rigidbody mug = Toy("Mug");
+		rm.playerObj.transform.position += new Vector3(0.5f, 0, 0);
+		Play.Seconds(1);
+		Assert.True(Vector3.Distance(mug.transform.position, mouth.transform.position) < 0.05f);
+		mouth.thisRB.velocity = new Vector3(0, 0, 5);
 		Play.Frames(2);
-		Assert.NotNull(b.GetComponent<SpringJoint>());
+		mouth.thisRB.velocity = Vector3.zero;
+		Play.Seconds(0.5f);
+		Assert.Null(mug.GetComponent<SpringJoint>());
+		Assert.True(mug.transform.position.y < mouth.transform.position.y - 0.5f);
+		Assert.NotNull(Toy("Book").GetComponent<SpringJoint>());
 		Play.NoErrors();
 	}
 
 	[Theory]
 	[InlineData("Play")]
-	[InlineData("Litterbox")]
 	[InlineData("Quit")]
-	public void KnockingMenuObjectStartsGameLitterboxOrQuits(string item) {
+	public void KnockingMenuObjectStartsGameOrQuits(string item) {
 		Menu();
 		Transform obj = GameObject.Find(item).transform;
 		Swing(Paw(1), obj.position + new Vector3(0, 0.1f, -0.4f), new Vector3(0, 0, 3), 0.2f);
@@ -158,32 +152,40 @@ public class VRTests {
 		Assert.Equal(item == "Quit", Application.quitRequested);
 		if(item == "Quit") return;
 		Assert.Equal("ProceduralGeneration", Application.loadedLevelName);
-		Assert.Equal(item == "Litterbox", LevelManager.isLitterbox);
+		Assert.False(LevelManager.isLitterbox);
 		Play.Run();
 		Assert.Equal(LevelManager.VRModes.VIVE, LevelManager.currVRMode);
 		Assert.Equal("VRPlayer", LevelManager.roomManager.playerObj.name);
 		Play.NoErrors();
 	}
 
+	// The level the wheel selects is the one a litterbox run builds
 	[Fact]
-	public void LevelWheelSpinsAndSelectorHighlightsOneLevel() {
+	public void LevelWheelSelectsTheLevelTheLitterboxBuilds() {
 		Menu();
-		Image[] items = Enumerable.Range(1, 5).Select(i => GameObject.Find(i.ToString()).GetComponent<Image>()).ToArray();
+		Image[] items = Enumerable.Range(0, 5).Select(i => GameObject.Find(i.ToString()).GetComponent<Image>()).ToArray();
 		VRLevelSelect sel = Play.All<VRLevelSelect>(true)[0];
-		Assert.Equal(1, LevelManager.forceLevel);
+		Assert.Equal(sel.imgActiveColor, items[0].color);
 		Transform wheel = GameObject.Find("LevelWheel").transform;
 		Swing(Paw(1), wheel.position + new Vector3(0, -0.7f, 0), new Vector3(0, 3, 0), 0.15f);
 		Play.Seconds(2);
-		Assert.NotEqual(1, LevelManager.forceLevel);
+		int level = LevelManager.forceLevel;
+		Assert.NotEqual(0, level);
 		Assert.Single(items, im => im.color.Equals(sel.imgActiveColor));
-		Assert.Equal(sel.imgActiveColor, items[LevelManager.forceLevel - 1].color);
+		Assert.Equal(sel.imgActiveColor, items[level].color);
+		Transform box = GameObject.Find("Litterbox").transform;
+		Swing(Paw(1), box.position + new Vector3(0, 0.1f, -0.4f), new Vector3(0, 0, 3), 0.2f);
+		Play.Seconds(2.5f);
+		Assert.True(LevelManager.isLitterbox);
+		Play.Run();
+		Assert.Equal(level, LevelManager.currBuilding.buildingIndex);
+		Assert.Equal("VRPlayer", LevelManager.roomManager.playerObj.name);
 		Play.NoErrors();
 	}
 
-	[Theory]
-	[InlineData(true, "ProceduralGeneration")]
-	[InlineData(false, "VRMainMenu")]
-	public void DemoTimerShowsClockWarnsAndContinues(bool win, string next) {
+	// Time up: the failure tally, then the menu (a win goes on as VRLevelGoesFromGoalReachedStraightToEndGame)
+	[Fact]
+	public void DemoTimerShowsClockWarnsAndContinues() {
 		RoomManager rm = Play.Level(vr: true);
 		VRDemoTimer hud = Play.All<VRDemoTimer>(true)[0];
 		Play.Frames(2);
@@ -193,19 +195,19 @@ public class VRTests {
 		Play.Seconds(1.5f);
 		Assert.Equal(hud.clock30SColor, hud.clockImg.color);
 		Assert.Equal(1.2f, rm.audioSourceMusic.pitch);
-		if(win) rm.GoalReached(); else rm.gameTimer = 0.1f;
+		rm.gameTimer = 0.1f;
 		Play.Seconds(1.5f);
-		Assert.Equal(win ? "Complete!" : "Time's Up!", hud.clockText.text.Split('\n')[0].Trim());
+		Assert.Equal("Time's Up!", hud.clockText.text.Split('\n')[0].Trim());
 		Assert.True(hud.tallyText1.gameObject.activeSelf);
-		Assert.Equal(!win, hud.finalTallyText.gameObject.activeSelf);
+		Assert.True(hud.finalTallyText.gameObject.activeSelf);
 		Press(1, EVRButtonId.k_EButton_ApplicationMenu);
 		Assert.Equal("ProceduralGeneration", Application.loadedLevelName);
 		Play.Seconds(3);
 		Assert.True(hud.continueArrow.activeSelf);
 		Press(1, EVRButtonId.k_EButton_ApplicationMenu);
 		Play.Seconds(5);
-		Assert.Equal(next, Application.loadedLevelName);
-		Assert.Equal(win ? 1 : 0, LevelManager.completedBuildings);
+		Assert.Equal("VRMainMenu", Application.loadedLevelName);
+		Assert.Equal(0, LevelManager.completedBuildings);
 		Play.NoErrors();
 	}
 
