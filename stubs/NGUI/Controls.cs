@@ -37,9 +37,7 @@ public class UIProgressBar : MonoBehaviour
 	public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
 }
 
-public class UISlider : UIProgressBar { }
-
-public class UIScrollBar : UISlider { }
+public class UIScrollBar : UIProgressBar { }
 
 // Plays its factor from 0 to 1 over a second of unscaled time once PlayForward is called.
 public abstract class UITweener : MonoBehaviour

@@ -33,8 +33,6 @@ public static class Localization
 		if (table != null) return;
 		table = new Dictionary<string, string[]>();
 		string path = Path.Combine(AppContext.BaseDirectory, "Localization.csv");
-		for (var d = new DirectoryInfo(Directory.GetCurrentDirectory()); !File.Exists(path) && d != null; d = d.Parent)
-			path = Path.Combine(d.FullName, "src", "Localization.csv");
 		if (!File.Exists(path)) return;
 		List<List<string>> rows = ParseCsv(File.ReadAllText(path));
 		if (rows.Count == 0) return;

@@ -73,11 +73,9 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public Texture mainTexture;
-		readonly Dictionary<string, float> floats = new();
 		public Material() { }
-		public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; floats = new(source.floats); }
-		public void SetFloat(string propertyName, float value) => floats[propertyName] = value;
-		public float GetFloat(string propertyName) => floats.TryGetValue(propertyName, out var v) ? v : 0f;
+		public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
+		public void SetFloat(string propertyName, float value) { }
 	}
 	public class Mesh : Object { }
 	public class Texture : Object { }
@@ -115,8 +113,6 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public RuntimeAnimatorController runtimeAnimatorController;
-		/// <summary>HOST: the state last played.</summary>
-		public string state;
-		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
+		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
 	}
 }

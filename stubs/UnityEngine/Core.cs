@@ -146,7 +146,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, int> prefs = new Dictionary<string, int>();
 		public static int GetInt(string key, int def = 0) => prefs.TryGetValue(key, out int v) ? v : def;
 		public static void SetInt(string key, int value) => prefs[key] = value;
-		public static void DeleteAll() => prefs.Clear();
+		internal static void DeleteAll() => prefs.Clear();
 	}
 
 	public static class Screen

@@ -99,7 +99,6 @@ namespace UnityEngine
 			Random.Reset();
 			Resources.assets.Clear();
 			Application.loadedLevel = 0; Application.loadedLevelName = ""; Application.quitRequested = false; Application.isEditor = false;
-			Application.openedUrls.Clear();
 		}
 
 		static bool Ready(MonoBehaviour b)
@@ -207,7 +206,6 @@ namespace UnityEngine
 		public static string loadedLevelName { get; internal set; } = "";
 		public static bool isEditor { get; set; }
 		public static bool quitRequested { get; internal set; }
-		public static readonly List<string> openedUrls = new();
 		static string dataPath;
 		public static string persistentDataPath
 		{
@@ -217,7 +215,7 @@ namespace UnityEngine
 		public static void LoadLevel(string name) => EngineHost.pendingLevel = name;
 		public static void LoadLevel(int index) => EngineHost.pendingLevel = EngineHost.SceneNames[index];
 		public static void Quit() => quitRequested = true;
-		public static void OpenURL(string url) => openedUrls.Add(url);
+		public static void OpenURL(string url) { }
 		public static void CaptureScreenshot(string filename)
 		{
 			var dir = Path.GetDirectoryName(Path.GetFullPath(filename));

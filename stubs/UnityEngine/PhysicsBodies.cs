@@ -40,7 +40,6 @@ namespace UnityEngine
 				if (!enabled || !gameObject.activeInHierarchy) return default;
 				var t = transform; var c = LocalBox(out var h);
 				Vector3 x = Abs(t.TransformVector(new Vector3(h.x, 0, 0))), y = Abs(t.TransformVector(new Vector3(0, h.y, 0))), z = Abs(t.TransformVector(new Vector3(0, 0, h.z)));
-				if (this is SphereCollider) { var s = t.lossyScale; float r = h.x * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); x = new Vector3(r, r, r); y = z = Vector3.zero; }
 				return new Bounds(t.TransformPoint(c), (x + y + z) * 2f);
 			}
 		}
@@ -51,13 +50,6 @@ namespace UnityEngine
 	{
 		public Vector3 center, size = Vector3.one;
 		internal override Vector3 LocalBox(out Vector3 h) { h = size * 0.5f; return center; }
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		internal override Vector3 LocalBox(out Vector3 h) { h = new Vector3(radius, radius, radius); return center; }
 	}
 
 	public class CapsuleCollider : Collider
