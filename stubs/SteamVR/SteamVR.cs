@@ -13,7 +13,7 @@ namespace Valve.VR
 
 public class SteamVR_TrackedObject : MonoBehaviour
 {
-	public enum EIndex { None = -1, Hmd = 0, Device1, Device2, Device3, Device4, Device5, Device6, Device7, Device8 }
+	public enum EIndex { Hmd = 0, Device1, Device2 }
 	public EIndex index;
 	public Transform origin;
 }

@@ -61,7 +61,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{
-		public RequireComponent(Type t) { }
 		public RequireComponent(Type t, Type t2) { }
 	}
 
@@ -71,19 +70,13 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
-		Exclaim, DoubleQuote, Hash, Dollar, Ampersand = 38, Quote, LeftParen, RightParen, Asterisk, Plus, Comma, Minus, Period, Slash,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		Colon, Semicolon, Less, Equals, Greater, Question, At,
-		LeftBracket = 91, Backslash, RightBracket, Caret, Underscore, BackQuote,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Delete = 127,
-		Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-		KeypadPeriod, KeypadDivide, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter, KeypadEquals,
-		UpArrow, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-		F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, F13, F14, F15,
-		Numlock = 300, CapsLock, ScrollLock, RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-		RightCommand, LeftCommand, LeftWindows, RightWindows, AltGr, Help = 315, Print, SysReq, Break, Menu,
-		Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
+		Return = 13, Escape = 27, Space = 32,
+		Alpha1 = 49, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8,
+		A = 97, B, C, D, E, F, G, I = 105, J, K, L, M, N, O, P, Q, S = 115, T, U, V, W, Y = 121,
+		Keypad1 = 257, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8,
+		UpArrow = 273, DownArrow, RightArrow, LeftArrow, F11 = 292,
+		LeftControl = 306, RightAlt, LeftAlt,
+		Mouse0 = 323, Mouse1
 	}
 
 	public static class Debug
@@ -121,24 +114,21 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), cur = new HashSet<KeyCode>(), prev = new HashSet<KeyCode>();
-		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		public static Vector3 mousePosition { get; set; }
 
 		public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
 		public static void SetMouseButton(int b, bool down) => SetKey(KeyCode.Mouse0 + b, down);
-		public static void SetAxis(string name, float v) => axes[name] = v;
 
 		internal static void BeginFrame() { prev.Clear(); prev.UnionWith(cur); cur.Clear(); cur.UnionWith(held); }
-		internal static void Reset() { held.Clear(); cur.Clear(); prev.Clear(); axes.Clear(); mousePosition = Vector3.zero; }
+		internal static void Reset() { held.Clear(); cur.Clear(); prev.Clear(); mousePosition = Vector3.zero; }
 
 		public static bool GetKey(KeyCode k) => cur.Contains(k);
 		public static bool GetKeyDown(KeyCode k) => cur.Contains(k) && !prev.Contains(k);
 		public static bool GetKeyUp(KeyCode k) => !cur.Contains(k) && prev.Contains(k);
 		public static bool GetKeyDown(string name) => GetKeyDown(Key(name.Replace(" ", "")));
-		static KeyCode Key(string n) => n.Length == 1 && char.IsDigit(n[0]) ? KeyCode.Alpha0 + (n[0] - '0')
-			: Enum.TryParse(n, true, out KeyCode k) || Enum.TryParse(n + "Arrow", true, out k) ? k : throw new ArgumentException("Input Key named: " + n + " is unknown");
+		static KeyCode Key(string n) => Enum.TryParse(n, true, out KeyCode k) ? k : throw new ArgumentException("Input Key named: " + n + " is unknown");
 		public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
-		public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0;
+		public static float GetAxis(string name) => 0;
 	}
 
 	public static class PlayerPrefs
