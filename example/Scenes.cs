@@ -108,14 +108,14 @@ public static partial class Scenes {
 
 	static void MakePrefabs() {
 		prefabs.Clear();
-		foreach(var t in Toys) {
+		foreach((string name, string type, int pts, int num, int dol, float size) t in Toys) {
 			GameObject g = Box(t.name, null, Vector3.zero, Vector3.one * t.size, "PlayObj");
 			g.AddComponent<Rigidbody>().isKinematic = true;
 			PhysObj p = g.AddComponent<PhysObj>();
 			p.objType = t.type; p.points = t.pts; p.numVal = t.num; p.dollarVal = t.dol;
 			prefabs[t.name] = g;
 		}
-		foreach(var f in Furniture) prefabs[f.name] = Box(f.name, null, Vector3.zero, f.size, "Level");
+		foreach((string name, Vector3 size, bool wall) f in Furniture) prefabs[f.name] = Box(f.name, null, Vector3.zero, f.size, "Level");
 
 		GameObject tb = Box("TransitionBox", null, Vector3.zero, Vector3.one, "Level");
 		Obj("ObjOutline", tb.transform, typeof(MeshFilter), typeof(MeshRenderer));
@@ -129,7 +129,7 @@ public static partial class Scenes {
 		prefabs["EventUI"] = Obj("EventUI", null, typeof(UILabel), typeof(EventPopup));
 		MakeEventObjects();
 		prefabs["AchNotif"] = Obj("AchNotif", null, typeof(UILabel));
-		foreach(var c in Collectibles) {
+		foreach((string name, int type, int move, int jump, int swat, float scale) c in Collectibles) {
 			Collectible co = (prefabs[c.name] = Trigger(c.name, null, Vector3.one * 0.4f, typeof(MeshRenderer), typeof(Collectible))).GetComponent<Collectible>();
 			co.collName = c.name; co.collType = c.type; co.addMove = c.move; co.addJump = c.jump; co.addSPower = c.swat; co.powerUpTimeScale = c.scale;
 		}
@@ -193,7 +193,7 @@ public static partial class Scenes {
 			GameObject g = t == typeof(GameObject) ? Obj(f.Name, ui) : Obj(f.Name, ui, t);
 			f.SetValue(pui, t == typeof(GameObject) ? (object)g : g.GetComponent(t));
 		}
-		foreach(var e in UIExtras) {
+		foreach((string at, string name, Type type) e in UIExtras) {
 			GameObject p = ui.Find(e.at).gameObject, g = e.name == null ? p : Obj(e.name, p.transform);
 			if(e.type != null) g.AddComponent(e.type);
 		}
@@ -283,9 +283,9 @@ public static partial class Scenes {
 		rm.defaultCat = cats.catList[0];
 
 		rm.upgradeList = ScriptableObject.CreateInstance<UpgradeList>();
-		foreach(var c in Collectibles) (c.type == 0 ? rm.upgradeList.upgradesCommon : rm.upgradeList.powerUps).Add(prefabs[c.name]);
+		foreach((string name, int type, int move, int jump, int swat, float scale) c in Collectibles) (c.type == 0 ? rm.upgradeList.upgradesCommon : rm.upgradeList.powerUps).Add(prefabs[c.name]);
 		rm.specialEvents = new List<SpecialEvent>();
-		foreach(var e in Events) {
+		foreach((string obj, string key, float dur, bool inRoom, float y, bool flashy) e in Events) {
 			SpecialEvent ev = ScriptableObject.CreateInstance<SpecialEvent>();
 			ev.name = e.obj;
 			ev.init(e.key, e.key, e.dur, prefabs[e.obj], e.inRoom, 0, e.y, 0, e.flashy);
@@ -365,10 +365,10 @@ public static partial class Scenes {
 		b.tBoxMesh = MeshOf("Box"); b.tBoxOutline = MeshOf("BoxOutline"); b.tBoxOpenMesh = MeshOf("BoxOpen"); b.tBoxOpenOutline = MeshOf("BoxOpenOutline");
 		b.backgroundMusic = Clip(b.name + "Music");
 		for(int r = 0; r < RoomDefs.Length; r++) {
-			var d = RoomDefs[r];
+			(string name, string[] furn, string[] objs, int area) d = RoomDefs[r];
 			Room room = new Room { roomName = d.name };
 			foreach(string f in d.furn) {
-				var fd = Array.Find(Furniture, x => x.name == f);
+				(string name, Vector3 size, bool wall) fd = Array.Find(Furniture, x => x.name == f);
 				room.furniture.Add(new Room.Furniture(prefabs[f], 3, fd.wall, 100, 2));
 			}
 			foreach(string o in d.objs) room.physObjs.Add(prefabs[o]);

@@ -32,7 +32,7 @@ public class CatActions : PlayerActionSet {
 
 	PlayerAction Bind(string name, params Key[] keys) {
 		PlayerAction a = CreatePlayerAction(name);
-		foreach (Key k in keys) a.AddDefaultBinding(k);
+		foreach(Key k in keys) a.AddDefaultBinding(k);
 		return a;
 	}
 }

@@ -15,13 +15,13 @@ public static class GameManager {
 
 	// Read from the save file on first use; set to null to read the file again.
 	public static GameSaveData saveData {
-		get { if (save == null) Load(); return save; }
+		get { if(save == null) Load(); return save; }
 		set { save = value; }
 	}
 
 	static void Load() {
 		save = File.Exists(SavePath) ? JsonSerializer.Deserialize<GameSaveData>(File.ReadAllText(SavePath), jsonOptions) : null;
-		if (save == null) save = new GameSaveData();
+		if(save == null) save = new GameSaveData();
 		save.AddMissingKeys();
 	}
 
@@ -33,15 +33,15 @@ public static class GameManager {
 	public static void CreateAchievementNotification(SteamStatsManager.Achievement ach) {
 		string text = Localization.Get(ach.achievementID);
 		Debug.Log("Achievement: " + text);
-		if (achievementNotification == null || currUICamera == null) return;
+		if(achievementNotification == null || currUICamera == null) return;
 		GameObject notif = NGUITools.AddChild(currUICamera, achievementNotification);
 		UILabel label = notif.GetComponentInChildren<UILabel>();
-		if (label != null) label.text = text;
+		if(label != null) label.text = text;
 		Object.Destroy(notif, 5f);
 	}
 
 	public static void UnlockCat(string name) {
-		if (saveData.unlockedCats.Contains(name)) return;
+		if(saveData.unlockedCats.Contains(name)) return;
 		saveData.unlockedCats.Add(name);
 		SaveData();
 	}
@@ -49,20 +49,20 @@ public static class GameManager {
 	// Unlocks one of the still-locked cats of the CatList (Resources "CatList").
 	public static void UnlockRandomCat() {
 		CatList catList = Resources.Load("CatList") as CatList;
-		if (catList == null) return;
+		if(catList == null) return;
 		List<string> locked = new List<string>();
-		foreach (Cat c in catList.catList)
-			if (c.locked && !saveData.unlockedCats.Contains(c.catName)) locked.Add(c.catName);
-		if (locked.Count > 0) UnlockCat(locked[Random.Range(0, locked.Count)]);
+		foreach(Cat c in catList.catList)
+			if(c.locked && !saveData.unlockedCats.Contains(c.catName)) locked.Add(c.catName);
+		if(locked.Count > 0) UnlockCat(locked[Random.Range(0, locked.Count)]);
 	}
 
 	// "MrWhiskers" or "mr_whiskers" -> "Mr Whiskers"
 	public static string FormatCatName(string name) {
 		StringBuilder sb = new StringBuilder();
-		for (int i = 0; i < name.Length; i++) {
+		for(int i = 0; i < name.Length; i++) {
 			char c = name[i];
-			if (c == '_' || c == ' ') { if (sb.Length > 0 && sb[sb.Length - 1] != ' ') sb.Append(' '); continue; }
-			if (char.IsUpper(c) && sb.Length > 0 && sb[sb.Length - 1] != ' ') sb.Append(' ');
+			if(c == '_' || c == ' ') { if(sb.Length > 0 && sb[sb.Length - 1] != ' ') sb.Append(' '); continue; }
+			if(char.IsUpper(c) && sb.Length > 0 && sb[sb.Length - 1] != ' ') sb.Append(' ');
 			sb.Append(sb.Length == 0 || sb[sb.Length - 1] == ' ' ? char.ToUpper(c) : c);
 		}
 		return sb.ToString().Trim();

@@ -24,7 +24,7 @@ public class GameSaveData {
 
 	// Every key the scripts index starts at 0 (also for a save written before a key existed).
 	public void AddMissingKeys() {
-		foreach (string k in intKeys) statInts.TryAdd(k, 0);
-		foreach (string k in floatKeys) statFloats.TryAdd(k, 0f);
+		foreach(string k in intKeys) statInts.TryAdd(k, 0);
+		foreach(string k in floatKeys) statFloats.TryAdd(k, 0f);
 	}
 }

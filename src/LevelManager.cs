@@ -86,7 +86,7 @@ public static class LevelManager {
 	}
 
 	public static void RevertMods() {
-		if (modSnapshot == null) return;
+		if(modSnapshot == null) return;
 		modMove = modSnapshot[0]; modJump = modSnapshot[1]; modSPower = modSnapshot[2];
 		modSnapshot = null;
 	}

@@ -20,10 +20,10 @@ public class SpecialEvent : ScriptableObject {
 	// Spawns the event object in the current room (at the room's floor centre + spawn offset) or at the spawn point.
 	public virtual void StartEvent() {
 		Debug.Log("Event " + eventName + " started for " + eventDur + " s");
-		if (spawnObj == null) return;
+		if(spawnObj == null) return;
 		Transform room = LevelManager.currRoomTransform;
 		Bounds bounds = LevelManager.currBuildingBounds;
-		if (room != null) {
+		if(room != null) {
 			Transform trigger = room.Find("Trigger");
 			Collider col = trigger != null ? trigger.GetComponent<Collider>() : null;
 			bounds = col != null ? col.bounds : new Bounds(room.position, Vector3.zero);
@@ -32,7 +32,7 @@ public class SpecialEvent : ScriptableObject {
 		Vector3 pos = spawnInRoom ? new Vector3(bounds.center.x, bounds.min.y, bounds.center.z) + offset : offset;
 		GameObject go = Object.Instantiate(spawnObj, pos, spawnObj.transform.rotation) as GameObject;
 		eventObj = go.GetComponent<EventObject>();
-		if (eventObj == null) return;
+		if(eventObj == null) return;
 		eventObj.roomTransform = room;
 		eventObj.roomBounds = bounds;
 		eventObj.eventDur = eventDur;
@@ -41,7 +41,7 @@ public class SpecialEvent : ScriptableObject {
 
 	public virtual void StopEvent() {
 		Debug.Log("Event " + eventName + " ended");
-		if (eventObj != null) eventObj.StopEvent();
+		if(eventObj != null) eventObj.StopEvent();
 		eventObj = null;
 	}
 }

@@ -24,14 +24,14 @@ public static class SteamStatsManager {
 
 	static List<Achievement> CreateList() {
 		List<Achievement> l = new List<Achievement>();
-		for (int i = 0; i < 33; i++)
+		for(int i = 0; i < 33; i++)
 			l.Add(new Achievement(namedIDs.TryGetValue(i, out string id) ? id : "ACH_" + i));
 		return l;
 	}
 
 	public static void UnlockAchievement(Achievement ach) {
 		ach.achievementAchieved = true;
-		if (SteamManager.Initialized) {
+		if(SteamManager.Initialized) {
 			SteamUserStats.SetAchievement(ach.achievementID);
 			SteamUserStats.StoreStats();
 		}

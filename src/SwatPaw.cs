@@ -25,7 +25,7 @@ public class SwatPaw : MonoBehaviour {
 	public virtual void Update() {
 		if(ControlManager.currActions == null || (LevelManager.roomManager != null && LevelManager.roomManager.paused))
 			return;
-		var a = ControlManager.currActions;
+		CatActions a = ControlManager.currActions;
 		float angle = float.NaN;
 		if(a.SwatForward.WasPressed) angle = 0;
 		else if(a.SwatForwardL.WasPressed) angle = -20;

@@ -37,7 +37,7 @@ public class Tutorial : MonoBehaviour {
 	public virtual void Update() {
 		if(sprites == null || ControlManager.currActions == null)
 			return;
-		var a = ControlManager.currActions;
+		CatActions a = ControlManager.currActions;
 		int type = a.LastInputType.ToString() == "DeviceBindingSource" ? 1 : 0;
 		if(type != inputType)
 			UpdateInputSprites(type);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -71,7 +72,7 @@ public class PauseAndCallsTests {
 		RoomManager rm = Play.Level();
 		LevelManager.upgradePoolCommon.Clear();
 		LevelManager.powerUpPool.Clear();
-		var list = type == 0 ? rm.upgradeList.upgradesCommon : rm.upgradeList.powerUps;
+		List<GameObject> list = type == 0 ? rm.upgradeList.upgradesCommon : rm.upgradeList.powerUps;
 		Vector3 at = rm.playerObj.transform.position + new Vector3(3, 0, 0);
 		GameObject coll = rm.SpawnCollectible(at, null, type, true);
 		Assert.Equal(list.Count - 1, (type == 0 ? LevelManager.upgradePoolCommon : LevelManager.powerUpPool).Count);

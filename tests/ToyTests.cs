@@ -331,7 +331,7 @@ public class ToyTests {
 		intro.furMaterials = new Material[3];
 		Play.Frames(1);
 		Assert.Equal((1f, locked, !locked), (Time.timeScale, Cursor.lockState == CursorLockMode.Locked, Cursor.visible));
-		var ind = typeof(StartIntroCinematic).GetField("matInd", BindingFlags.NonPublic | BindingFlags.Instance);
+		FieldInfo ind = typeof(StartIntroCinematic).GetField("matInd", BindingFlags.NonPublic | BindingFlags.Instance);
 		Assert.Equal(new[] { 1, 2, 0 }, Enumerable.Range(0, 3).Select(_ => { intro.ChangeMaterial(); return (int)ind.GetValue(intro); }));
 	}
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -77,7 +78,7 @@ public class VRTests {
 		Press(1, EVRButtonId.k_EButton_SteamVR_Touchpad);
 		Assert.True(paw.catThumb.gameObject.activeSelf);
 		Assert.Same(cats[0], LevelManager.currCat);
-		foreach(var (x, ind) in new[] { (-1f, 2), (1f, 0), (1f, 1), (-1f, 0) }) {
+		foreach((float x, int ind) in new[] { (-1f, 2), (1f, 0), (1f, 1), (-1f, 0) }) {
 			Dev(1).SetAxis(EVRButtonId.k_EButton_SteamVR_Touchpad, new Vector2(x, 0));
 			Press(1, EVRButtonId.k_EButton_SteamVR_Touchpad);
 			Assert.Same(cats[ind], LevelManager.currCat);
@@ -259,7 +260,7 @@ public class VRTests {
 		TrajectoryController tc = Play.All<TrajectoryController>(true)[0];
 		tc.trajectoryStart = Paw(1).transform;
 		tc.Show(6, bounces, tc.throwThing.GetComponent<Collider>());
-		var c = tc.trajectoryCurve;
+		List<Vector3> c = tc.trajectoryCurve;
 		Assert.Equal(bounces, Enumerable.Range(1, c.Count - 3).Count(i => c[i].y < c[i - 1].y && c[i + 1].y > c[i].y));
 		Assert.InRange(c.Last().y, 0, 0.03f);
 	}
