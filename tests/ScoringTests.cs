@@ -31,7 +31,13 @@ public class ScoringTests {
 		GameMode gm = LevelManager.currGameMode;
 		TransitionBox box = Play.All<TransitionBox>().Single();
 		List<PhysObj> objs = Play.All<PhysObj>();
+		// A kinematic anchor in the paw's way stays put: a swat wakes only knockable objects (layer 11)
+		GameObject anchor = new GameObject("Anchor", typeof(BoxCollider), typeof(Rigidbody));
+		anchor.GetComponent<BoxCollider>().size = Vector3.one * 0.05f;
+		anchor.GetComponent<Rigidbody>().isKinematic = true;
+		anchor.transform.position = objs[0].transform.position + Vector3.up * 0.3f;
 		Play.Swat(objs[0].transform);
+		Assert.True(anchor.GetComponent<Rigidbody>().isKinematic);
 		Assert.True(objs[0].hasBeenCounted);
 		Assert.True(gm.currNum > 0);
 		Assert.Equal(gm.currNum + "/" + gm.targetNum, rm.playerUI.scoreLabel.text);

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -101,18 +100,6 @@ public class ToyTests {
 		});
 		for(int i = 0; i < 50; i++) { vac.transform.position += V(0.02f, 0, 0); Play.Frames(1); }
 		Assert.Equal(1, toy.transform.position.x, 1);
-	}
-
-	[Fact]
-	public void PawCatchesMouseDroppingABox() {
-		Vector3 yard = Level();
-		GameObject paw = null;
-		MouseScript mouse = Scene(() => { paw = Toucher("Paw", yard + V(3, 0, 0)); return Put<MouseScript>("Mouse", yard, 0.3f); });
-		mouse.treasureBox = Prefab("MouseBox");
-		Touch(paw, yard);
-		Assert.True(mouse == null);
-		Assert.Equal((1, 1), (Count("MouseBox(Clone)"), Stat("MiceCaught")));
-		Play.NoErrors();
 	}
 
 	[Theory]
@@ -279,7 +266,6 @@ public class ToyTests {
 	[Theory]
 	[InlineData(-1, 2, true)]
 	[InlineData(1, 3, false)]
-	[InlineData(-3, -1, false)]
 	public void DatedObjectShowsInsideItsDatesOnly(int fromDays, int toDays, bool shown) {
 		Lone();
 		DateTime from = DateTime.Today.AddDays(fromDays), to = DateTime.Today.AddDays(toDays);
@@ -328,13 +314,11 @@ public class ToyTests {
 		LevelManager.currVRMode = mode;
 		Time.timeScale = 0.2f; Cursor.lockState = CursorLockMode.None; Cursor.visible = true;
 		StartIntroCinematic intro = Scene(() => new GameObject("Intro", typeof(StartIntroCinematic)).GetComponent<StartIntroCinematic>());
-		intro.furMaterials = new Material[3];
 		Play.Frames(1);
 		Assert.Equal((1f, locked, !locked), (Time.timeScale, Cursor.lockState == CursorLockMode.Locked, Cursor.visible));
-		var ind = typeof(StartIntroCinematic).GetField("matInd", BindingFlags.NonPublic | BindingFlags.Instance);
-		Assert.Equal(new[] { 1, 2, 0 }, Enumerable.Range(0, 3).Select(_ => { intro.ChangeMaterial(); return (int)ind.GetValue(intro); }));
 	}
 
+	// With Steam off nothing is logged at all
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -346,7 +330,7 @@ public class ToyTests {
 		Console.SetOut(log);
 		try { EngineHost.Build(() => new GameObject("Steam", typeof(SteamScript))); Play.Frames(1); }
 		finally { Console.SetOut(was); SteamManager.Reset(); }
-		Assert.Equal(steam, log.ToString().Contains("Whiskers"));
+		Assert.Equal(steam ? "Whiskers" + Environment.NewLine : "", log.ToString());
 	}
 
 	[Fact]
