@@ -15,7 +15,7 @@ public static partial class Scenes {
 	// Knockable objects: name, type, points, count value, dollar value, size, mass (kg)
 	static readonly (string name, string type, int pts, int num, int dol, float size, float mass)[] Toys = {
 		("Mug", "Cup", 10, 1, 5, 0.2f, 0.2f), ("Plate", "Plate", 15, 1, 10, 0.25f, 0.3f),
-		("Vase", "Vase", 25, 2, 40, 0.3f, 0.8f), ("Book", "Book", 5, 1, 2, 0.25f, 0.2f), ("Lamp", "Lamp", 20, 1, 25, 0.3f, 1.5f) };
+		("Vase", "Vase", 25, 2, 40, 0.3f, 0.5f), ("Book", "Book", 5, 1, 2, 0.25f, 0.2f), ("Lamp", "Lamp", 20, 1, 25, 0.3f, 0.5f) };
 	// Bonus-level keys: each opens the bonus building of its name
 	static readonly string[] Keys = { "Aquarium", "YarnShop", "PetShop", "Aviary" };
 	// Collectibles: name (localization key), type (0 upgrade, 1 power-up), move, jump, swat, time scale
@@ -142,7 +142,7 @@ public static partial class Scenes {
 		reward.upgradeBox = prefabs["UpgradeMove"]; reward.powerUpBox = prefabs["PowerUpSpeed"];
 		foreach(string n in new[] { "TreasureBox", "UpgradeBox" }) {
 			GameObject b = Box(n, null, Vector3.zero, Vector3.one * 0.5f, "Default");
-			b.AddComponent<Rigidbody>();
+			b.AddComponent<Rigidbody>().mass = 0.5f;
 			TreasureBox box = b.AddComponent<TreasureBox>();
 			box.breakPieces = pieces; box.spawnObj = reward.gameObject;
 			box.breakSound = Clip("BoxBreak"); box.breakSoundKey = Clip("BoxBreakKey"); box.audios.hitAudio1 = Clip("BoxHit");
@@ -256,8 +256,8 @@ public static partial class Scenes {
 		paw.tag = "Paw";
 		paw.layer = PlayerTriggerLayer;
 		paw.transform.localPosition = new Vector3(0, -0.25f, 0.4f);
-		// Swat impulse for toys of 0.2 to 1.5 kg
-		paw.GetComponent<SwatPaw>().minForce = 1; paw.GetComponent<SwatPaw>().maxForce = 3;
+		// Swat impulse for toys and reward boxes of 0.2 to 0.5 kg: a base-power swat knocks each off its furniture
+		paw.GetComponent<SwatPaw>().minForce = 2; paw.GetComponent<SwatPaw>().maxForce = 6;
 		GameObject ground = Trigger("GroundCheck", p.transform, new Vector3(0.4f, 0.2f, 0.4f), typeof(SetGrounded));
 		ground.transform.localPosition = new Vector3(0, -0.5f, 0);
 		ground.layer = PlayerTriggerLayer;

@@ -43,6 +43,12 @@ public class ScoringTests {
 		Assert.Equal(gm.currNum + "/" + gm.targetNum, rm.playerUI.scoreLabel.text);
 		Assert.True(rm.playerUI.tickerGrid.transform.childCount > 0);
 		Assert.False(box.unlocked);
+		// At base swat power the heaviest toys fall off their furniture too
+		foreach(string heavy in new[] { "Lamp", "Vase" }) {
+			PhysObj h = objs.First(o => o.name.StartsWith(heavy));
+			Play.Swat(h.transform);
+			Assert.True(h.hasBeenCounted, heavy);
+		}
 		foreach(PhysObj o in objs) if(!gm.gameWon && !o.hasBeenCounted) Play.Swat(o.transform);
 		Assert.True(gm.gameWon);
 		Assert.True(box.unlocked);
