@@ -256,8 +256,9 @@ public static partial class Scenes {
 		paw.tag = "Paw";
 		paw.layer = PlayerTriggerLayer;
 		paw.transform.localPosition = new Vector3(0, -0.25f, 0.4f);
-		// Swat impulse for toys and reward boxes of 0.2 to 0.5 kg: a base-power swat knocks each off its furniture
-		paw.GetComponent<SwatPaw>().minForce = 2; paw.GetComponent<SwatPaw>().maxForce = 6;
+		// Swat impulse for toys and reward boxes of 0.2 to 0.5 kg: a base-power swat knocks each off its furniture,
+		// and a full-power one sends a 0.2 kg toy at 15 m/s, slow enough to stop at a 0.2 m wall
+		paw.GetComponent<SwatPaw>().minForce = 2; paw.GetComponent<SwatPaw>().maxForce = 3;
 		GameObject ground = Trigger("GroundCheck", p.transform, new Vector3(0.4f, 0.2f, 0.4f), typeof(SetGrounded));
 		ground.transform.localPosition = new Vector3(0, -0.5f, 0);
 		ground.layer = PlayerTriggerLayer;

@@ -58,6 +58,17 @@ public class ScoringTests {
 	}
 
 	[Fact]
+	public void AFullPowerSwatKeepsALightToyInTheHouse() {
+		Play.Level();
+		LevelManager.modSPower = LevelManager.modIncr;
+		// The Book on the shelf, swatted across its room: it stops at the wall and lands on the floor
+		PhysObj book = Play.All<PhysObj>().Where(o => o.name.StartsWith("Book")).OrderBy(o => o.transform.position.y).Last();
+		Play.Swat(book.transform);
+		Assert.True(LevelManager.currBuildingBounds.Contains(book.transform.position));
+		Assert.True(book.hasBeenCounted);
+	}
+
+	[Fact]
 	public void EnteringTheOpenBoxEndsTheLevelAndNextPlaysTheNextHouse() {
 		RoomManager rm = Level(2);
 		GameMode gm = LevelManager.currGameMode;
