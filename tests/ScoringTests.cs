@@ -58,6 +58,20 @@ public class ScoringTests {
 	}
 
 	[Fact]
+	public void TheGoalsBoxFallsOffTheLastToyBreaksAndLeavesItsPickup() {
+		Play.Level();
+		GameMode gm = LevelManager.currGameMode;
+		foreach(PhysObj o in Play.All<PhysObj>()) if(!gm.gameWon && !o.hasBeenCounted) Play.Swat(o.transform);
+		Assert.True(gm.gameWon);
+		// Dropped above the last toy, which lies on the floor: it lands on that toy's edge and slides off
+		GameObject box = EngineHost.Objects.Single(g => g.name == "UpgradeBox(Clone)");
+		Play.Seconds(3);
+		Assert.True(box == null);
+		Assert.Contains(EngineHost.Objects, g => g.name == "BoxPieces(Clone)");
+		Assert.Contains(Play.All<Collectible>(), c => c.collType < 2 && c.transform.position.y < 0.5f);
+	}
+
+	[Fact]
 	public void AFullPowerSwatKeepsALightToyInTheHouse() {
 		Play.Level();
 		LevelManager.modSPower = LevelManager.modIncr;

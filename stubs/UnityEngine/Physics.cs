@@ -86,6 +86,18 @@ namespace UnityEngine
 				if (hi[ax] - lo[ax] <= 0) continue;
 				Vector3 vi = Vel(ri), vj = Vel(rj), nrm = Vector3.zero;
 				nrm[ax] = mn[i][ax] + mx[i][ax] + 2 * (si[ax] - vi[ax] * dt) < mn[j][ax] + mx[j][ax] + 2 * (sj[ax] - vj[ax] * dt) ? -1 : 1;
+				if (ax == 1)
+				{
+					// A body whose centre of mass lies past the top face of what it rests on gets no hold there:
+					// it sinks past that edge until the side pushes it off, as a body tips off an edge
+					int u = nrm.y > 0 ? i : j, l = u == i ? j : i;
+					Rigidbody ru = rbs[u];
+					if (Dyn(ru))
+					{
+						Vector3 c = ru.transform.TransformPoint(ru.centerOfMass) + S(ru) - S(rbs[l]);
+						if (c.x < mn[l].x || c.x > mx[l].x || c.z < mn[l].z || c.z > mx[l].z) continue;
+					}
+				}
 				float pen = nrm[ax] > 0 ? mx[j][ax] + sj[ax] - mn[i][ax] - si[ax] : mx[i][ax] + si[ax] - mn[j][ax] - sj[ax];
 				float wi = Dyn(ri) ? 1 / ri.mass : 0, wj = Dyn(rj) ? 1 / rj.mass : 0, w = wi + wj;
 				if (wi > 0) shift[ri] = si + nrm * (pen * wi / w);
