@@ -94,7 +94,7 @@ namespace UnityEngine
 					Rigidbody ru = rbs[u];
 					if (Dyn(ru))
 					{
-						Vector3 c = ru.transform.TransformPoint(ru.centerOfMass) + S(ru) - S(rbs[l]);
+						Vector3 c = ru.transform.TransformPoint(ru.centerOfMass) + (u == i ? si - sj : sj - si);
 						if (c.x < mn[l].x || c.x > mx[l].x || c.z < mn[l].z || c.z > mx[l].z) continue;
 					}
 				}
