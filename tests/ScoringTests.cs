@@ -69,6 +69,7 @@ public class ScoringTests {
 		Assert.True(box == null);
 		Assert.Contains(EngineHost.Objects, g => g.name == "BoxPieces(Clone)");
 		Assert.Contains(Play.All<Collectible>(), c => c.collType < 2 && c.transform.position.y < 0.5f);
+		Play.NoErrors();
 	}
 
 	[Fact]
@@ -80,6 +81,7 @@ public class ScoringTests {
 		Play.Swat(book.transform);
 		Assert.True(LevelManager.currBuildingBounds.Contains(book.transform.position));
 		Assert.True(book.hasBeenCounted);
+		Play.NoErrors();
 	}
 
 	[Fact]
