@@ -411,8 +411,8 @@ public class BuildingGenerator : MonoBehaviour {
 			gm.targetNum = Mathf.Max(1, dol*2/5);
 			break;
 		case 4:
-			// A shopping list of up to four kinds; the first hit fills currNum, so the goal is met when
-			// every listed object is knocked
+			// A shopping list of up to four kinds; each hit moves currNum by one, and the goal is met
+			// when every listed object is knocked
 			for(int i=0; i<names.Count && gm.targetObjDict.Count < 4; i++) {
 				string s = names[Random.Range(0, names.Count)];
 				if(gm.targetObjDict.ContainsKey(s)) continue;
@@ -420,7 +420,7 @@ public class BuildingGenerator : MonoBehaviour {
 				gm.currObjDict[s] = 0;
 				gm.targetNum += gm.targetObjDict[s];
 			}
-			gm.valMultiplier = Mathf.Max(1, gm.targetNum);
+			gm.valMultiplier = 1;
 			gm.highValObj = string.Empty;
 			break;
 		}

@@ -2240,8 +2240,8 @@ public virtual bool CheckGoal() {
 		foreach(string s in LevelManager.currGameMode.currObjDict.Keys) {
 			checkNum += LevelManager.currGameMode.currObjDict[s];
 		}
-		// Counts as done when the per-object tallies sum to currNum.
-		done = checkNum == LevelManager.currGameMode.currNum;
+		// Counts as done when the per-object tallies sum to targetNum, the sum of the list's targets.
+		done = checkNum == LevelManager.currGameMode.targetNum;
 		break;
 		
 	default:

@@ -214,12 +214,12 @@ public class ScoringTests {
 	public void ShoppingListCountsListedObjectsAndEndsWhenAllAreDone() {
 		RoomManager rm = Level(4);
 		GameMode gm = LevelManager.currGameMode;
-		Hit(rm, "Pebble");
-		Assert.False(gm.gameWon);
+		Assert.True(gm.targetNum > 1);
 		foreach(string s in gm.targetObjDict.Keys.ToList())
 			for(int i = 0; i < gm.targetObjDict[s]; i++) {
 				Assert.False(gm.gameWon);
 				Hit(rm, s);
+				Hit(rm, "Pebble");
 			}
 		Assert.All(gm.targetObjDict, kv => Assert.Equal(kv.Value, gm.currObjDict[kv.Key]));
 		Assert.True(gm.gameWon);
