@@ -132,9 +132,9 @@ public class VRPaws : MonoBehaviour{
 			}
 		}
 
-		// Checked every frame after 3 seconds, so the coroutine could start more than once;
-		// isFading blocks new countdowns but does not reset this timer.
+		// After 3 seconds the fade starts once: the timer is reset, and isFading blocks new countdowns.
 		if(menuTransitionTimer >= 3.0f){
+			menuTransitionTimer = 0;
 			StartCoroutine(FadeToMenu("VRMainMenu"));
 		}
 

@@ -49,7 +49,9 @@ public class VRTests {
 		Dev(1).SetButton(EVRButtonId.k_EButton_ApplicationMenu, true);
 		Play.Seconds(1.5f);
 		Assert.Equal("Returning to menu in: 2", paw.pawText.text);
-		Play.Seconds(3);
+		Play.Seconds(2);
+		Assert.InRange(paw.fadeObject.GetComponent<MeshRenderer>().material.GetFloat("_Transparency"), -0.2f, 0.2f);
+		Play.Seconds(1);
 		Assert.Equal("VRMainMenu", Application.loadedLevelName);
 		Assert.Equal(0, LevelManager.currScore);
 		Play.NoErrors();

@@ -75,7 +75,9 @@ namespace UnityEngine
 		public Texture mainTexture;
 		public Material() { }
 		public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
-		public void SetFloat(string propertyName, float value) { }
+		readonly Dictionary<string, float> floats = new();
+		public void SetFloat(string propertyName, float value) => floats[propertyName] = value;
+		public float GetFloat(string propertyName) => floats.TryGetValue(propertyName, out float value) ? value : 0f;
 	}
 	public class Mesh : Object { }
 	public class Texture : Object { }
