@@ -209,6 +209,13 @@ public class BuildingGenerator : MonoBehaviour {
 			spots.ForEach(spawnTB.AddRange);
 			probe = PlaceFurniturePiece(tbFurn, spawnTB, null, 1000);
 		}
+		// Where no floor keeps the box's padding free, it keeps clear of the pieces alone, and they
+		// are let go so the padded placement fits there too
+		if(probe == null) {
+			tbFurn.padding = 0;
+			probe = PlaceFurniturePiece(tbFurn, spawnTB, null, 1000);
+			if(probe != null) occupied.RemoveRange(0, occupied.Count-1);
+		}
 		if(probe != null) {
 			spawnTB = new List<Vector3> { lastSpot };
 			occupied.RemoveAt(occupied.Count-1);

@@ -5,11 +5,15 @@ using Xunit;
 
 // Job 1: a level starts from its scene (generation, pre-initialization, initialization, HUD).
 public class LevelTests {
-	[Fact]
-	public void DesktopLevelBuildsTheHouseAndRunsTheHud() {
-		RoomManager rm = Play.Level(1);
+	// Seed 3535's furniture leaves no floor with the transition box's padding free
+	[Theory]
+	[InlineData(1)]
+	[InlineData(3535)]
+	public void DesktopLevelBuildsTheHouseAndRunsTheHud(int seed) {
+		RoomManager rm = Play.Level(seed);
 		Building bld = LevelManager.currBuilding;
 		Assert.Equal(bld.rooms.Count, LevelManager.roomTransforms.Count);
+		Assert.Single(Play.All<TransitionBox>());
 		foreach(Transform room in LevelManager.roomTransforms)
 			Assert.NotNull(room.Find("Trigger").GetComponent<EnterRoom>());
 		Assert.NotNull(GameObject.Find("FPSController(Clone)"));
