@@ -28,10 +28,14 @@ public partial class EnableObjectOnDates : MonoBehaviour {
 	public virtual void Start() {
 		DateTime currDate = DateTime.Now;
 		// When both years are left at 0, the window uses the current year, so it repeats every
-		// year.
+		// year; a window across New Year began last year, or ends next year.
 		if((startYear == 0) && (endYear == 0)) {
 			startYear = currDate.Year;
 			endYear = currDate.Year;
+			if(endMonth*100 + endDay < startMonth*100 + startDay) {
+				if(DateTime.Compare(currDate, new DateTime(endYear, endMonth, endDay)) <= 0) startYear--;
+				else endYear++;
+			}
 		}
 		DateTime startDate = new DateTime(startYear, startMonth, startDay);
 		DateTime endDate = new DateTime(endYear, endMonth, endDay);
