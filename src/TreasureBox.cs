@@ -40,7 +40,7 @@ public class TreasureBox : MonoBehaviour {
             else
                 LevelManager.roomManager.RequestAudioObject(transform.position, breakSound);
 
-			Vector3 parentPoint = breakPieces.transform.localPosition;
+			Vector3 parentPoint = breakPieces.transform.position;
 			foreach(Rigidbody rb in breakPieces.GetComponentsInChildren<Rigidbody>() as Rigidbody[]){
 				// Pushes each piece away from parentPoint horizontally, with a fixed 0.5 upward
 				// part, at an impulse of 50.
