@@ -164,6 +164,7 @@ public class RigidbodyFPS : MonoBehaviour {
 				}
 				break;
 			case(States.WALKING):
+				speed = moveSpeed;
 				// Sprint builds only while MoveVert is below -0.9 (forward, since it is negated in
 				// FixedUpdate) with little sideways input. Elsewhere it decays five times faster
 				// than it builds.
@@ -202,11 +203,11 @@ public class RigidbodyFPS : MonoBehaviour {
 				}
 				airborneTimer += Time.deltaTime;
 
-				// Releasing jump after 0.12 s halves the upward velocity once, which gives
-				// variable jump height. jumpCancelled blocks repeats until setGrounded resets it
-				// on landing.
+				// Releasing jump after 0.12 s halves the upward velocity once (a fall is left as it
+				// is), which gives variable jump height. jumpCancelled blocks repeats until
+				// setGrounded resets it on landing.
 				if(!jumpCancelled && jumpTimer > 0.12f && !ControlManager.currActions.Jump.IsPressed){
-					thisRB.velocity			= new Vector3(thisRB.velocity.x,thisRB.velocity.y/2.0f, thisRB.velocity.z);
+					thisRB.velocity			= new Vector3(thisRB.velocity.x,Mathf.Min(thisRB.velocity.y, thisRB.velocity.y/2.0f), thisRB.velocity.z);
 					jumpCancelled = true;
 					jumpTimer = 0;
 				}
@@ -238,6 +239,7 @@ public class RigidbodyFPS : MonoBehaviour {
 				}
 				break;
 			case(States.CROUCHWALKING):
+				speed = crouchSpeed;
 				if(autoSprintTimer > 0)
 					autoSprintTimer-=5*Time.deltaTime;
 				else
