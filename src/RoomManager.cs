@@ -594,9 +594,7 @@ public virtual void PreInitialize() {
 			StreamWriter writer = File.CreateText(fileName);
 			writer.WriteLine(date.Year + "-" + date.Month + "-" + date.Day + " at " + date.Hour + ":" + date.Minute + ":" + date.Second);
 			writer.WriteLine("Transition box didn't spawn.");
-			// Writes startSeed to the file while the log line prints actualSeed, so the two values
-			// can differ.
-			writer.WriteLine(LevelManager.startSeed.ToString());
+			writer.WriteLine(LevelManager.actualSeed.ToString());
 			writer.Close();
 			Debug.Log("Transition Box didn't spawn! Seed: " + LevelManager.actualSeed);
 		}
