@@ -73,11 +73,11 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public Texture mainTexture;
-		public Material() { }
-		public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
 		readonly Dictionary<string, float> floats = new();
+		public Material() { }
+		public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; floats = new(source.floats); }
 		public void SetFloat(string propertyName, float value) => floats[propertyName] = value;
-		public float GetFloat(string propertyName) => floats.TryGetValue(propertyName, out float value) ? value : 0f;
+		public float GetFloat(string propertyName) => floats.TryGetValue(propertyName, out var v) ? v : 0f;
 	}
 	public class Mesh : Object { }
 	public class Texture : Object { }
