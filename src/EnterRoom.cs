@@ -1,8 +1,5 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-
-using UnityScript.Lang;
 
 using UnityEngine;
 
@@ -111,7 +108,7 @@ public partial class EnterRoom : MonoBehaviour
             (col.gameObject.name == "ViewCollider"))
         {
             // roomsActive must hold an entry for every roomNumber.
-            if (!Convert.ToBoolean(LevelManager.roomsActive[roomNumber]))
+            if (!LevelManager.roomsActive[roomNumber])
             {
                 SetRoomRenderers(roomNumber, true);
                 LevelManager.roomsActive[roomNumber] = true;
@@ -129,8 +126,7 @@ public partial class EnterRoom : MonoBehaviour
     {
         for (int i = 0; i < LevelManager.roomTransforms.Count; i++)
         {
-            if ((i == roomNumber) || (!turnOffAdj && ((List<int>)LevelManager.adjRooms[roomNumber])
-                .Contains(i)))
+            if ((i == roomNumber) || (!turnOffAdj && LevelManager.adjRooms[roomNumber].Contains(i)))
             {
                 SetRoomRenderers(i, true);
                 LevelManager.roomsActive[i] = true;
@@ -145,22 +141,13 @@ public partial class EnterRoom : MonoBehaviour
 
     public virtual void SetRoomRenderers(int rNum, bool turnOn)
     {
-        KeyValuePair<int, List<Renderer>> tempPair;
-        IEnumerator
-        tempPair_iterator =
-            UnityRuntimeServices.GetEnumerator(
-                    LevelManager.roomRendererDicts[rNum]);
-        while (tempPair_iterator.MoveNext())
+        foreach (KeyValuePair<int, List<Renderer>> tempPair in LevelManager.roomRendererDicts[rNum])
         {
-            tempPair = (KeyValuePair<int, List<Renderer>>)tempPair_iterator.Current;
             for (int i = 0; i < tempPair.Value.Count; i++)
             {
                 // Null entries are skipped, so renderers destroyed after registration don't throw.
                 if (tempPair.Value[i] != null)
-                {
                     tempPair.Value[i].enabled = turnOn;
-                    UnityRuntimeServices.Update(tempPair_iterator, tempPair);
-                }
             }
         }
     }
