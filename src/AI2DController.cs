@@ -73,12 +73,12 @@ public partial class AI2DController : MonoBehaviour
                 LevelManager.roomTransforms.Count > 1)
                 newRoomInd = (newRoomInd != (LevelManager.roomTransforms.Count - 1)) ? (newRoomInd + 1) :
                     0;
-            Transform newCat = ((Transform)LevelManager.roomTransforms[newRoomInd]).Find("Trigger");
+            Transform newRoomTrigger = LevelManager.roomTransforms[newRoomInd].Find("Trigger");
             Vector3 newPos = transform.position;
-            newPos.x = newCat.position.x;
+            newPos.x = newRoomTrigger.position.x;
             transform.position = newPos;
             newPos = transform.position;
-            newPos.z = newCat.position.z;
+            newPos.z = newRoomTrigger.position.z;
             transform.position = newPos;
         }
     }

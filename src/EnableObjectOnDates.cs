@@ -8,17 +8,17 @@ public partial class EnableObjectOnDates : MonoBehaviour {
 	//start date
 	[Header("Start Date")]
 	[Range(1, 12)]
-	public int startMonth = default(int);
+	public int startMonth;
 	[Range(1, 31)]
-	public int startDay = default(int);
+	public int startDay;
 	public int startYear;
 
 	//end date
 	[Header("End Date")]
 	[Range(1, 12)]
-	public int endMonth = default(int);
+	public int endMonth;
 	[Range(1, 31)]
-	public int endDay = default(int);
+	public int endDay;
 	public int endYear;
 
 	/// <summary>

@@ -43,9 +43,9 @@ public partial class LaserPointerEvent : EventObject {
 		if(!moving)
 			transform.LookAt(targetList[listInd].transform);
 		else {
-			tempPos = Vector3.Lerp(tempPos, nextPos, (1.5f) * Time.deltaTime);
+			tempPos = Vector3.Lerp(tempPos, nextPos, 1.5f * Time.deltaTime);
 			transform.LookAt(tempPos);
-		};
+		}
 		if(Vector3.Distance(tempPos, targetList[listInd].transform.position) < 0.3f)
 			moving = false;
 	}
@@ -55,10 +55,8 @@ public partial class LaserPointerEvent : EventObject {
 	/// way, the target goes at the hit point, where the pointer can reach it.
 	/// </summary>
 	public override void StartEvent() {
-		Vector3 newPos;
-		newPos = new Vector3();
+		Vector3 newPos = new Vector3();
 		RaycastHit hit;
-		hit = new RaycastHit();
 		for(int i = 0; i < numTargets; i++) {
 			newPos.x = UnityEngine.Random.Range(roomBounds.min.x, roomBounds.max.x);
 			newPos.z = UnityEngine.Random.Range(roomBounds.min.z, roomBounds.max.z);
@@ -68,7 +66,7 @@ public partial class LaserPointerEvent : EventObject {
 			else
 				targetList.Add(Instantiate(targetPrefab, newPos, Quaternion.identity));
 			((SwitchLaserTarget) targetList[targetList.Count - 1].GetComponent(typeof(SwitchLaserTarget))).laserPointerScript = this;
-		};
+		}
 		// listInd starts at 0, so numTargets must be at least 1.
 		currTarget = targetList[listInd];
 		transform.LookAt(currTarget.transform);
@@ -102,6 +100,6 @@ public partial class LaserPointerEvent : EventObject {
 			LevelManager.roomManager.audioSourceSFX.PlayOneShot(doneSound);
 			GameManager.LaserPointerCaught();
 			LevelManager.roomManager.StopEvent();
-		};
+		}
 	}
 }

@@ -30,9 +30,9 @@ public partial class LaserPointerLook : MonoBehaviour {
 		if(!moving)
 			transform.LookAt(targetList[listInd].transform);
 		else {
-			tempPos = Vector3.Lerp(tempPos, nextPos, (1.5f) * Time.deltaTime);
+			tempPos = Vector3.Lerp(tempPos, nextPos, 1.5f * Time.deltaTime);
 			transform.LookAt(tempPos);
-		};
+		}
 		if(Vector3.Distance(tempPos, targetList[listInd].transform.position) < 0.3f)
 			moving = false;
 	}

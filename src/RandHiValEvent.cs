@@ -22,9 +22,7 @@ public partial class RandHiValEvent : EventObject {
 		// The multiplier doubles for the event. For example, 5 becomes 10 and shows as "= 10".
 		// "n0" adds group separators.
 		LevelManager.currGameMode.valMultiplier = LevelManager.currGameMode.valMultiplier * 2;
-		int pts;
-		pts = default(int);
-		pts = LevelManager.currGameMode.valMultiplier;
+		int pts = LevelManager.currGameMode.valMultiplier;
 		LevelManager.roomManager.playerUI.highValObjSpr.spriteName = LevelManager.currGameMode.highValObj;
 		LevelManager.roomManager.playerUI.highValObjPts.text = "= " + pts.ToString("n0");
 	}
