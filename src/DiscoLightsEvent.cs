@@ -38,7 +38,7 @@ public partial class DiscoLightsEvent : EventObject {
 	/// </summary>
 	public virtual void Update() {
 		if(inDisco) {
-			(LevelManager.roomManager.roomLight).transform.RotateAround(Vector3.zero, Vector3.up, lightSpeed * Time.deltaTime);
+			LevelManager.roomManager.roomLight.transform.RotateAround(Vector3.zero, Vector3.up, lightSpeed * Time.deltaTime);
 			if(discoTimer >= freq) {
 				LevelManager.roomManager.roomLight.color = HSBColor.ToColor(new HSBColor(UnityEngine.Random.Range(0, 1f), 1, startColor.b, startColor.a));
 				discoTimer = 0;
@@ -55,8 +55,8 @@ public partial class DiscoLightsEvent : EventObject {
 		newLightLight.type = LightType.Directional;
 		newLightLight.intensity = 0.3f;
 		newLightLight.color = LevelManager.roomManager.roomLight.color;
-		newLight.transform.position = (LevelManager.roomManager.roomLight).transform.position;
-		newLight.transform.rotation = (LevelManager.roomManager.roomLight).transform.rotation;
+		newLight.transform.position = LevelManager.roomManager.roomLight.transform.position;
+		newLight.transform.rotation = LevelManager.roomManager.roomLight.transform.rotation;
 		startInt = LevelManager.roomManager.roomLight.intensity;
 		LevelManager.roomManager.roomLight.intensity = intensity;
 		LevelManager.roomManager.roomLight.cookie = lightCookie;
@@ -65,7 +65,7 @@ public partial class DiscoLightsEvent : EventObject {
 		startColor = new HSBColor(LevelManager.roomManager.roomLight.color);
 		LevelManager.roomManager.roomLight.color = HSBColor.ToColor(new HSBColor(UnityEngine.Random.Range(0, 1f), 1, startColor.b, startColor.a));
 		// The rotation is saved here. Update orbits the light only from the next frame on.
-		startRot = (LevelManager.roomManager.roomLight).transform.rotation;
+		startRot = LevelManager.roomManager.roomLight.transform.rotation;
 	}
 
 	public override void StopEvent() {
@@ -75,7 +75,7 @@ public partial class DiscoLightsEvent : EventObject {
 		LevelManager.roomManager.roomLight.intensity = startInt;
 		LevelManager.roomManager.roomLight.cookie = null;
 		LevelManager.roomManager.roomLight.color = HSBColor.ToColor(startColor);
-		(LevelManager.roomManager.roomLight).transform.rotation = startRot;
+		LevelManager.roomManager.roomLight.transform.rotation = startRot;
 		base.StopEvent();
 	}
 }

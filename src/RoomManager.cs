@@ -2292,7 +2292,7 @@ public virtual void GoalReached() {
 	// Hide the tutorial UI
 	if(isTutorial) {
 		playerUI.scorePanel.SetActive(false);
-		((playerUI.tutGrid.transform.parent)).gameObject.SetActive(false);
+		playerUI.tutGrid.transform.parent.gameObject.SetActive(false);
 	}
 	
 	// Check for 90 objective speedcat

@@ -122,7 +122,7 @@ public class VRDemoTimer : MonoBehaviour{
 							LevelManager.roomManager.audioSourceMusic.Play();
 
 							
-							SteamVR_Controller.Input((int)leftVRPaw.trackedObj.index).TriggerHapticPulse(0x3E8 * 2, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
+							SteamVR_Controller.Input((int)leftVRPaw.trackedObj.index).TriggerHapticPulse(2000, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
 
 							alarmTimer = 1f;
 
@@ -137,7 +137,7 @@ public class VRDemoTimer : MonoBehaviour{
 						if(alarmTimer > 0){
 							alarmTimer -= Time.deltaTime;
 						}else{
-							SteamVR_Controller.Input((int)leftVRPaw.trackedObj.index).TriggerHapticPulse(0x3E8 * 2, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
+							SteamVR_Controller.Input((int)leftVRPaw.trackedObj.index).TriggerHapticPulse(2000, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
 							alarmTimer = 1f;
 						}
 					}			
@@ -155,7 +155,7 @@ public class VRDemoTimer : MonoBehaviour{
 
 						StartCoroutine(trajCtrl.TurnOff());							//turn off trajectory
 
-						SteamVR_Controller.Input((int)leftVRPaw.trackedObj.index).TriggerHapticPulse(0x3E8 * 2, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
+						SteamVR_Controller.Input((int)leftVRPaw.trackedObj.index).TriggerHapticPulse(2000, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
 
 						gameOver = true;
 						// Three seconds of continuous rumble, driven by the countdown below.
@@ -191,7 +191,7 @@ public class VRDemoTimer : MonoBehaviour{
 					// is positive.
 					if(alarmTimer > 0){
 						
-						SteamVR_Controller.Input((int)leftVRPaw.trackedObj.index).TriggerHapticPulse(0x3E8 * 2, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
+						SteamVR_Controller.Input((int)leftVRPaw.trackedObj.index).TriggerHapticPulse(2000, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
 						alarmTimer -= Time.deltaTime;
 
 					}else{
@@ -238,7 +238,7 @@ public class VRDemoTimer : MonoBehaviour{
 					if(alarmTimer > 0){
 						alarmTimer -= Time.deltaTime;
 					}else{
-						SteamVR_Controller.Input((int)leftVRPaw.trackedObj.index).TriggerHapticPulse(0x3E8 * 2, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
+						SteamVR_Controller.Input((int)leftVRPaw.trackedObj.index).TriggerHapticPulse(2000, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
 						alarmTimer = 1f;
 					}
 				}
@@ -320,7 +320,7 @@ public class VRDemoTimer : MonoBehaviour{
 
 		// Six pulses 0.25 seconds apart, about 1.5 seconds of rumble.
 		while(pulseInd < numPulses){
-			SteamVR_Controller.Input((int)leftVRPaw.trackedObj.index).TriggerHapticPulse(0x3E8 * 2, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
+			SteamVR_Controller.Input((int)leftVRPaw.trackedObj.index).TriggerHapticPulse(2000, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
 
 			yield return new WaitForSeconds(pulseInterval); 
 			pulseInd++;

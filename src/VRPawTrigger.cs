@@ -44,7 +44,7 @@ public class VRPawTrigger : MonoBehaviour{
 			if(hapticTimer > 0){
 				hapticTimer -= Time.deltaTime;
 			}else{
-				SteamVR_Controller.Input((int)pawScript.trackedObj.index).TriggerHapticPulse(0x2ee, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
+				SteamVR_Controller.Input((int)pawScript.trackedObj.index).TriggerHapticPulse(750, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
 
 				hapticTimer = 0.5f;
 			}

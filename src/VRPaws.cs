@@ -312,7 +312,7 @@ public class VRPaws : MonoBehaviour{
 
 		//hit the floor, rumble like a boss
 		if(coll.gameObject.layer == 29){
-			SteamVR_Controller.Input((int)trackedObj.index).TriggerHapticPulse(0x3E8 * 2, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
+			SteamVR_Controller.Input((int)trackedObj.index).TriggerHapticPulse(2000, Valve.VR.EVRButtonId.k_EButton_SteamVR_Touchpad);
 		}
 	}
 
