@@ -37,7 +37,7 @@ public class BuildingGenerator : MonoBehaviour {
 		GameObject doors = new GameObject("Doors");
 		doors.transform.parent = root.transform;
 		if(bld.backgroundObj != null)
-			((GameObject)Instantiate(bld.backgroundObj)).transform.parent = root.transform;
+			Instantiate(bld.backgroundObj).transform.parent = root.transform;
 
 		// Lay the rooms out in random order by splitting the floor plan in proportion to their areas
 		int n = bld.rooms.Count;
@@ -196,7 +196,7 @@ public class BuildingGenerator : MonoBehaviour {
 			if(keyObj != null) {
 				GameObject furn = pieces[Random.Range(0, pieces.Count)];
 				Bounds fb = BoundsOf(furn);
-				GameObject key = (GameObject)Instantiate(keyObj, new Vector3(fb.center.x, fb.max.y+0.3f, fb.center.z), Quaternion.Euler(-90, 0, 0));
+				GameObject key = Instantiate(keyObj, new Vector3(fb.center.x, fb.max.y+0.3f, fb.center.z), Quaternion.Euler(-90, 0, 0));
 				key.transform.parent = furn.transform.parent;
 				rm.StartCoroutine(rm.DisplayKeyNotification(key.name, furn.transform.parent.name, furn.name));
 			}
@@ -301,7 +301,7 @@ public class BuildingGenerator : MonoBehaviour {
 	public virtual GameObject PlaceFurniturePiece(Room.Furniture furn, List<Vector3> spots, Transform room, int tries) {
 		if(furn.furnObj == null || spots == null || spots.Count == 0)
 			return null;
-		GameObject go = (GameObject)Instantiate(furn.furnObj);
+		GameObject go = Instantiate(furn.furnObj);
 		float pad = furn.padding*0.1f;
 		for(int t=0; t<tries; t++) {
 			Vector3 p = spots[Random.Range(0, spots.Count)];
@@ -347,7 +347,7 @@ public class BuildingGenerator : MonoBehaviour {
 		int count = Random.Range(1, 2 + Mathf.Min(4, (int)(fb.size.x*fb.size.z*2)));
 		List<Bounds> here = new List<Bounds>();
 		for(int k=0; k<count; k++) {
-			GameObject go = (GameObject)Instantiate(prefabs[Random.Range(0, prefabs.Count)]);
+			GameObject go = Instantiate(prefabs[Random.Range(0, prefabs.Count)]);
 			go.transform.rotation = Quaternion.Euler(0, Random.Range(0f, 360f), 0);
 			bool ok = false;
 			for(int t=0; t<4 && !ok; t++) {

@@ -365,7 +365,7 @@ public virtual void Start() {
 			}
 		}
 
-		currLoadingScreen = Instantiate(loadingScreen) as GameObject;
+		currLoadingScreen = Instantiate(loadingScreen);
 
 		if(!LevelManager.isLitterbox)
 			LevelManager.forceLevel = LevelManager.currProg[LevelManager.progInd].buildingIndex;
@@ -406,13 +406,13 @@ public virtual void GenerateEventList() {
 // for all frames for each level)
 public virtual void GeneratePhotoList() {
 	// Cats
-	LevelManager.currCatPhotos = Instantiate(photosCats) as FramePhotoList;
+	LevelManager.currCatPhotos = Instantiate(photosCats);
 	LevelManager.currCatPhotos.landscapePhotos = ShuffleList(LevelManager.currCatPhotos.landscapePhotos);
 	LevelManager.currCatPhotos.portraitPhotos = ShuffleList(LevelManager.currCatPhotos.portraitPhotos);
 	LevelManager.currCatPhotos.squarePhotos = ShuffleList(LevelManager.currCatPhotos.squarePhotos);
 	
 	// Dogs
-	LevelManager.currDogPhotos = Instantiate(photosDogs) as FramePhotoList;
+	LevelManager.currDogPhotos = Instantiate(photosDogs);
 	LevelManager.currDogPhotos.landscapePhotos = ShuffleList(LevelManager.currDogPhotos.landscapePhotos);
 	LevelManager.currDogPhotos.portraitPhotos = ShuffleList(LevelManager.currDogPhotos.portraitPhotos);
 	LevelManager.currDogPhotos.squarePhotos = ShuffleList(LevelManager.currDogPhotos.squarePhotos);
@@ -629,21 +629,21 @@ public virtual void PreInitialize() {
 			
 			Collider spawnedCatCollider = (Collider)spawnedCat.GetComponent(typeof(Collider));
 			
-			spinCamera = (GameObject)Instantiate(spinCamera,
+			spinCamera = Instantiate(spinCamera,
 			                                     new Vector3(spawnedCat.transform.position.x, 
 			            spawnedCat.transform.position.y + spawnedCatCollider.bounds.size.y*0.83f,
 			            spawnedCat.transform.position.z),
 			                                     LevelManager.spawnObj.transform.rotation);
 			
 			if(!isTutorial) {
-				spinUI = (GameObject)Instantiate(spinUI,new Vector3(spawnedCat.transform.position.x,-5,spawnedCat.transform.position.z),Quaternion.identity);
+				spinUI = Instantiate(spinUI,new Vector3(spawnedCat.transform.position.x,-5,spawnedCat.transform.position.z),Quaternion.identity);
 				
 				currMotive = UnityEngine.Random.Range(0,introMotives.motives.Count);
 				currDirective = UnityEngine.Random.Range(0,introMotives.directives.Count);
 				
 				((UILabel)GameObject.Find("MotivationLabel").GetComponent(typeof(UILabel))).text = Localization.Get("Motive" + currMotive) + "\n" + Localization.Get("Directive" + currDirective);
 			} else {
-				spinUI = (GameObject)Instantiate(spinUI,new Vector3(spawnedCat.transform.position.x,-5,spawnedCat.transform.position.z),Quaternion.identity);
+				spinUI = Instantiate(spinUI,new Vector3(spawnedCat.transform.position.x,-5,spawnedCat.transform.position.z),Quaternion.identity);
 				((UILabel)GameObject.Find("MotivationLabel").GetComponent(typeof(UILabel))).text = Localization.Get("TutStart");
 			}
 			
@@ -718,7 +718,7 @@ public virtual void InitializeGame() {
 	// Player control
 	if(LevelManager.currVRMode == LevelManager.VRModes.VIVE) {
 		// VR player spawns 0.4 units higher and keeps only the yaw of the spawn marker.
-		playerObj = (GameObject)Instantiate(playerVRPrefab,LevelManager.spawnObj.transform.position+Vector3.up*0.4f,Quaternion.Euler(0,LevelManager.spawnObj.transform.rotation.eulerAngles.y,0));
+		playerObj = Instantiate(playerVRPrefab,LevelManager.spawnObj.transform.position+Vector3.up*0.4f,Quaternion.Euler(0,LevelManager.spawnObj.transform.rotation.eulerAngles.y,0));
 		playerObj.name = "VRPlayer";
 		
 		// This child path must match the VR prefab hierarchy. A change to the prefab breaks this
@@ -730,7 +730,7 @@ public virtual void InitializeGame() {
 		playerViewPoints.Add (playerHead.position + Quaternion.AngleAxis(45,playerHead.up)*playerHead.forward*15);
 		playerViewPoints.Add (playerHead.position + Quaternion.AngleAxis(-45,playerHead.up)*playerHead.forward*15);
 	} else {
-		playerObj = (GameObject)Instantiate(playerPrefab,LevelManager.spawnObj.transform.position,Quaternion.Euler(0,LevelManager.spawnObj.transform.rotation.eulerAngles.y,0));
+		playerObj = Instantiate(playerPrefab,LevelManager.spawnObj.transform.position,Quaternion.Euler(0,LevelManager.spawnObj.transform.rotation.eulerAngles.y,0));
 		playerRB = (Rigidbody)playerObj.GetComponent(typeof(Rigidbody));
 		// Renamed to the name other lookups expect for the player object.
 		playerObj.name = "FPSController(Clone)";
@@ -762,12 +762,12 @@ public virtual void InitializeGame() {
 	// Set sprites to cat paw texture
 	if(LevelManager.currVRMode == LevelManager.VRModes.VIVE) {
 		((MeshRenderer)playerObj.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(1).
-		 gameObject.GetComponent(typeof(MeshRenderer))).material.mainTexture = LevelManager.currCat.pawTex as Texture;
+		 gameObject.GetComponent(typeof(MeshRenderer))).material.mainTexture = LevelManager.currCat.pawTex;
 		((MeshRenderer)playerObj.transform.GetChild(0).GetChild(0).GetChild(2).GetChild(1).
-		 gameObject.GetComponent(typeof(MeshRenderer))).material.mainTexture = LevelManager.currCat.pawTex as Texture;
+		 gameObject.GetComponent(typeof(MeshRenderer))).material.mainTexture = LevelManager.currCat.pawTex;
 	} else {
 		((MeshRenderer)playerObj.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).
-		 gameObject.GetComponent(typeof(MeshRenderer))).material.mainTexture = LevelManager.currCat.pawTex as Texture;
+		 gameObject.GetComponent(typeof(MeshRenderer))).material.mainTexture = LevelManager.currCat.pawTex;
 	}
 	
 	// Setup tutorial UI, if needed
@@ -902,7 +902,7 @@ public virtual void InitializeGame() {
 	
 	// Initialize event timer
 	if(!isTutorial)
-		eventStartTimer = (float)UnityEngine.Random.Range(60,90);
+		eventStartTimer = UnityEngine.Random.Range(60,90);
 
 	playerUI.scorePanel.SetActive(false);
 	playerUI.preGame.SetActive(false);
@@ -1939,7 +1939,7 @@ public virtual GameObject SpawnCollectible(Vector3 spawnPos, GameObject collObj,
 	} else {
 		
 		// Instantiate the collectible at point
-		coll = (GameObject)Instantiate(collObj, spawnPos+0.5f*Vector3.up, Quaternion.Euler(90,0,0));
+		coll = Instantiate(collObj, spawnPos+0.5f*Vector3.up, Quaternion.Euler(90,0,0));
 		
 		// Create text indicator
 		if(coll != null) {
@@ -2039,7 +2039,7 @@ public virtual void StopEvent() {
 	LevelManager.currEvents.RemoveAt (0);
 	
 	// Wait for next event start
-	eventStartTimer = (float)UnityEngine.Random.Range(120,180);
+	eventStartTimer = UnityEngine.Random.Range(120,180);
 }
 
 public virtual void UpdateEventLabel() {
@@ -3001,9 +3001,9 @@ public virtual IEnumerator HideUpgradeLabel() {
 public virtual GameObject SpawnCatAnimation(Vector3 pos, Quaternion rot, string forceAnim) {
 	GameObject go = null;
 	
-	go = (GameObject)Instantiate(catObj,pos,rot);
+	go = Instantiate(catObj,pos,rot);
 
-	GameObject newCat = Instantiate(LevelManager.currCat.catPrefab) as GameObject;
+	GameObject newCat = Instantiate(LevelManager.currCat.catPrefab);
 	CapsuleCollider oldCollider = (CapsuleCollider)go.GetComponent(typeof(CapsuleCollider));
 	CatAnimationManager oldManager = (CatAnimationManager)go.GetComponent(typeof(CatAnimationManager));
 
@@ -3039,7 +3039,7 @@ public virtual GameObject SpawnCatAnimation(Vector3 pos, Quaternion rot, string 
 	
 	//Apply fur mat, tex
 	((SkinnedMeshRenderer)go.transform.GetChild(0).GetComponent(typeof(SkinnedMeshRenderer))).material = LevelManager.currCat.furMat;
-	((SkinnedMeshRenderer)go.transform.GetChild(0).GetComponent(typeof(SkinnedMeshRenderer))).material.mainTexture = LevelManager.currCat.furTex as Texture;
+	((SkinnedMeshRenderer)go.transform.GetChild(0).GetComponent(typeof(SkinnedMeshRenderer))).material.mainTexture = LevelManager.currCat.furTex;
 	
 	//Assign a random animation state to start
 	if(forceAnim == string.Empty) {
@@ -3051,7 +3051,7 @@ public virtual GameObject SpawnCatAnimation(Vector3 pos, Quaternion rot, string 
 		if(forceAnim == "sleep") {
 			// playerCamera must already be assigned. The sleep path only runs after
 			// InitializeGame.
-			GameObject zzz = (GameObject)Instantiate(sleepParticles, go.transform.position + 0.4f*Vector3.up, playerCamera.transform.rotation);
+			GameObject zzz = Instantiate(sleepParticles, go.transform.position + 0.4f*Vector3.up, playerCamera.transform.rotation);
 			zzz.transform.RotateAround(zzz.transform.position, playerCamera.transform.up, 180.0f);
 		}
 	} 

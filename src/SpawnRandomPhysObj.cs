@@ -12,10 +12,10 @@ public class SpawnRandomPhysObj : MonoBehaviour {
 	private List<GameObject> spawnList = new List<GameObject> ();
 	private float timer;
 	private int objsSpawned;
-	private GameObject objObj;
+	private GameObject objParent;
 
 	public virtual void Start(){
-		objObj = new GameObject("Objects");
+		objParent = new GameObject("Objects");
 		timer = Random.Range(timerLimits.x, timerLimits.y);
 		foreach(ObjList l in objLists){
 			for(int i = 0; i < l.objList.Length; i ++){
@@ -54,9 +54,9 @@ public class SpawnRandomPhysObj : MonoBehaviour {
 		// Spawned objects are parented under the shared "Objects" container and made
 		// non-kinematic. Their PhysObj component is removed, so they behave only as loose physics
 		// debris.
-		GameObject newObj = Instantiate (spawnList[Random.Range(0, spawnList.Count)], spawnPos, Random.rotation) as GameObject;
-		newObj.transform.parent = objObj.transform;
-		Rigidbody newObjRB = newObj.GetComponent<Rigidbody> () as Rigidbody;
+		GameObject newObj = Instantiate (spawnList[Random.Range(0, spawnList.Count)], spawnPos, Random.rotation);
+		newObj.transform.parent = objParent.transform;
+		Rigidbody newObjRB = newObj.GetComponent<Rigidbody>();
         newObjRB.isKinematic = false;
 		Destroy (newObj.GetComponent<PhysObj> ());
 	}

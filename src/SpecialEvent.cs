@@ -30,7 +30,7 @@ public class SpecialEvent : ScriptableObject {
 		}
 		Vector3 offset = new Vector3(spawnX, spawnY, spawnZ);
 		Vector3 pos = spawnInRoom ? new Vector3(bounds.center.x, bounds.min.y, bounds.center.z) + offset : offset;
-		GameObject go = Object.Instantiate(spawnObj, pos, spawnObj.transform.rotation) as GameObject;
+		GameObject go = Object.Instantiate(spawnObj, pos, spawnObj.transform.rotation);
 		eventObj = go.GetComponent<EventObject>();
 		if(eventObj == null) return;
 		eventObj.roomTransform = room;

@@ -21,14 +21,11 @@ public class ToiletPaper : MonoBehaviour {
 	public virtual void OnTriggerEnter (Collider col){
 		if (!done) {
 			if (col.gameObject.CompareTag("Paw") && numSheets < maxSheets) {
-				GameObject newSheet = null;
-				HingeJoint newHJoint = null;
-
 				// Each new sheet spawns 0.4 units in front of the roll and is hinged to thisRB at
 				// that offset.
-				newSheet = Instantiate (paperSheet, transform.position+(transform.forward*0.4f), Quaternion.Euler (-90, 0, transform.eulerAngles.y)) as GameObject;
+				GameObject newSheet = Instantiate (paperSheet, transform.position+(transform.forward*0.4f), Quaternion.Euler (-90, 0, transform.eulerAngles.y));
 				newSheet.transform.parent = transform;
-				newHJoint = newSheet.GetComponent<HingeJoint> () as HingeJoint;
+				HingeJoint newHJoint = newSheet.GetComponent<HingeJoint>();
 				newHJoint.connectedBody = thisRB;
 				newHJoint.connectedAnchor = transform.InverseTransformVector(transform.forward)*0.4f;
 
@@ -36,7 +33,7 @@ public class ToiletPaper : MonoBehaviour {
 				// onto it. The newest sheet therefore always hangs nearest the roll.
 				if (lastSheet != null) {
 					lastSheet.GetComponent<Rigidbody>().MovePosition(newSheet.transform.GetChild(1).position);
-					lastSheet.GetComponent<HingeJoint>().connectedBody =  newSheet.GetComponent<Rigidbody>() as Rigidbody;
+					lastSheet.GetComponent<HingeJoint>().connectedBody =  newSheet.GetComponent<Rigidbody>();
 					lastSheet.GetComponent<HingeJoint>().connectedAnchor = newSheet.transform.GetChild(1).localPosition;
 				}
 

@@ -42,7 +42,7 @@ public class TrajectoryController : MonoBehaviour {
 				trajectoryStart = startTransformRight;
 			else if(trackedControllerLeft.padPressed)
 				trajectoryStart = startTransformLeft;
-			Show (trajectoryStrength, trajectoryMaxCollisions, throwThing.GetComponent<Collider>() as Collider);
+			Show (trajectoryStrength, trajectoryMaxCollisions, throwThing.GetComponent<Collider>());
 		}
 
 		// It hides only when neither pad is pressed. With both pressed, the last drawn arc stays.
@@ -55,11 +55,11 @@ public class TrajectoryController : MonoBehaviour {
 		trajectoryStrength = strength;
 		trajectoryMaxCollisions = bounces;
 		trajectoryCurve = traj.calc(trajectoryStart, trajectoryStrength, trajectoryMaxCollisions, trajectoryResolution, trajectoryDecrement, collider, hitLayers);
-		(GetComponent<LineRenderer>() as LineRenderer).SetVertexCount(trajectoryCurve.Count);
+		GetComponent<LineRenderer>().SetVertexCount(trajectoryCurve.Count);
 
 		int r = 0;
 		foreach(Vector3 v in trajectoryCurve){
-			(GetComponent<LineRenderer>() as LineRenderer).SetPosition(r, v);
+			GetComponent<LineRenderer>().SetPosition(r, v);
 			r ++;
 			// `r` is incremented first, so this matches the second-to-last point. With 10 points,
 			// throwThing goes to index 8. With a single point it is never moved.
@@ -77,7 +77,7 @@ public class TrajectoryController : MonoBehaviour {
 
 	public virtual void Hide () {
 		trajectoryCurve = new List<Vector3>();
-		(GetComponent<LineRenderer>() as LineRenderer).SetVertexCount(0);
+		GetComponent<LineRenderer>().SetVertexCount(0);
 	}
 
 	// Hides the arc and stops updating it.

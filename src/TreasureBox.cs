@@ -31,7 +31,7 @@ public class TreasureBox : MonoBehaviour {
 			broken = true;
 			// This overwrites the prefab reference with the spawned instance. The box is destroyed
 			// right after, so the prefab is not needed again.
-			breakPieces = Instantiate(breakPieces, transform.position, transform.rotation) as GameObject;
+			breakPieces = Instantiate(breakPieces, transform.position, transform.rotation);
 			// Pieces copy the box's scale so a scaled box breaks into matching pieces.
 			breakPieces.transform.localScale = transform.localScale;
 			breakPieces.transform.parent = transform.parent;
@@ -41,18 +41,17 @@ public class TreasureBox : MonoBehaviour {
                 LevelManager.roomManager.RequestAudioObject(transform.position, breakSound);
 
 			Vector3 parentPoint = breakPieces.transform.position;
-			foreach(Rigidbody rb in breakPieces.GetComponentsInChildren<Rigidbody>() as Rigidbody[]){
+			foreach(Rigidbody rb in breakPieces.GetComponentsInChildren<Rigidbody>()){
 				// Pushes each piece away from parentPoint horizontally, with a fixed 0.5 upward
 				// part, at an impulse of 50.
 				Vector3 dir = new Vector3( rb.transform.TransformPoint(rb.centerOfMass).x-parentPoint.x, 0.5f ,rb.transform.TransformPoint(rb.centerOfMass).z-parentPoint.z);
 				rb.AddForce(50*dir.normalized, ForceMode.Impulse);
 			}
-			GameObject tempObj;
             // The reward spawns in every case except a key box in the litterbox.
             if (!containsKey || (containsKey && !LevelManager.isLitterbox))
             {
-                tempObj = Instantiate(spawnObj, transform.position, Quaternion.identity) as GameObject;
-                tempObj.transform.parent = transform.parent;
+                GameObject reward = Instantiate(spawnObj, transform.position, Quaternion.identity);
+                reward.transform.parent = transform.parent;
             }
 			Destroy(gameObject);
 		}
