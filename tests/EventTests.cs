@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 6: special events, scheduled (popup) or started by the debug keys, each changing the level and
+// Special events, scheduled (popup) or started by the debug keys, each changing the level and
 // putting it back when it ends.
 public class EventTests {
 	// A level with the named event next in the queue, started by debug key 4 as in an editor build.

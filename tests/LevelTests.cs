@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 1: a level starts from its scene (generation, pre-initialization, initialization, HUD).
+// A level starts from its scene (generation, pre-initialization, initialization, HUD).
 public class LevelTests {
 	// Seed 3535's furniture leaves no floor with the transition box's padding free
 	[Theory]

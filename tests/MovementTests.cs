@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 9 and 10: the desktop cat's movement (RigidbodyFPS, SetGrounded, ControlManager's keys) and
+// The desktop cat's movement (RigidbodyFPS, SetGrounded, ControlManager's keys) and
 // room visibility (EnterRoom).
 public class MovementTests {
 	// Seed 4: a fixed house of three rooms, each next to the other two.

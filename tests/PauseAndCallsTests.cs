@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 5, 7, 20: pause menu and its buttons, RoomManager's public calls, debug keys.
+// Pause menu and its buttons, RoomManager's public calls, debug keys.
 public class PauseAndCallsTests {
 	[Fact]
 	public void EscapePausesAndEscapeResumes() {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 8: save data and achievements (GameManager, SteamStatsManager, the Steam stand-in off and on).
+// Save data and achievements (GameManager, SteamStatsManager, the Steam stand-in off and on).
 public class SaveTests {
 	static RoomManager Level(bool steam = false) {
 		RoomManager rm = Play.Level(4);

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 2-4: knock objects and score, finish through the transition box, run out of time; then the
+// Knock objects and score, finish through the transition box, run out of time; then the
 // rules CountObj applies per mode.
 public class ScoringTests {
 	// A level from a fixed seed whose Buildings force the mode (0 is a litterbox run) and, if given, the timer.

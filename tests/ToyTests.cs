@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Toys, boxes, triggers and small scripts (jobs 11-19), each put in a small scene, or beside a generated house.
+// Toys, boxes, triggers and small scripts, each put in a small scene, or beside a generated house.
 public class ToyTests {
 	static Vector3 V(float x, float y, float z) => new Vector3(x, y, z);
 	static void Lone() { EngineHost.Reset(); LevelManager.ResetAllVars(); LevelManager.roomManager = null; }
