@@ -272,22 +272,22 @@ public virtual void Start() {
 	
 	// Set particle pool for fall particles
 	int i;
-	GameObject go;
+	GameObject pooledParticle;
 	for(i=0; i<particlePoolMax; i++) {
-		go = Instantiate(fallParticles);
-		go.transform.parent = particlesObj.transform;
-		go.SetActive(false);
-		particlePool.Add(go);
+		pooledParticle = Instantiate(fallParticles);
+		pooledParticle.transform.parent = particlesObj.transform;
+		pooledParticle.SetActive(false);
+		particlePool.Add(pooledParticle);
 	}
 
 	// Set particle pool for audio objects
 	int j;
-	GameObject go2;
+	GameObject pooledAudio;
 	for(j=0; j<audioPoolMax; j++) {
-		go2 = Instantiate(audioObj);
-		go2.transform.parent = audioParent.transform;
-		go2.SetActive(false);
-		audioPool.Add(go2);
+		pooledAudio = Instantiate(audioObj);
+		pooledAudio.transform.parent = audioParent.transform;
+		pooledAudio.SetActive(false);
+		audioPool.Add(pooledAudio);
 	}
 	
 	// Generate key keys
@@ -667,23 +667,23 @@ public virtual void InitializeGame() {
 	// Some variable assigns
 	if(isTutorial) {
 		tut = (Tutorial)GameObject.Find("TutorialObject").GetComponent(typeof(Tutorial));
-		Transform physObjTransform1 = GameObject.Find ("PhysObjs").transform;
+		Transform physObjParent = GameObject.Find ("PhysObjs").transform;
 
 		LevelManager.currGameMode = ScriptableObject.CreateInstance("GameMode") as GameMode;
 		// Mode 5 is the tutorial mode. Its target is every object under PhysObjs, counted per
 		// name.
 		LevelManager.currGameMode.mode = 5;
-		LevelManager.currGameMode.targetNum = physObjTransform1.childCount;
+		LevelManager.currGameMode.targetNum = physObjParent.childCount;
 		LevelManager.currGameMode.targetObjDict = new Dictionary<string,int>();
-		for(int i=0;i<physObjTransform1.childCount;i++) {
-			string go = physObjTransform1.GetChild(i).gameObject.name;
-			if(go.Contains("(Clone)"))
-				go = go.Substring(0,go.IndexOf("(Clone)"));
+		for(int i=0;i<physObjParent.childCount;i++) {
+			string objName = physObjParent.GetChild(i).gameObject.name;
+			if(objName.Contains("(Clone)"))
+				objName = objName.Substring(0,objName.IndexOf("(Clone)"));
 			
-			if(!LevelManager.currGameMode.targetObjDict.ContainsKey(go))
-				LevelManager.currGameMode.targetObjDict.Add(go,1);
+			if(!LevelManager.currGameMode.targetObjDict.ContainsKey(objName))
+				LevelManager.currGameMode.targetObjDict.Add(objName,1);
 			else
-				LevelManager.currGameMode.targetObjDict[go] = LevelManager.currGameMode.targetObjDict[go] + 1;
+				LevelManager.currGameMode.targetObjDict[objName] = LevelManager.currGameMode.targetObjDict[objName] + 1;
 		}
 
 		tBoxMesh = tut.boxMesh;
@@ -930,8 +930,7 @@ public virtual void InitializeGame() {
 		playerUI.highValObjSpr.spriteName = LevelManager.currGameMode.highValObj;
 
 		int hiValPts = 0;
-		GameObject hiValObj = null;
-		hiValObj = GameObject.Find(LevelManager.currGameMode.highValObj);
+		GameObject hiValObj = GameObject.Find(LevelManager.currGameMode.highValObj);
 		if(hiValObj == null)
 			hiValObj = GameObject.Find(LevelManager.currGameMode.highValObj + "(Clone)");
 
@@ -1110,20 +1109,20 @@ public virtual void Update() {
 		if(Input.GetKeyDown(KeyCode.Alpha5) || Input.GetKeyDown(KeyCode.Keypad5)) {
 			// Uses the unshuffled key list from Start. It needs at least four entries for keys 5
 			// to 8.
-			GameObject mobj = Resources.Load("Keys/" + debugKeys2[0]) as GameObject;
-			Instantiate (mobj, playerObj.transform.position+2*playerObj.transform.forward.normalized+Vector3.up*1.5f, Quaternion.Euler(-90,0,0));
+			GameObject keyObj = Resources.Load("Keys/" + debugKeys2[0]) as GameObject;
+			Instantiate (keyObj, playerObj.transform.position+2*playerObj.transform.forward.normalized+Vector3.up*1.5f, Quaternion.Euler(-90,0,0));
 		}
 		if(Input.GetKeyDown(KeyCode.Alpha6) || Input.GetKeyDown(KeyCode.Keypad6)) {
-			GameObject mobj = Resources.Load("Keys/" + debugKeys2[1]) as GameObject;
-			Instantiate (mobj, playerObj.transform.position+2*playerObj.transform.forward.normalized+Vector3.up*1.5f, Quaternion.Euler(-90,0,0));
+			GameObject keyObj = Resources.Load("Keys/" + debugKeys2[1]) as GameObject;
+			Instantiate (keyObj, playerObj.transform.position+2*playerObj.transform.forward.normalized+Vector3.up*1.5f, Quaternion.Euler(-90,0,0));
 		}
 		if(Input.GetKeyDown(KeyCode.Alpha7) || Input.GetKeyDown(KeyCode.Keypad7)) {
-			GameObject mobj = Resources.Load("Keys/" + debugKeys2[2]) as GameObject;
-			Instantiate (mobj, playerObj.transform.position+2*playerObj.transform.forward.normalized+Vector3.up*1.5f, Quaternion.Euler(-90,0,0));
+			GameObject keyObj = Resources.Load("Keys/" + debugKeys2[2]) as GameObject;
+			Instantiate (keyObj, playerObj.transform.position+2*playerObj.transform.forward.normalized+Vector3.up*1.5f, Quaternion.Euler(-90,0,0));
 		}
 		if(Input.GetKeyDown(KeyCode.Alpha8) || Input.GetKeyDown(KeyCode.Keypad8)) {
-			GameObject mobj = Resources.Load("Keys/" + debugKeys2[3]) as GameObject;
-			Instantiate (mobj, playerObj.transform.position+2*playerObj.transform.forward.normalized+Vector3.up*1.5f, Quaternion.Euler(-90,0,0));
+			GameObject keyObj = Resources.Load("Keys/" + debugKeys2[3]) as GameObject;
+			Instantiate (keyObj, playerObj.transform.position+2*playerObj.transform.forward.normalized+Vector3.up*1.5f, Quaternion.Euler(-90,0,0));
 		}
 		// Force a special event to start
 		if(Input.GetKeyDown(KeyCode.U)) {
@@ -1870,17 +1869,17 @@ public virtual void AddToTicker(string objName, int points, int numVal, int dolV
 		tickerObjList.Add(NGUITools.AddChild(playerUI.tickerGrid.gameObject, tickerSprite.gameObject));
 		playerUI.tickerGrid.Reposition();
 		
-		PhysObjSprite pos = (PhysObjSprite)tickerObjList[tickerObjList.Count-1].GetComponent(typeof(PhysObjSprite));
-		pos.isNew = isNew;
+		PhysObjSprite objSprite = (PhysObjSprite)tickerObjList[tickerObjList.Count-1].GetComponent(typeof(PhysObjSprite));
+		objSprite.isNew = isNew;
 
 		if(LevelManager.currGameMode.mode == 1 && currGameState == GameStates.MAIN)
-			pos.SetPoints(points);
+			objSprite.SetPoints(points);
 		else if(LevelManager.currGameMode.mode == 3)
-			pos.SetPoints(dolVal);
+			objSprite.SetPoints(dolVal);
 		else
-			pos.SetPoints(numVal <= 1 ? -1 : numVal);
+			objSprite.SetPoints(numVal <= 1 ? -1 : numVal);
 
-		pos.UpdateLabels();
+		objSprite.UpdateLabels();
 		
 	// Else, it's already on the list, so increment the count and reset timer
 	} else if(tickerList.Count > 0 && tickerList.Contains(objName)) {
@@ -1971,21 +1970,19 @@ public virtual GameObject SpawnCollectible(Vector3 spawnPos, GameObject collObj,
 
 // Spawn a text indicator
 public virtual GameObject CreateIndicator(Transform target, string text, bool localize, Vector3 offset) {
-	GameObject mindicator = null;
-	
 	// The indicator follows the target in the world while being drawn on the HUD panel.
-	mindicator = NGUITools.AddChild(playerUI.HUDPanel, upgradeIndicator.gameObject);
+	GameObject indicator = NGUITools.AddChild(playerUI.HUDPanel, upgradeIndicator.gameObject);
 	if(localize)
-		((UILocalize)mindicator.GetComponent(typeof(UILocalize))).key = text;
+		((UILocalize)indicator.GetComponent(typeof(UILocalize))).key = text;
 	else 
-		((UILabel)mindicator.GetComponent(typeof(UILabel))).text = text;
+		((UILabel)indicator.GetComponent(typeof(UILabel))).text = text;
 	
-	((UIIndicator)mindicator.GetComponent(typeof(UIIndicator))).offset = offset;
-	((UIIndicator)mindicator.GetComponent(typeof(UIIndicator))).target = target;
-	((UIIndicator)mindicator.GetComponent(typeof(UIIndicator))).playerCamera = GameObject.Find("Main Camera").GetComponent(typeof(Camera)) as Camera;
-	((UIIndicator)mindicator.GetComponent(typeof(UIIndicator))).playerUICamera = (Camera)playerUI.menuCamera.GetComponent(typeof(Camera));
+	((UIIndicator)indicator.GetComponent(typeof(UIIndicator))).offset = offset;
+	((UIIndicator)indicator.GetComponent(typeof(UIIndicator))).target = target;
+	((UIIndicator)indicator.GetComponent(typeof(UIIndicator))).playerCamera = GameObject.Find("Main Camera").GetComponent(typeof(Camera)) as Camera;
+	((UIIndicator)indicator.GetComponent(typeof(UIIndicator))).playerUICamera = (Camera)playerUI.menuCamera.GetComponent(typeof(Camera));
 	
-	return mindicator;
+	return indicator;
 }
 
 
@@ -2141,38 +2138,35 @@ public virtual void SetScoreUI(GameMode gm, bool firstTime) {
 		playerUI.shopTitle.SetActive(true);
 		playerUI.progressBar.gameObject.SetActive(false);
 		
-		GameObject go2 = null;
-		GameObject go3 = null;
-		
 		// Keys are copied to a list so they can be indexed in order.
 		List<string> ks = LevelManager.currGameMode.targetObjDict.Keys.ToList(); 
 		
 		for(int i=0;i<LevelManager.currGameMode.targetObjDict.Keys.Count;i++) {
 			
-			string go = null;
+			string objName = null;
 			if(!ks[i].Contains("(Clone)"))
-				go = ks[i];
+				objName = ks[i];
 			else
-				go = ks[i].Substring(0,ks[i].IndexOf("(Clone)"));
+				objName = ks[i].Substring(0,ks[i].IndexOf("(Clone)"));
 			
-			tickerSprite.spriteName = go;
+			tickerSprite.spriteName = objName;
 			tickerSprite.depth = 14;
-			go2 = NGUITools.AddChild(playerUI.preGameGrid.gameObject, tickerSprite.gameObject);
+			GameObject tickerObj = NGUITools.AddChild(playerUI.preGameGrid.gameObject, tickerSprite.gameObject);
 			
-			PhysObjSprite pos = (PhysObjSprite)go2.GetComponent(typeof(PhysObjSprite));
+			PhysObjSprite objSprite = (PhysObjSprite)tickerObj.GetComponent(typeof(PhysObjSprite));
 			
-			pos.SetPoints(-1);
-			pos.SetMulti(-1);
-			pos.UpdateLabels();
+			objSprite.SetPoints(-1);
+			objSprite.SetMulti(-1);
+			objSprite.UpdateLabels();
 			
-			go3 = NGUITools.AddChild(playerUI.shopListGrid.gameObject, playerUI.shopListItem.gameObject);
-			((UISprite)go3.transform.GetChild(0).GetComponent(typeof(UISprite))).spriteName = go;
-			UILabel sl = ((UILabel)go3.transform.GetChild(1).GetComponent(typeof(UILabel)));
+			GameObject shopItem = NGUITools.AddChild(playerUI.shopListGrid.gameObject, playerUI.shopListItem.gameObject);
+			((UISprite)shopItem.transform.GetChild(0).GetComponent(typeof(UISprite))).spriteName = objName;
+			UILabel sl = ((UILabel)shopItem.transform.GetChild(1).GetComponent(typeof(UILabel)));
 			// The lookup uses the stripped name, so keys that contain "(Clone)" would throw here.
-			sl.text = "x" + LevelManager.currGameMode.targetObjDict[go];
+			sl.text = "x" + LevelManager.currGameMode.targetObjDict[objName];
 			
 			// Add throws on a duplicate name, so this case must run once per level.
-			shopLabelList.Add(go,sl);
+			shopLabelList.Add(objName,sl);
 			
 			playerUI.preGameGrid.Reposition();
 		}
@@ -2196,11 +2190,11 @@ public virtual void SetScoreUI(GameMode gm, bool firstTime) {
 				tickerSprite.depth = 14;
 				tutObj = NGUITools.AddChild(playerUI.tutGrid.gameObject, tickerSprite.gameObject);
 				tutObj.name = s;
-				PhysObjSprite pos = (PhysObjSprite)tutObj.GetComponent(typeof(PhysObjSprite));
+				PhysObjSprite objSprite = (PhysObjSprite)tutObj.GetComponent(typeof(PhysObjSprite));
 				
-				pos.SetPoints(-1);
-				pos.SetMulti(LevelManager.currGameMode.targetObjDict[s]);
-				pos.UpdateLabels();
+				objSprite.SetPoints(-1);
+				objSprite.SetMulti(LevelManager.currGameMode.targetObjDict[s]);
+				objSprite.UpdateLabels();
 			}
 			
 			playerUI.tutGrid.Reposition();
@@ -2705,15 +2699,15 @@ public virtual void EndGame(int type) {
 		}
 		
 		tickerSprite.spriteName = s;
-		PhysObjSprite pos = (PhysObjSprite)NGUITools.AddChild(playerUI.endGameGrid.gameObject, tickerSprite.gameObject).GetComponent(typeof(PhysObjSprite));
+		PhysObjSprite objSprite = (PhysObjSprite)NGUITools.AddChild(playerUI.endGameGrid.gameObject, tickerSprite.gameObject).GetComponent(typeof(PhysObjSprite));
 		
-		pos.SetMulti(objHitDict[s]);
-		pos.SetPoints(-1);
+		objSprite.SetMulti(objHitDict[s]);
+		objSprite.SetPoints(-1);
 
 		// If new to building, add sticker overlay
-		pos.isNew = LevelManager.newPhysObjsBuilding.Contains(s) ? true : false;
+		objSprite.isNew = LevelManager.newPhysObjsBuilding.Contains(s) ? true : false;
 
-		pos.UpdateLabels();
+		objSprite.UpdateLabels();
 		
 		playerUI.endGameGrid.Reposition();
 	}
@@ -2999,9 +2993,7 @@ public virtual IEnumerator HideUpgradeLabel() {
 }
 
 public virtual GameObject SpawnCatAnimation(Vector3 pos, Quaternion rot, string forceAnim) {
-	GameObject go = null;
-	
-	go = Instantiate(catObj,pos,rot);
+	GameObject go = Instantiate(catObj,pos,rot);
 
 	GameObject newCat = Instantiate(LevelManager.currCat.catPrefab);
 	CapsuleCollider oldCollider = (CapsuleCollider)go.GetComponent(typeof(CapsuleCollider));
@@ -3026,12 +3018,9 @@ public virtual GameObject SpawnCatAnimation(Vector3 pos, Quaternion rot, string 
 	go = newCat;
 	go.name = "MenuCat";
 
-	SkinnedMeshRenderer rend = null;
-	Animator anim = null;
-	
 	//Determine skinned mesh renderer, animator
-	rend = (SkinnedMeshRenderer)newCat.GetComponentInChildren(typeof(SkinnedMeshRenderer));
-	anim = (Animator)newCat.GetComponent(typeof(Animator));
+	SkinnedMeshRenderer rend = (SkinnedMeshRenderer)newCat.GetComponentInChildren(typeof(SkinnedMeshRenderer));
+	Animator anim = (Animator)newCat.GetComponent(typeof(Animator));
 	anim.runtimeAnimatorController = this.catAnimController;
 	
 	//Set scale etc.
