@@ -24,7 +24,7 @@ public partial class LaserPointerEvent : EventObject {
 
 	private Vector3 nextPos;
 
-	private Vector3 tempPos;
+	private Vector3 aimPos;
 
 	private bool moving;
 
@@ -43,10 +43,10 @@ public partial class LaserPointerEvent : EventObject {
 		if(!moving)
 			transform.LookAt(targetList[listInd].transform);
 		else {
-			tempPos = Vector3.Lerp(tempPos, nextPos, 1.5f * Time.deltaTime);
-			transform.LookAt(tempPos);
+			aimPos = Vector3.Lerp(aimPos, nextPos, 1.5f * Time.deltaTime);
+			transform.LookAt(aimPos);
 		}
-		if(Vector3.Distance(tempPos, targetList[listInd].transform.position) < 0.3f)
+		if(Vector3.Distance(aimPos, targetList[listInd].transform.position) < 0.3f)
 			moving = false;
 	}
 
@@ -93,7 +93,7 @@ public partial class LaserPointerEvent : EventObject {
 			indicator = LevelManager.roomManager.CreateIndicator(currTarget.transform, "LaserGet", true, new Vector3(0, 1, 0));
 			nextPos = targetList[listInd].transform.position;
 			// The sweep starts from the previous target, where the pointer was aiming.
-			tempPos = targetList[listInd - 1].transform.position;
+			aimPos = targetList[listInd - 1].transform.position;
 			moving = true;
 		} else {
 			Instantiate(treasureBox, (currTarget.transform.position + (Vector3.up * 3)), UnityEngine.Random.rotation);

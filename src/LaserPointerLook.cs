@@ -14,7 +14,7 @@ public partial class LaserPointerLook : MonoBehaviour {
 
 	private Vector3 nextPos;
 
-	private Vector3 tempPos;
+	private Vector3 aimPos;
 
 	private bool moving;
 
@@ -30,10 +30,10 @@ public partial class LaserPointerLook : MonoBehaviour {
 		if(!moving)
 			transform.LookAt(targetList[listInd].transform);
 		else {
-			tempPos = Vector3.Lerp(tempPos, nextPos, 1.5f * Time.deltaTime);
-			transform.LookAt(tempPos);
+			aimPos = Vector3.Lerp(aimPos, nextPos, 1.5f * Time.deltaTime);
+			transform.LookAt(aimPos);
 		}
-		if(Vector3.Distance(tempPos, targetList[listInd].transform.position) < 0.3f)
+		if(Vector3.Distance(aimPos, targetList[listInd].transform.position) < 0.3f)
 			moving = false;
 	}
 
@@ -46,7 +46,7 @@ public partial class LaserPointerLook : MonoBehaviour {
 			listInd++;
 			currTarget = targetList[listInd];
 			nextPos = targetList[listInd].transform.position;
-			tempPos = targetList[listInd - 1].transform.position;
+			aimPos = targetList[listInd - 1].transform.position;
 			moving = true;
 		}
 	}

@@ -53,7 +53,7 @@ public class VRMeowth : MonoBehaviour{
 	/// Unity sends this only to the held object, which owns the joint, so it does not reach this
 	/// script; the check on objJoint above notices the break.
 	/// </summary>
-	public virtual void OnJointBreak(float bF){
+	public virtual void OnJointBreak(float breakForce){
 		//joint is already destroyed on this event
 		holdingObj = false;
 	}
