@@ -19,7 +19,7 @@ public partial class DimLightsEvent : EventObject {
 		LevelManager.roomManager.roomLight.intensity = startLightInt;
 		// Music volume is stored on a 0–10 scale and defaults to 10. For example, a stored 7 gives
 		// 0.7.
-		LevelManager.roomManager.audioSourceMusic.volume = ((PlayerPrefs.GetInt("MusicVolume", 10)) * 1.0f) / 10;
+		LevelManager.roomManager.audioSourceMusic.volume = PlayerPrefs.GetInt("MusicVolume", 10) * 1.0f / 10;
 		LevelManager.roomManager.audioSourceMusic.Play();
 		base.StopEvent();
 	}

@@ -31,7 +31,7 @@ public partial class RandHiValEvent : EventObject {
 		LevelManager.currGameMode.highValObj = startObj;
 		LevelManager.currGameMode.valMultiplier = startVal;
 		LevelManager.roomManager.playerUI.highValObjSpr.spriteName = LevelManager.currGameMode.highValObj;
-		LevelManager.roomManager.playerUI.highValObjPts.text = "= " + (LevelManager.currGameMode.valMultiplier).ToString("n0");
+		LevelManager.roomManager.playerUI.highValObjPts.text = "= " + LevelManager.currGameMode.valMultiplier.ToString("n0");
 		base.StopEvent();
 	}
 }
